@@ -1,0 +1,9 @@
+using System;
+
+public class InvalidSegmentException : Exception
+{
+	public InvalidSegmentException(string message)
+		: base(message)
+	{
+	}
+}

@@ -1,0 +1,15 @@
+namespace Syvelix.BravaVo.PartnersFlow
+{
+    /// <summary>
+    /// States of the partner subscription popup flow; only OnEnter is required, and unused inputs
+    /// are ignored by default.
+    /// </summary>
+    public abstract class APartnerSubscriptionState
+    {
+        public abstract void OnEnter(PartnerSubscriptionPopupFlow manager);
+        public virtual void OnExit(PartnerSubscriptionPopupFlow manager) { }
+
+        public virtual void OnPhoneSubmit(PartnerSubscriptionPopupFlow manager, string phoneNumber) { }
+        public virtual void OnPinCodeSubmit(PartnerSubscriptionPopupFlow manager, string pinCode) { }
+    }
+}
