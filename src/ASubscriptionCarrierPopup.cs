@@ -1,6 +1,5 @@
 using System;
 using Syvelix.BravaVo;
-using Syvelix.BravaVo.SubscriptionAction;
 using UnityEngine;
 
 public class ASubscriptionCarrierPopup : SubscriptionPopup

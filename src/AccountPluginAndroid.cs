@@ -20,7 +20,7 @@ public class AccountPluginAndroid : IAccountPlugin {
     /// </summary>
     public void StartAccountFlow () {
         if (SceneManager.Instance != null) {
-            SceneManager.Instance.PauseReason = SceneManager.PauseStatus.PlayKidsAccount;
+            SceneManager.Instance.PauseReason = SceneManager.PauseStatus.BravaVoAccount;
         }
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         _accountPlugin.Call("startAccountFlow");
@@ -28,7 +28,7 @@ public class AccountPluginAndroid : IAccountPlugin {
     
 	public void StartAccountFlow (String theme) {
 		if (SceneManager.Instance != null) {
-			SceneManager.Instance.PauseReason = SceneManager.PauseStatus.PlayKidsAccount;
+			SceneManager.Instance.PauseReason = SceneManager.PauseStatus.BravaVoAccount;
 		}
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		_accountPlugin.Call("startAccountFlow", theme);
@@ -36,7 +36,7 @@ public class AccountPluginAndroid : IAccountPlugin {
 
     public void StartAccountFlowFromSettings () {
         if (SceneManager.Instance != null) {
-            SceneManager.Instance.PauseReason = SceneManager.PauseStatus.PlayKidsAccount;
+            SceneManager.Instance.PauseReason = SceneManager.PauseStatus.BravaVoAccount;
         }
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         _accountPlugin.Call("startAccountFlowFromSettings");
@@ -44,7 +44,7 @@ public class AccountPluginAndroid : IAccountPlugin {
     
 	public void StartAccountFlowFromSettings (String theme) {
 		if (SceneManager.Instance != null) {
-			SceneManager.Instance.PauseReason = SceneManager.PauseStatus.PlayKidsAccount;
+			SceneManager.Instance.PauseReason = SceneManager.PauseStatus.BravaVoAccount;
 		}
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		_accountPlugin.Call("startAccountFlowFromSettings", theme);
@@ -72,6 +72,14 @@ public class AccountPluginAndroid : IAccountPlugin {
 
     public void SignOut() {
         _accountPlugin.Call("signOut");
+    }
+
+    public void SignIn(string email, string password) {
+        _accountPlugin.Call("signIn", email, password);
+    }
+
+    public void SignUp(string email, string password) {
+        _accountPlugin.Call("signUp", email, password);
     }
 
     public void FetchUserAccount() {

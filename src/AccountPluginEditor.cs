@@ -14,6 +14,10 @@ public class AccountPluginEditor : IAccountPlugin {
 
     public void SignOut() {}
 
+    public void SignIn(string email, string password) {}
+
+    public void SignUp(string email, string password) {}
+
     public void FetchUserAccount() {}
 
     public void FetchAccountToken() {}

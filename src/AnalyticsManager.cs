@@ -17,6 +17,10 @@ public class AnalyticsManager : MonoBehaviour
 	public const int TYPE_KIWI				= 1 << 1;
 	public const int TYPE_LOCALYTICS      	= 1 << 2;
 	public const int TYPE_FACEBOOK          = 1 << 3;
+	// Destination flags that some callers name by provider or by tag; they combine with the TYPE_ values.
+	public static class Provider { public const int Flurry = TYPE_FLURRY; public const int Adobe = 1 << 4; }
+	public static class TagType { public const int Event = 1 << 5; public const int Partner = 1 << 6; }
+	public static class WorldType { public const int none = 0; }
 	
 	// Events
 	public const string LULLABY_WAGON_OPENED = "Abriu Vagão Lullaby";
@@ -260,7 +264,7 @@ public class AnalyticsManager : MonoBehaviour
 	
 	// Common
 	
-	public void LogEvent(string eventId, int typeMask)
+	public void LogEvent(string eventId, int typeMask = TYPE_FLURRY)
 	{
 		// typeMask is passed through to the native side, which sends the event to the flagged
 		// services.
@@ -272,7 +276,7 @@ public class AnalyticsManager : MonoBehaviour
     /// Null or empty keys and values are sent as "EmptyKey" and "EmptyValue". Any exception,
     /// including a null parameters map, is logged as a warning and the event is dropped.
     /// </summary>
-    public void LogEvent(string eventId, Dictionary<string, string> parameters, int typeMask, bool resetExtraProperties=true)
+    public void LogEvent(string eventId, Dictionary<string, string> parameters, int typeMask = TYPE_FLURRY, bool resetExtraProperties=true)
     {
         try 
         {

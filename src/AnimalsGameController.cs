@@ -117,7 +117,7 @@ public class AnimalsGameController : MiniGameBase, ILanguageChangeListener, ISce
 		}
 		
 		AnalyticsManager.Instance.LogFlurryEndTimedEvent( "Abriu Brincadeira: AnimalsGame" );
-		Syvelix.BravaVo.SceneManager.Instance.LoadScene( SceneData.SceneCategory.Playground, true, "" );
+		SceneManager.Instance.LoadScene( SceneData.SceneCategory.Playground, true, "" );
 	}
 
 	private void ShowingRealCardUpdateHandler( float percent )

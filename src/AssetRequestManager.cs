@@ -111,7 +111,7 @@ public class AssetRequestManager : MonoBehaviour
     public IEnumerator DownloadTextFile(string url, Action<string> OnSuccess, Action OnFailure = null)
     {
         HTTPDownloader downloader = new HTTPDownloader(url);
-        yield return StartCoroutine(downloader.Download());
+        yield return StartCoroutine(downloader.Download(null, 1f));
 
         if (downloader.DownloadState == HTTPDownloader.State.Error)
         {

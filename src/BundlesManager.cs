@@ -33,7 +33,7 @@ public class BundlesManager : MonoBehaviour {
 
 	private const string StageHost = "https://assets.stage.example/";
 	private string _mainUrl;
-	private const string ProductionHost = "https://assets.cdn.example/";
+	public string _productionHost = "https://assets.cdn.example/";
 
 	private const string StageFolder = "bravavo_unity_homolog/bundles/";
 	private const string ProductionFolder = "bravavo_unity/bundles/";
@@ -68,7 +68,7 @@ public class BundlesManager : MonoBehaviour {
 
 
 	private string Host {
-		get { return UseStageHost ? StageHost : ProductionHost; }
+		get { return UseStageHost ? StageHost : _productionHost; }
 	}
 
 	private string BundlesFolder {
@@ -626,7 +626,7 @@ public class BundlesProperties {
     public void AddSceneBundleInformation(SceneData sceneData, BundleInformation bundleInformation) {
 		// World scenes use the lower-cased name as their key. Other scenes use category + type,
 		// for example "AnimalsGame" + "Menu" gives "animalsgamemenu".
-		if(sceneData.Type == SceneData.SceneType.World) {
+		if(sceneData.Category == SceneData.SceneCategory.World) {
 			var bundleKey = sceneData.Name.ToLower();
 			_bundles[bundleKey] = bundleInformation;
 		} else {

@@ -84,6 +84,14 @@ public class CarrierBillingPhoneInputBluePopup : CarrierBillingPhoneInputPopup
 		_phoneInput.value = phone;
 	}
 	
+	/// <summary>
+	/// Colombian numbers are typed without an area code, so only the phone field shows.
+	/// </summary>
+	public void SetupCOFlowInput()
+	{
+		_dddAnchor.SetActive(false);
+	}
+
 	void SetPopupTitle()
 	{
 		// Hardcoded entire phone length for carriers

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using Syvelix.BravaVo.SubscriptionAction;
+using static Syvelix.BravaVo.SubscriptionAction;
 
 public class CarrierBillingSuccessPopup : AbstractPopup
 {

@@ -32,6 +32,8 @@ public class CarrierIABManager : MonoBehaviour
 		public static Action subscribeInOneClickPendingEvent;
 		public static Action subscribeInOneClickFailEvent;
 		public static Action subscribePendingEvent;
+		public static Action<KiwiSubscription> validPinCodeEvent;
+		public static Action invalidPinCodeEvent;
 
         void Awake ()
         {
@@ -229,6 +231,19 @@ public class CarrierIABManager : MonoBehaviour
         public void SubscribePending ()
         {
 		subscribePendingEvent.Fire ();
+        }
+
+        public void ValidPinCode (string json)
+        {
+                Debug.Log ("[CarrierIABManager] VALID_PIN_CODE");
+                if (validPinCodeEvent != null) {
+                        validPinCodeEvent.Fire (JsonToKiwiSubscription (json));
+                }
+        }
+
+        public void InvalidPinCode (string empty)
+        {
+                invalidPinCodeEvent.Fire ();
         }
 
         public void SmsSucceededEvent (string empty)

@@ -52,7 +52,7 @@ public class ColoringBookGameController : MiniGameBase
 		}
 		
 		AnalyticsManager.Instance.LogFlurryEndTimedEvent( "Abriu Brincadeira: ColoringBook" );
-		Syvelix.BravaVo.SceneManager.Instance.LoadScene( SceneData.SceneCategory.Playground, true, "" );
+		SceneManager.Instance.LoadScene( SceneData.SceneCategory.Playground, true, "" );
 	}
 	
 	private void ResetMinigame()

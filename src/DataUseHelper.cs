@@ -12,6 +12,7 @@ public class DataUseHelper
         Intro,
         DownloadVideo,
         None,
+        SettingsFromAgree,
     };
 
     private bool _dataUsePopupClosed;

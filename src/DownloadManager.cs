@@ -6,7 +6,7 @@ using System.Collections;
 using Syvelix.Context;
 using Syvelix.BravaVo;
 using System.Text;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Collections.Generic;
 using MiniJSON;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 
 public class FileHelper
 {
@@ -81,7 +81,7 @@ public class FileHelper
 				byte[] buffer = new byte[4096];
 				int read;
 				while ((read = fs.Read (buffer, 0, buffer.Length)) > 0) {
-					crc.Update (buffer, 0, read);
+					crc.Update (new ArraySegment<byte>(buffer, 0, read));
 				}
 			}
 		} else {

@@ -88,7 +88,7 @@ public class FreeTimeManager : MonoBehaviour
 	/// <summary>
 	/// Returns true only when the won-minutes popup is shown, which happens when the last recorded
 	/// use fell on an earlier day. Subscribed users get false, as do users who already used free
-	/// minutes, unless mode is launch.
+	/// minutes, unless mode is PerDay.
 	/// </summary>
 	public bool Init(int freeMinutes, int freeDaysPerInvite, ShowFreeTimePopupAction.Mode mode)
 	{
@@ -98,7 +98,7 @@ public class FreeTimeManager : MonoBehaviour
 		{
 			return false;
 		}
-		if (everUsed != 0 && mode != ShowFreeTimePopupAction.Mode.launch)
+		if (everUsed != 0 && mode != ShowFreeTimePopupAction.Mode.PerDay)
 		{
 			return false;
 		}

@@ -6,7 +6,7 @@ using System.Net;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using UnityEngine;
 
 public class HTTPDownloader
@@ -310,7 +310,7 @@ public class HTTPDownloader
                 int count = 0;
                 while ((count = stream.Read(_bytes, 0, _bytes.Length)) > 0)
                 {
-                    crc.Update(_bytes, 0, count);
+                    crc.Update(new ArraySegment<byte>(_bytes, 0, count));
                     BytesRead += count;
                     if (_streamToFile)
                     {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Syvelix.BravaVo.SubscriptionAction;
+using static Syvelix.BravaVo.SubscriptionAction;
 
 /// <summary>
 /// This class is responsible for performing subscriptions using Mozca Fortumo and Google InAppBilling.

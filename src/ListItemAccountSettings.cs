@@ -37,7 +37,7 @@ public class ListItemAccountSettings : SettingsItem, ILanguageChangeListener {
 		// Calls the back button's callback directly, with no null check, to leave settings before
 		// the popup opens.
 		_settingsBackButton.TouchNotification();
-		WindowsManager.Instance.ShowAccountSettingsBluePopup();
+		WindowsManager.Instance.ShowAccountSettingsBluePopup(null, null);
 	}
 
 	/// <summary>

@@ -14,7 +14,7 @@ public class ListItemCreateAccount : SettingsItem, ILanguageChangeListener
 
 	public SettingsScreenBackButton _settingsBackButton;
 
-	void ILanguageChangeListener.UpdateTexts()
+	void ILanguageChangeListener.LanguageChanged()
 	{
 		SetLocalizedTexts();
 	}
@@ -67,6 +67,6 @@ public class ListItemCreateAccount : SettingsItem, ILanguageChangeListener
 			isUnifiedLoginDisabled = ScenarioManager.Instance.IsUnifiedLoginDisabled();
 		}
 
-		return !isUnifiedLoginDisabled && !KiwiManager.Instance.HasKiwiAccount();
+		return !isUnifiedLoginDisabled && !LoginManager.Instance.HasKiwiAccount();
 	}
 }

@@ -34,6 +34,6 @@ public class ListItemDataUsage : SettingsItem, ILanguageChangeListener {
 	}
 	
 	public void TouchNotificationHandler() {
-		WindowsManager.Instance.ShowDataUseTextPopup();
+		WindowsManager.Instance.ShowDataUseTextPopup(null, null, DataUseHelper.DataUseLocation.None);
 	}
 }

@@ -81,11 +81,11 @@ public class ListItemIsSubscribedPanel : SettingsItem, ILanguageChangeListener
                     }
                     else if (LocationProvider.Instance.IsCountry("MX") ||
                             (LocationProvider.Instance.IsCountry("AR") &&
-                            (SubscriptionManager.Instance.CurrentCancellationType == Syvelix.Address.Country.ProductSubscriptionCancellation.NATIVE &&
+                            (SubscriptionManager.Instance.CurrentCancellationType == CancellationType.None &&
                             KiwiPurchaseCybenoArManager.Instance.IsCancellable())))
                     {
-                        // Mexico always offers cancellation; Argentina only when cancellation is
-                        // native and the manager reports the plan as cancellable.
+                        // Mexico always offers cancellation; Argentina only when no cancellation is
+                        // pending and the manager reports the plan as cancellable.
                         ActivateCancelButton();
                         _statusContent.alignment = NGUIText.Alignment.Left;
                         _statusContent.text = LocationProvider.Instance.GetString("SettingsMenuItemIsSubscribedCarrier");

@@ -13,7 +13,7 @@ public class ListItemLogin : SettingsItem, ILanguageChangeListener
 
 	public SettingsScreenBackButton _settingsBackButton;
 	
-	void ILanguageChangeListener.UpdateTexts()
+	void ILanguageChangeListener.LanguageChanged()
 	{
 		SetLocalizedTexts();
 	}
@@ -66,6 +66,6 @@ public class ListItemLogin : SettingsItem, ILanguageChangeListener
 			isUnifiedLoginDisabled = ScenarioManager.Instance.IsUnifiedLoginDisabled();
 		}
 		
-		return !isUnifiedLoginDisabled && !KiwiManager.Instance.HasKiwiAccount();
+		return !isUnifiedLoginDisabled && !LoginManager.Instance.HasKiwiAccount();
 	}
 }

@@ -39,7 +39,7 @@ public class LoadingController : MonoBehaviour {
     public IEnumerator ShowLittleWorld() {
         yield return new WaitForSeconds(2.0f);
         yield return StartCoroutine(LogoFadeOut(0.5f));
-        HidePartnerLogo(PartnerManager.Partner.Quametia);
+        HidePartnerLogo(PartnerManager.Partner.Media24);
         yield return StartCoroutine(_sponsorLogo.StartFadeSequence(true));
 
         // The animation object is deactivated in Awake, so it has to be switched on before its
@@ -53,13 +53,13 @@ public class LoadingController : MonoBehaviour {
     }
 
     /// <summary>
-    /// The argument is not read; the logo is hidden when the current partner is Quametia or the
+    /// The argument is not read; the logo is hidden when the current partner is Media24 or the
     /// device location code is "ZA".
     /// </summary>
     private void HidePartnerLogo(PartnerManager.Partner partner) {
         var _partner = PartnerManager.Instance.GetPartner();
         var plugin = LocationResolverPluginFactory.Create();
-        if (_partner == PartnerManager.Partner.Quametia || plugin.RetrieveDeviceLocationCode().Equals("ZA")) {
+        if (_partner == PartnerManager.Partner.Media24 || plugin.RetrieveDeviceLocationCode().Equals("ZA")) {
             GameObject partnerGo = GameObject.FindGameObjectWithTag(PartnerLogo.Tag);
             if (partnerGo != null) {
                 PartnerLogo logo = partnerGo.GetComponent<PartnerLogo>();

@@ -11,6 +11,10 @@ public class LoginManager : MonoBehaviour, ILanguageChangeListener
     public Action<string> OnSignOutErrorEvent;
     public Action<string> OnFetchAccountSubscriptionsSuccessEvent;
     public Action<string> OnFetchAccountSubscriptionsErrorEvent;
+    public Action<string> OnSignInSuccessEvent;
+    public Action<string> OnSignInErrorEvent;
+    public Action<string> OnSignUpSuccessEvent;
+    public Action<string> OnSignUpErrorEvent;
 
     private static LoginManager _instance;
     private IAccountPlugin _accountPlugin;
@@ -162,6 +166,56 @@ public class LoginManager : MonoBehaviour, ILanguageChangeListener
         }
 
         _accountPlugin.FetchAccountSubscriptions();
+    }
+
+    public static bool IsEmailValid(string email)
+    {
+        return email != null && System.Text.RegularExpressions.Regex.IsMatch(email, @"^[\w!#$%&'*+\-/=?\^_`{|}~]+(\.[\w!#$%&'*+\-/=?\^_`{|}~]+)*@((([\-\w]+\.)+[a-zA-Z]{2,4})|(([0-9]{1,3}\.){3}[0-9]{1,3}))$");
+    }
+
+    public static bool IsPasswordValid(string password)
+    {
+        return password != null && password.Length >= SignInBluePopup.MinPasswordLength && password.Length <= SignInBluePopup.MaxPasswordLength;
+    }
+
+    /// <summary>
+    /// The plugin answers through OnSignInSuccess or OnSignInError.
+    /// </summary>
+    public void SignIn(string email, string password)
+    {
+        _accountPlugin.SignIn(email, password);
+    }
+
+    /// <summary>
+    /// The plugin answers through OnSignUpSuccess or OnSignUpError.
+    /// </summary>
+    public void SignUp(string email, string password)
+    {
+        _accountPlugin.SignUp(email, password);
+    }
+
+    private void OnSignInSuccess(string message)
+    {
+        Debug.Log("[LoginManager] OnSignInSuccess: " + message);
+        OnSignInSuccessEvent.Fire(message);
+    }
+
+    private void OnSignInError(string error)
+    {
+        Debug.Log("[LoginManager] OnSignInError: " + error);
+        OnSignInErrorEvent.Fire(error);
+    }
+
+    private void OnSignUpSuccess(string message)
+    {
+        Debug.Log("[LoginManager] OnSignUpSuccess: " + message);
+        OnSignUpSuccessEvent.Fire(message);
+    }
+
+    private void OnSignUpError(string error)
+    {
+        Debug.Log("[LoginManager] OnSignUpError: " + error);
+        OnSignUpErrorEvent.Fire(error);
     }
 
     private void OnSignOutSuccess(String message)

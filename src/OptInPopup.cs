@@ -14,7 +14,7 @@ public class OptInPopup : AbstractPopup
     System.Action _noAction = null;
     System.Action _yesAction = null;
 
-    public Syvelix.BravaVo.SubscriptionAction.SubscriptionPopupFlowTemplate _flowTemplate = Syvelix.BravaVo.SubscriptionAction.SubscriptionPopupFlowTemplate.Default;
+    public Syvelix.BravaVo.SubscriptionAction.SubscriptionPopupFlowTemplate _flowTemplate = Syvelix.BravaVo.SubscriptionAction.SubscriptionPopupFlowTemplate.Blue;
 
     public override IEnumerator Init()
     {

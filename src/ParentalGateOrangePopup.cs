@@ -212,6 +212,6 @@ public class ParentalGateOrangePopup : AbstractPopup
 		};
 		// The counter resets after logging, so each completion reports only its own tries.
 		_unlockTries = 0;
-		AnalyticsManager.Instance.LogEvent("Complete Parental Gate", analyticParameters, TrackingGroup.UXConversion, uploadImmediately: true);
+		AnalyticsManager.Instance.LogEvent("Complete Parental Gate", analyticParameters, TrackingGroup.UXConversion);
 	}
 }

@@ -96,6 +96,22 @@ public class PartnerUtils
         return false;
     }
     
+    /// <summary>
+    /// The first entry whose partner list holds the partner, or null.
+    /// </summary>
+    public static T GetPartnerData<T>(PartnerManager.Partner partner, T[] partners) where T : PartnerBaseData
+    {
+        foreach (T partnerData in partners)
+        {
+            if (Array.IndexOf(partnerData.Partner, partner) >= 0)
+            {
+                return partnerData;
+            }
+        }
+
+        return null;
+    }
+
     [Serializable]
     public class PartnerBaseData
     {

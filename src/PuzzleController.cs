@@ -91,7 +91,7 @@ public class PuzzleController : MonoBehaviour
 
 	public IEnumerator FadeOutPieces()
 	{
-		yield return StartCoroutine(_panel.AlphaFade(from:1f, to:0f, factor:1f));
+		yield return StartCoroutine(_panel.AlphaFade(1f, 0f, 1f));
 	}
 
 	IEnumerator FadeBoard()
@@ -119,7 +119,7 @@ public class PuzzleController : MonoBehaviour
 
 	IEnumerator FadeOutImage()
 	{
-		yield return StartCoroutine(_imagePanel.AlphaFade(from:1f, to:0f, factor:1f));
+		yield return StartCoroutine(_imagePanel.AlphaFade(1f, 0f, 1f));
 		_imagePanel.gameObject.SetActive(false);
 	}
 

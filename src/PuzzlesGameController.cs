@@ -206,7 +206,7 @@ public class PuzzlesGameController : MiniGameBase, ILanguageChangeListener, ISce
 
 		_puzzleGame.gameObject.SetActive(true);
 		// The game panel fades in over the hub before the hub is hidden, so no empty frame shows.
-		yield return StartCoroutine(_puzzleGame.AlphaFade(from:0f, to:1f, factor:1f));
+		yield return StartCoroutine(_puzzleGame.AlphaFade(0f, 1f, 1f));
 
 		_puzzleHub.gameObject.SetActive(false);
 
@@ -218,7 +218,7 @@ public class PuzzlesGameController : MiniGameBase, ILanguageChangeListener, ISce
 		_puzzlesInfo[index].Board.SetActive(true);
 
 		UIPanel puzzlePanel = _puzzlesInfo[index].Board.GetComponent<UIPanel>();
-		yield return StartCoroutine(puzzlePanel.AlphaFade(from:0f, to:1f, factor:1f));
+		yield return StartCoroutine(puzzlePanel.AlphaFade(0f, 1f, 1f));
 
 		_antPoolController.StartSpawning(_puzzlesInfo[index].NumberOfPieces);
 
@@ -309,12 +309,12 @@ public class PuzzlesGameController : MiniGameBase, ILanguageChangeListener, ISce
 			StartCoroutine(puzzleController.FadeOutPieces());
 
 			UIPanel puzzlePanel = _puzzlesInfo[_currentPuzzleIndex].Board.GetComponent<UIPanel>();
-			StartCoroutine(puzzlePanel.AlphaFade(from:1f, to:0f, factor:1f));
+			StartCoroutine(puzzlePanel.AlphaFade(1f, 0f, 1f));
 		}
 
 		_antPoolController.FadeOutAllAnts();
 
-		yield return StartCoroutine(_puzzleGame.AlphaFade(from:1f, to:0f, factor:1f));
+		yield return StartCoroutine(_puzzleGame.AlphaFade(1f, 0f, 1f));
 
 		_puzzleGame.gameObject.SetActive(false);
 

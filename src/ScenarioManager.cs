@@ -666,10 +666,10 @@ public class ScenarioManager : MonoBehaviour {
 	}
 
 	bool ShowPopupNextOpenAction (bool subscribe) {
-		string dddJsonKey = SubscriptionControllerPlayKids.DDD_NINE_DIGITS_KEY;
-		string carrierSkuKey = SubscriptionControllerPlayKids.CARRIER_SKU_KEY;
-		string waitingTitleKey = SubscriptionControllerPlayKids.WAITING_TITLE_KEY;
-		string waitingMessageKey = SubscriptionControllerPlayKids.WAITING_MESSAGE_KEY;
+		string dddJsonKey = SubscriptionControllerBravaVo.DDD_NINE_DIGITS_KEY;
+		string carrierSkuKey = SubscriptionControllerBravaVo.CARRIER_SKU_KEY;
+		string waitingTitleKey = SubscriptionControllerBravaVo.WAITING_TITLE_KEY;
+		string waitingMessageKey = SubscriptionControllerBravaVo.WAITING_MESSAGE_KEY;
 
 		string cellphoneList = PlayerPrefs.GetString(dddJsonKey, string.Empty);
 		List<string> dccList = Json.Deserialize (cellphoneList) as List<string>;
@@ -681,10 +681,10 @@ public class ScenarioManager : MonoBehaviour {
 		// When subscribing, the saved values are passed on without the completeness check used for
 		// the popup decision.
 		if (subscribe) {
-			SubscriptionControllerPlayKids subscriptionPlayKids = new SubscriptionControllerPlayKids();
-			subscriptionPlayKids.SetupCarrierBilling (sku, dccList, title, 
+			SubscriptionControllerBravaVo subscriptionController = new SubscriptionControllerBravaVo();
+			subscriptionController.SetupCarrierBilling (sku, dccList, title, 
 				message, false, null, null, template);
-			subscriptionPlayKids.Execute();
+			subscriptionController.Execute();
 		}
 		else {
 			// The retry is offered only when the phone list is non-empty and the SKU, title and
@@ -700,7 +700,7 @@ public class ScenarioManager : MonoBehaviour {
 	}
 
 	SubscriptionAction.SubscriptionPopupFlowTemplate GetFlowTemplate () {
-		string flowTemplateKey = SubscriptionControllerPlayKids.FLOW_TEMPLATE_KEY;
+		string flowTemplateKey = SubscriptionControllerBravaVo.FLOW_TEMPLATE_KEY;
 		SubscriptionAction.SubscriptionPopupFlowTemplate template = SubscriptionAction.SubscriptionPopupFlowTemplate.Blue;
 		try {
 			template = (SubscriptionAction.SubscriptionPopupFlowTemplate) PlayerPrefs.GetInt(flowTemplateKey, 

@@ -27,7 +27,7 @@ public class SceneData {
 		NONE
 	};
 	
-	public enum SkinType {Universal, Classic};
+	public enum SkinType {Universal, Classic, All};
 	
 	public enum SceneType {
 		FeatureList,

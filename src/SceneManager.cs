@@ -119,6 +119,10 @@ public class SceneManager : MonoBehaviour {
 		Application.logMessageReceived += new Application.LogCallback(HandleException);
 	}
 
+	void Start() {
+		LoadScene(_startupScene, false);
+	}
+
 	private bool _isInteracting = false;
 	private Coroutine _keepScreenOnCoroutine = null;
 	void Update() {
@@ -273,7 +277,7 @@ public class SceneManager : MonoBehaviour {
 		}
 	}
 	
-	public void LoadScene(SceneData.SceneCategory scene, bool useFade, string extraInfo = "") {
+	public void LoadScene(SceneData.SceneCategory scene, bool useFade = true, string extraInfo = "") {
 		// While a fade is running, requests through this overload are dropped.
 		if (!_isFading) {
 			LoadScene(scene, useFade, Color.black, false, extraInfo);

@@ -52,8 +52,8 @@ public class ShadowsGameLevelController : MonoBehaviour {
 		_toysSaved = 0;
 		// Both lists are shuffled, so toy choice and placement differ every round; the toy list
 		// needs at least as many entries as the current toy count.
-		_toyPositions = _toyPositions.Shuffle<Transform>();
-		toyList = toyList.Shuffle<Toy>();
+		_toyPositions = ArrayUtils.Shuffle(_toyPositions);
+		toyList = ArrayUtils.Shuffle(toyList);
 		for(int i = 0; i < _numberOfPlayableToys; ++i) {
 			_playableToys[i] = toyList[i];
 			_playableToys[i].PlayablePosition = new Vector3(_toyPositions[i].localPosition.x, _toyPositions[i].localPosition.y, _toyPositions[i].localPosition.z);

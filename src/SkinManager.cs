@@ -22,6 +22,11 @@ public class SkinManager : MonoBehaviour
     private static SkinManager _instance;
 
     /// <summary>
+    /// The skin picked on the skin wagon; Classic until one is picked, as GetSceneName loads.
+    /// </summary>
+    public SceneData.SkinType CurrentSkin { get; set; } = SceneData.SkinType.Classic;
+
+    /// <summary>
     /// Reads the list in Start, so lookups before Start run against a null list and throw.
     /// </summary>
     void Start()

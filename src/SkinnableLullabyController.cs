@@ -92,7 +92,7 @@ public class SkinnableLullabyController : MonoBehaviour, IDayCycleListener, ISce
         }
 
         if (AudioManager.Instance != null) {
-            AudioManager.Instance.DecreaseBackgroundVolumeWithFade();
+            AudioManager.Instance.DecreaseBackgroundVolumeWithFade(0.1f);
         }
 
         _androidBackPressed = false;
@@ -107,7 +107,7 @@ public class SkinnableLullabyController : MonoBehaviour, IDayCycleListener, ISce
     private void GoToWorldHandler() {
         if (AudioManager.Instance != null) {
             AudioManager.Instance.Play("Back", false);
-            AudioManager.Instance.IncreaseBackgroundVolumeWithFade();
+            AudioManager.Instance.IncreaseBackgroundVolumeWithFade(1f);
         }
 
         AnalyticsManager.Instance.LogFlurryEndTimedEvent("Abriu Vagão Lullaby");

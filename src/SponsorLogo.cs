@@ -27,14 +27,14 @@ public class SponsorLogo : MonoBehaviour
 
                 // Fades the whole panel, so only the sponsor logo activated above should be
                 // visible inside it.
-                yield return StartCoroutine(_sponsorLogo.AlphaFade(0.0f, 1.0f));
+                yield return StartCoroutine(_sponsorLogo.AlphaFade(0.0f, 1.0f, 0.5f));
 
                 if (fadeOut)
                 {
                     // The logo stays fully visible for one second between fade in and fade out.
                     yield return new WaitForSeconds(1.0f);
 
-                    yield return StartCoroutine(_sponsorLogo.AlphaFade(1.0f, 0.0f));
+                    yield return StartCoroutine(_sponsorLogo.AlphaFade(1.0f, 0.0f, 0.5f));
                 }
             }
         }

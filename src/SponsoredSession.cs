@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MainJsonData;
+using static MainJsonData;
 using UnityEngine;
 
 public static class SponsoredSession

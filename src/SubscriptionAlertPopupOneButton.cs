@@ -1,5 +1,5 @@
 using System.Collections;
-using Syvelix.BravaVo.SubscriptionAction;
+using static Syvelix.BravaVo.SubscriptionAction;
 using UnityEngine;
 
 public class SubscriptionAlertPopupOneButton : AbstractPopup

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using Syvelix.BravaVo.SubscriptionAction;
+using static Syvelix.BravaVo.SubscriptionAction;
 using UnityEngine;
 public class SubscriptionConfirmationPopup : AbstractPopup
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 
 using Exceptions;
 using DownloadCache;
+using Syvelix.BravaVo;
 
 /// <summary>
 /// Purple pop-up with three message labels.

@@ -2,6 +2,7 @@ using UnityEngine;
 
 using Exceptions;
 using DownloadCache;
+using Syvelix.BravaVo;
 
 /// <summary>
 /// White pop-up with a combined message label and an optional terms link.

@@ -374,6 +374,24 @@ public partial class VideoManager : MonoBehaviour
     StartCoroutine (SetupCharactersVideosAsync (onFinished));
   }
 
+  /// <summary>
+  /// Rebuilds the video states from every segment of the main JSON, so lists no segment holds
+  /// any more drop out, then calls onFinished.
+  /// </summary>
+  private IEnumerator SetupCharactersVideosAsync (System.Action onFinished = null)
+  {
+    var controller = MainContentController.Instance;
+    if (controller != null && controller.GetMainJsonData() != null)
+    {
+      _videos.Clear ();
+      foreach (var segment in controller.GetMainJsonData().Segments)
+      {
+        yield return StartCoroutine(LoadSegment(segment, controller));
+      }
+    }
+    onFinished.Fire ();
+  }
+
   public IEnumerator LoadSegment(string segmentId)
   {
     var controller = MainContentController.Instance;
@@ -985,7 +1003,7 @@ public partial class VideoManager : MonoBehaviour
   {
     if (StreamVideos || video.IsStreamOnly ())
     {
-      if (IsVideoAvailable (video) || SubscriptionManager.Instance.CurrentSubscriptionType != SubscriptionManager.SubscriptionType.NONE)
+      if (IsVideoAvailable (video) || SubscriptionManager.Instance.CurrentSubscriptionType != SubscriptionType.None)
       {
         return true;
       }
@@ -1289,7 +1307,7 @@ public partial class VideoManager : MonoBehaviour
       
       // The storage path is only refreshed when the app was paused for something other than the
       // video player.
-      if (SceneManager.Instance.PauseReason == SceneManager.PauseStatus.None)
+      if (SceneManager.Instance.PauseReason == SceneManager.PauseStatus.Ordinary)
       {
         StoragePlugin.UpdatePath();
       }

@@ -786,7 +786,7 @@ public class WindowsManager : MonoBehaviour
         }
     }
 
-    public void ShowAlertPopupOneButton(string titleKey, string messageKey, string buttonTextKey, System.Action action)
+    public void ShowAlertPopupOneButton(string titleKey, string messageKey, string buttonTextKey = "OK", System.Action action = null)
     {
         AlertPopupOneButton popup = ShowPopup(_alertPopupOneButtonPrefab.GetComponent<AlertPopupOneButton>(), true, false) as AlertPopupOneButton;
 
@@ -807,7 +807,7 @@ public class WindowsManager : MonoBehaviour
     /// Unlike ShowAlertPopupOneButton, the strings are passed through without localization, so
     /// callers must give already-resolved text.
     /// </summary>
-    public void ShowAlertPopupOneButtonResolvedText(string titleKey, string messageKey, string buttonTextKey, System.Action action)
+    public void ShowAlertPopupOneButtonResolvedText(string titleKey, string messageKey, string buttonTextKey, System.Action action = null)
     {
         AlertPopupOneButton popup = ShowPopup(_alertPopupOneButtonPrefab.GetComponent<AlertPopupOneButton>(), true, false) as AlertPopupOneButton;
 
@@ -1388,7 +1388,7 @@ public class WindowsManager : MonoBehaviour
         }
     }
 
-    public GenericSuccessBluePopup ShowGenericSuccessBluePopup(string titleText, string messageText, string okButtonText, System.Action closeCallback)
+    public GenericSuccessBluePopup ShowGenericSuccessBluePopup(string titleText, string messageText, string okButtonText, System.Action closeCallback = null)
     {
         GenericSuccessBluePopup popup = ShowPopup(_genericSuccessBluePopupPrefab.GetComponent<GenericSuccessBluePopup>(), true, false) as GenericSuccessBluePopup;
         if (popup != null)
@@ -1414,6 +1414,28 @@ public class WindowsManager : MonoBehaviour
         {
             popup.SetupPopup();
         }
+    }
+
+    public SignInBluePopup ShowSignInBluePopup(string email = null, string password = null)
+    {
+        SignInBluePopup popup = ShowPopup(_signInBluePopupPrefab.GetComponent<SignInBluePopup>(), true, false) as SignInBluePopup;
+        if (popup != null)
+        {
+            popup.SetupPopup(email, password);
+        }
+
+        return popup;
+    }
+
+    public CreateAccountBluePopup ShowCreateAccountBluePopup(string email = null, string password = null)
+    {
+        CreateAccountBluePopup popup = ShowPopup(_createAccountBluePopupPrefab.GetComponent<CreateAccountBluePopup>(), true, false) as CreateAccountBluePopup;
+        if (popup != null)
+        {
+            popup.SetupPopup(email, password);
+        }
+
+        return popup;
     }
 
     public AccountSettingsBluePopup ShowAccountSettingsBluePopup(Action<string, string> submitCallback, Action closeCallback)

@@ -44,7 +44,7 @@ public class WorldCameraController : MonoBehaviour {
   /// StartCoroutine fails on an inactive object, so the zoom is skipped entirely while it is
   /// inactive.
   /// </summary>
-  public void PlayCameraZoomOut (Action callback) {
+  public void PlayCameraZoomOut (Action callback = null) {
     if (gameObject.activeSelf) {
       StartCoroutine(PlayCameraZoomOutAsync(callback));
     }

@@ -15,7 +15,7 @@ public class ZipManager : MonoBehaviour
 	private const string ZipPropertiesFolder = "ZipsProperties";
 
 	private const string StageHost = "http://stage.assets.example/";
-	private const string ProductionHost = "http://assets.example/";
+	public string _productionHost = "http://assets.example/";
 	private const string StageFolder = "bravavo_unity_homolog/zips/";
 	private const string ProductionFolder = "bravavo_unity/zips/";
 	private const string PlatformFolder = "android/";
@@ -24,7 +24,7 @@ public class ZipManager : MonoBehaviour
 
 	private string Host
 	{
-		get { return _useStageHost ? StageHost : ProductionHost; }
+		get { return _useStageHost ? StageHost : _productionHost; }
 	}
 
 	private string ProductFolder

@@ -87,9 +87,9 @@ namespace Syvelix.BravaVo
         {
             if (_subscriptionController != null)
             {
-                // Calls from HOME subscribe at once. From any other origin, the user must first
+                // Calls from free play subscribe at once. From any other origin, the user must first
                 // pass the parental gate.
-                if (SubscriptionUtils.Origin == PlayKidsEventsPlugin.ServiceCallOrigin.HOME)
+                if (SubscriptionUtils.Origin == SubscriptionUtils.OriginType.FreePlay)
                 {
                     OnSubscribe();
                 }

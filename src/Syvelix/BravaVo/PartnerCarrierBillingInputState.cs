@@ -46,7 +46,7 @@ namespace Syvelix.BravaVo
             eventProperties.Add("SKU", manager.Sku);
             AnalyticsManager.Instance.LogEvent("Click to Subscribe", 
                     eventProperties,
-                    (int) AnalyticsManager.EventDestinations.Flurry, 
+                    AnalyticsManager.TYPE_FLURRY, 
                     true);
 
             // The phone is read only for a new subscription when retrieval is allowed; a restore

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Syvelix.BravaVo;
 using Syvelix.BravaVo.ParentsGate;
-using Syvelix.BravaVo.SubscriptionAction;
+using static Syvelix.BravaVo.SubscriptionAction;
 using UnityEngine;
 
 namespace Syvelix.BravaVo

@@ -16,7 +16,7 @@ namespace Syvelix.BravaVo
 		/// </summary>
 		public static SubscriptionController CreateGoogleSubscriptionController(string sku)
 		{
-			SubscriptionController subscriptionController = new SubscriptionControllerPlayKids();
+			SubscriptionController subscriptionController = new SubscriptionControllerBravaVo();
 			subscriptionController.SetupGoogleSubscriptionController(sku);
 
 			if (subscriptionController.IsValid() == false)
@@ -28,7 +28,7 @@ namespace Syvelix.BravaVo
 		public static SubscriptionController CreateDirectBillingSubscriptionController(
 			string sku, string productTitle, string price, string period, SubscriptionController fallbackSubscriptionController)
 		{
-			SubscriptionController subscriptionController = new SubscriptionControllerPlayKids();
+			SubscriptionController subscriptionController = new SubscriptionControllerBravaVo();
 			subscriptionController.SetupDirectBillingSubscriptionController(sku, productTitle, price, period, fallbackSubscriptionController);
 
 			if (subscriptionController.IsValid() == false)
@@ -41,7 +41,7 @@ namespace Syvelix.BravaVo
 			string parentalGate, List<string> dddNineDigits, string waitingTitle, string waitingMessage,
 			bool hasOptin, string optinTitle, string optinMessage, SubscriptionAction.SubscriptionPopupFlowTemplate flowTemplate)
 		{
-			SubscriptionController subscriptionController = new SubscriptionControllerPlayKids();
+			SubscriptionController subscriptionController = new SubscriptionControllerBravaVo();
 			subscriptionController.SetupCarrierBilling(carrierSku, dddNineDigits, waitingTitle, waitingMessage,
 														hasOptin, optinTitle, optinMessage, flowTemplate);
 

@@ -53,6 +53,7 @@ namespace Syvelix.BravaVo
             UrlScheme,
             GoPremium,
 			AccountTrial,
+			FreePlay,
 			Unknown
 		}
 	}

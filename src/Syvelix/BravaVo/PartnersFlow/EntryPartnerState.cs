@@ -133,7 +133,7 @@ namespace Syvelix.BravaVo.PartnersFlow
                 manager.ChangeState(new PhoneInputState());
             };
 
-            KiwiPurchaseManager.Instance.RetrieveSmtPhoneNumber();
+            KiwiPurchaseManager.Instance.RetrieveSmtPhoneNumber(LocationProvider.Instance.CurrentCarrierBillingLocation.SmtCarrierId);
         }
 
         /// <summary>

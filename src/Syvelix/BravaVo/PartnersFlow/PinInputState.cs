@@ -20,6 +20,7 @@ namespace Syvelix.BravaVo.PartnersFlow
             manager.PinInputPopup = WindowsManager.Instance.CreateCarrierBillingPinInputPopup(
                                                             _ddd,
                                                             _phoneNumber,
+                                                            manager.CarrierId,
                                                             manager.PinCodeInputSubmit,
                                                             (ddd, phone) => PinCodeNotReceived(manager, ddd, phone),
                                                             (ddd, phone) => CorrectPhone(manager, ddd, phone),

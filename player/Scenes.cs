@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// The scenes of ScenesList, built as their scene files would hold them: the root object(s) with
+/// their components, blanks for what the scene would reference (see Blanks), and the few values
+/// the code needs. Objects are built inactive and switched on at the end, so every component has
+/// its fields before its Awake runs.
+public static class Scenes
+{
+	/// The managers of the EntryPoint scene, one object each (named after the class, as the Android
+	/// side addresses them), woken in this order. A type the game lacks is reported and skipped.
+	static readonly string[] Managers = {
+		"AnalyticsManager", "FlurryManager", "LocationProvider", "AudioManager", "DownloadManager",
+		"AssetRequestManager", "MainContentController", "BundlesManager", "ZipManager", "ContentTextureManager",
+		"DayCycleManager", "ShaderManager", "Syvelix.BravaVo.SVMClient", "PartnerManager", "SubscriptionManager",
+		"GoogleIABManager", "CarrierIABManager", "KiwiPurchaseManager", "KiwiPurchaseCybenoArManager", "KiwiManager",
+		"LoginManager", "FreeTimeManager", "IncentivePolicyManager", "PushNotificationManager", "BranchManager",
+		"ReferralManager", "AdjustPlugin", "GoogleIndexerManager", "ScenarioManager", "VideoManager",
+		"WindowsManager", "UrlSchemeManager", "SkinManager", "SceneManager" };
+
+	static readonly string[] HudButtons = {
+		"ParentMenu", "TalviRixButton", "ShopCartButton", "RandomTvButton", "GoPremiumButton", "SwitchSkinButton" };
+
+	static ScenesList _list;
+	static string _host;
+
+	/// Registers a builder for each scene of the list; host is the content server's base URL.
+	public static void Register(ScenesList list, string host)
+	{
+		_list = list;
+		_host = host;
+		foreach (SceneData data in list.SceneData)
+		{
+			SceneData scene = data;
+			Engine.RegisterScene(scene.Name, () => Build(scene));
+		}
+	}
+
+	/// The component that runs each of the other scenes (the games: NAMEController).
+	static readonly Dictionary<SceneData.SceneCategory, string> Controllers = new Dictionary<SceneData.SceneCategory, string> {
+		{ SceneData.SceneCategory.Loader, "LoaderManager" }, { SceneData.SceneCategory.Playground, "SkinnablePlaygroundController" },
+		{ SceneData.SceneCategory.VideoWagon, "WagonVideosManager" }, { SceneData.SceneCategory.VideoGroupWagon, "WagonGroupManager" },
+		{ SceneData.SceneCategory.Lullaby, "SkinnableLullabyController" }, { SceneData.SceneCategory.SkinChange, null } };
+
+	static void Build(SceneData scene)
+	{
+		if (scene.Category == SceneData.SceneCategory.EntryPoint) EntryPoint();
+		else if (scene.Category == SceneData.SceneCategory.LocalizedAudio) LocalizedAudio(scene.Name);
+		else if (scene.Category == SceneData.SceneCategory.World) World(scene.Name);
+		else
+		{
+			string controller;
+			if (!Controllers.TryGetValue(scene.Category, out controller)) controller = scene.Category + "Controller";
+			Scene(scene.Name, scene.Category == SceneData.SceneCategory.Loader, root => { if (controller != null) Blanks.Add(Blanks.Child(root, controller), controller); });
+		}
+	}
+
+	static void EntryPoint()
+	{
+		List<GameObject> objects = new List<GameObject>();
+		foreach (string name in Managers)
+		{
+			Type type = Blanks.GameType(name);
+			if (type == null || !typeof(MonoBehaviour).IsAssignableFrom(type)) { Debug.LogWarning("[Player] no manager " + name); continue; }
+			GameObject go = new GameObject(type.Name);
+			go.SetActive(false);
+			Blanks.Fill(go.AddComponent(type));
+			objects.Add(go);
+		}
+		T Get<T>() { return objects.Select(go => go.GetComponent<T>()).First(c => c != null); }
+
+		Blanks.Set(Get<SceneManager>(), "_scenesList", _list);
+		LocationProvider location = Get<LocationProvider>();
+		location._supportedLocations = AssetLoader.Load<SupportedLocations>();
+		location._supportedCarrierBillingLocations = AssetLoader.Load<SupportedCarrierBillingLocations>();
+		location._localizationData = AssetLoader.Load<LocalizationData>();
+		location._charactersToPreload = AssetLoader.Load<FontCharacters>();
+		// The asset hosts (settings beside _useStageHost) point at the content server.
+		Get<BundlesManager>()._productionHost = _host;
+		Get<ZipManager>()._productionHost = _host;
+		foreach (string queue in new[] { "_downloadQueue", "_imageDownloadQueue", "_readQueue" })
+			Blanks.Set(Blanks.Get(Get<AssetRequestManager>(), queue), "_requestExecutionLimit", 4);
+
+		foreach (GameObject go in objects) go.SetActive(true);
+	}
+
+	/// A language's voices: no SceneController, the collection registers itself with AudioManager.
+	static void LocalizedAudio(string name)
+	{
+		GameObject root = new GameObject(name);
+		root.SetActive(false);
+		AssetLoader.Fill(root.AddComponent<LocalizedAudioDataCollection>(), "AudioDataCollection");
+		root.SetActive(true);
+	}
+
+	/// A scene root: the SceneController named after the scene, with the scene's sounds.
+	static GameObject Scene(string name, bool deleteOnChangeScene, Action<GameObject> content)
+	{
+		GameObject root = new GameObject(name);
+		root.SetActive(false);
+		SceneController controller = root.AddComponent<SceneController>();
+		controller.Name = name;
+		controller.DeleteOnChangeScene = deleteOnChangeScene;
+		controller._audioDataCollection = root.AddComponent<AudioDataCollection>();
+		AssetLoader.Fill(controller._audioDataCollection, "AudioDataCollection");
+		content(root);
+		Blanks.Fill(controller);
+		root.SetActive(true);
+		return root;
+	}
+
+	/// The world: the track pivot, the HUD buttons (each under its anchor), the zooming camera and
+	/// the train, whose controller builds a wagon per segment from the prefabs.
+	static void World(string name)
+	{
+		Scene(name, false, root =>
+		{
+			Blanks.Add(Blanks.Child(root, "WorldManager"), "WorldManager");
+			Blanks.Child(root, "WorldLayersPivot");
+
+			GameObject hud = Blanks.Child(root, "WorldHUD");
+			Blanks.Add(hud, "UIPanel");
+			foreach (string button in HudButtons)
+			{
+				GameObject anchor = Blanks.Child(hud, button + "Anchor");
+				Blanks.Add(anchor, "UIAnchor");
+				GameObject go = Blanks.Child(anchor, button);
+				Blanks.Add(go, "UIWidget");
+				Component c = go.AddComponent(Blanks.GameType(button));
+				if (c is RandomTvButton) ((RandomTvButton)c)._anchor = anchor.GetComponent<UIAnchor>();
+				if (c is GoPremiumButton) Blanks.Set(c, "_modifiers", Blanks.Many(typeof(GoPremiumButtonModifierData), 1, "modifier", go));
+				Blanks.Fill(c);
+			}
+
+			GameObject camera = Blanks.Child(root, "WorldCamera");
+			Blanks.Add(camera, "Camera", "Animation", "WorldCameraController");
+			camera.tag = "MainCamera";
+
+			SkinnableLocomotiveController train = Blanks.Child(root, "Train").AddComponent<SkinnableLocomotiveController>();
+			train._locomotivePrefab = Wagon("LocomotiveClassic", "WagonController");
+			train._wagonPrefab = Wagon("VideoWagonClassic", "SkinnableVideoWagonController");
+			Blanks.Add(train._wagonPrefab.GetComponent<SkinnableVideoWagonController>()._imageObject, "MeshRenderer");
+			train._playgroundPrefab = Wagon("PlaygroundClassic", "SkinnablePlaygroundWagonController");
+			train._lullabyPrefab = Wagon("LullabyClassic", "SkinnableLullabyWagonController");
+			train._partyPrefab = Wagon("PartyClassic", "SkinnableTalviRixWagonController");
+			train._storiesPrefab = Wagon("StoriesClassic", "SkinnableTalviRixWagonController");
+			train._rearPrefab = Wagon("RearClassic");
+			Blanks.Fill(train);
+		});
+	}
+
+	/// A train piece: placed by the train on its circle (so it does not place itself), with its controller.
+	static GameObject Wagon(string name, params string[] components)
+	{
+		GameObject prefab = Engine.CreatePrefab(name);
+		CircleController circle = prefab.AddComponent<CircleController>();
+		circle._autoInitialize = false;
+		Blanks.Fill(circle);
+		Blanks.Add(prefab, components);
+		return prefab;
+	}
+}

@@ -1,0 +1,213 @@
+// Stand-in for the Android device/Java plugin classes of stores and accounts: subscription, Google, carrier and direct billing, purchase plugins, free time, web view, partner, account, user; not subscribed, no account, never charges
+using System;
+using AndroidDevice.Support;
+using UnityEngine;
+
+namespace AndroidDevice
+{
+	/// <summary>
+	/// The subscription service finds no subscription; registering, restoring and gift cards are
+	/// refused. Replies go to KiwiManager (and SubscriptionManager for gift cards).
+	/// </summary>
+	internal static class SubscriptionPluginUnityInterface
+	{
+		private const string Receiver = "KiwiManager";
+
+		public static void checkSubscriptions() { Device.Send(Receiver, "OnCheckSubscriptionsSucceeded", string.Empty); }
+		public static void fetchSubscriptions() { Device.Send(Receiver, "OnCheckSubscriptionsSucceeded", string.Empty); }
+		public static void syncSubscription() { }
+		public static void registerSubscriptionWithGoogle(string sku) { Device.Send(Receiver, "RegisterOnInvalidSubscription", sku); }
+		public static void registerSubscriptionWithMozcaFortumo(string sku) { Device.Send(Receiver, "RegisterOnInvalidSubscription", sku); }
+		public static void restoreSubscriptionWithGoogle(string sku) { Device.Send(Receiver, "RestoreOnInvalidSubscription", sku); }
+		public static void restoreSubscriptionWithMozcaFortumo(string sku) { Device.Send(Receiver, "RestoreOnInvalidSubscription", sku); }
+
+		// An empty validation answer is an invalid code.
+		public static void validateGiftcard(string giftcard) { Device.Send("SubscriptionManager", "PromocodeValidationCallback", string.Empty); }
+
+		public static string getSubscriptionType() { return string.Empty; }
+		public static long getSubscriptionExpiresAtSeconds() { return 0; }
+		public static string getSubscriptionExpirationString() { return string.Empty; }
+	}
+
+	/// <summary>
+	/// Google Play billing: no purchases, and every purchase fails.
+	/// </summary>
+	internal class GoogleIABPlugin
+	{
+		private const string Receiver = "GoogleIABManager";
+		private static readonly GoogleIABPlugin _instance = new GoogleIABPlugin();
+
+		public static GoogleIABPlugin instance() { return _instance; }
+
+		public void init(bool enableLogging) { }
+		public bool areSubscriptionsSupported() { return true; }
+		public void queryInventory() { Device.Send(Receiver, "queryInventorySucceeded", "{\"purchases\":[]}"); }
+		public void purchaseProduct(string sku, string developerPayload) { Device.Send(Receiver, "purchaseFailed", "Billing unavailable: " + sku + " not charged"); }
+	}
+
+	/// <summary>
+	/// Carrier billing: no carrier, no pin code sent, subscribe and restore fail.
+	/// </summary>
+	internal class CarrierIABPlugin
+	{
+		private const string Receiver = "CarrierIABManager";
+		private const string NoCarrier = "Carrier billing unavailable";
+		private static readonly CarrierIABPlugin _instance = new CarrierIABPlugin();
+
+		public static CarrierIABPlugin instance() { return _instance; }
+
+		public void subscribe(string phoneNumber, string sku, string carrierId) { Device.Send(Receiver, "SubscribeFailed", NoCarrier); }
+		public void subscribeSubmitPinCode(string pinCode) { Device.Send(Receiver, "SubscribeFailed", NoCarrier); }
+		public void restore(string phoneNumber, string sku, string carrierId) { Device.Send(Receiver, "RestoreFailed", NoCarrier); }
+		public void restoreByPhone(string phoneNumber) { Device.Send(Receiver, "RestoreFailed", NoCarrier); }
+		public void restoreByPhoneAndCarrierId(string phoneNumber, long carrierId) { Device.Send(Receiver, "RestoreFailed", NoCarrier); }
+		public void restoreSubmitPinCode(string pinCode) { Device.Send(Receiver, "RestoreFailed", NoCarrier); }
+		public void requestPinCode(long phoneNumber, string sku) { Device.Send(Receiver, "SendPincodeError", string.Empty); }
+		public string getPhoneNumber() { return string.Empty; }
+		public string getCarrierId() { return string.Empty; }
+		public string getCarrierName() { return string.Empty; }
+		public void checkPendingSubscription() { }
+		public void setPendingSubscriptionWaitTimeMs(int milliseconds) { }
+	}
+
+	internal class KiwiPurchasePlugin
+	{
+		private const string Receiver = "KiwiPurchaseManager";
+		private const string NoCarrier = "Carrier billing unavailable";
+		private static readonly KiwiPurchasePlugin _instance = new KiwiPurchasePlugin();
+
+		public static KiwiPurchasePlugin instance() { return _instance; }
+
+		public void subscribeWithAuthentication(string sku, string carrierId, string msisdn, string pinCodeTimeout) { Device.Send(Receiver, "SubscriptionError", NoCarrier); }
+		public void subscribeWithPincode(string pinCode) { Device.Send(Receiver, "SubscriptionError", NoCarrier); }
+		public void subscribeBySmt(string sku, string carrierId) { Device.Send(Receiver, "SubscriptionError", NoCarrier); }
+		public void cancelSubscription() { Device.Send(Receiver, "SubscriptionCancelError", "No subscription"); }
+		public void cancelSubscriptionBySmt(string sku, string carrierId) { Device.Send(Receiver, "SubscriptionCancelError", "No subscription"); }
+		public void retrieveSmtPhoneNumber(string carrierId) { Device.Send(Receiver, "RetrieveSMTPhoneNumberError", string.Empty); }
+		public void retrieveCarrierId(string phoneNumber) { Device.Send(Receiver, "RetrieveCarrierIdError", NoCarrier); }
+		public void validatePartnerSubscription(string sku, string msisdn, long carrierId) { Device.Send(Receiver, "ValidatePartnerSubscriptionError", NoCarrier); }
+	}
+
+	internal class KiwiPurchaseCybenoArPlugin
+	{
+		private const string Receiver = "KiwiPurchaseCybenoArManager";
+		private static readonly KiwiPurchaseCybenoArPlugin _instance = new KiwiPurchaseCybenoArPlugin();
+
+		public static KiwiPurchaseCybenoArPlugin instance() { return _instance; }
+
+		public void subscribeWithAuthentication(string sku, string msisdn, string pinCodeTimeout) { Device.Send(Receiver, "SubscriptionError", "Carrier billing unavailable"); }
+		public void subscribeWithPincode(string pinCode) { Device.Send(Receiver, "SubscriptionError", "Carrier billing unavailable"); }
+		public void cancelSubscription() { Device.Send(Receiver, "CancellationError", "No subscription"); }
+		public bool isCancellable() { return false; }
+		public void checkPendingCancellation() { }
+		public void checkPendingSubscription() { }
+	}
+
+	internal static class DirectIABPluginUnityInterface
+	{
+		public static void startVindiIABFlow(string objectName, string success, string error, string sku, string price, string productName, string period, string email)
+		{
+			Device.Send(objectName, error, "Payment unavailable: " + sku + " not charged");
+		}
+
+		public static void startStripeIABFlow(string objectName, string success, string error, string sku, string price, string productName, string period, string email)
+		{
+			Device.Send(objectName, error, "Payment unavailable: " + sku + " not charged");
+		}
+	}
+
+	/// <summary>
+	/// A countdown on the clock: setTimer(seconds) starts it, getRemainingSeconds reads it.
+	/// </summary>
+	internal static class FreeTimePlugin
+	{
+		private static DateTime _end = DateTime.MinValue;
+
+		public static void setTimer(float seconds) { _end = DateTime.UtcNow.AddSeconds(seconds); }
+
+		public static float getRemainingSeconds() { return (float)Math.Max(0, (_end - DateTime.UtcNow).TotalSeconds); }
+	}
+
+	/// <summary>
+	/// There is no web view: each popup closes at once (WebViewPlugin.OnClosePressed).
+	/// </summary>
+	internal class WebViewPlugin
+	{
+		private static readonly WebViewPlugin _instance = new WebViewPlugin();
+
+		public static WebViewPlugin instance() { return _instance; }
+
+		public void showSponsoredOfferPopup(string url) { Close(url); }
+		public void showSubscriptionPopup(string remoteUrl, string localUrl) { Close(remoteUrl); }
+		public void showStandardPopup(string url) { Close(url); }
+		public void showBlogPopup(string url) { Close(url); }
+
+		private static void Close(string url)
+		{
+			Debug.Log("[Android] Web view unavailable, closed: " + url);
+			Device.Send("WebViewPlugin", "OnClosePressed", string.Empty);
+		}
+	}
+
+	/// <summary>
+	/// Keeps the partner the game sets (none at first); nothing waits for validation.
+	/// </summary>
+	internal static class PartnerPluginInterface
+	{
+		private static string _sku = string.Empty;
+		private static string _msisdn = string.Empty;
+
+		public static bool isPendingValidation() { return false; }
+
+		public static void setPartner(string sku, string msisdn)
+		{
+			_sku = sku ?? string.Empty;
+			_msisdn = msisdn ?? string.Empty;
+		}
+
+		public static string getPartnerInfoJson() { return Device.Json("partner_sku", _sku, "partner_msisdn", _msisdn, "partner_carrier", string.Empty); }
+	}
+
+	/// <summary>
+	/// The account service: no account on this device; sign-in and sign-up are refused. Replies go
+	/// to LoginManager.
+	/// </summary>
+	internal class AccountPlugin
+	{
+		private const string Receiver = "LoginManager";
+		private static readonly AccountPlugin _instance = new AccountPlugin();
+
+		public static AccountPlugin instance() { return _instance; }
+
+		public void startAccountFlow() { Debug.Log("[Android] Account flow: no account service"); }
+		public void startAccountFlow(string theme) { startAccountFlow(); }
+		public void startAccountFlowFromSettings() { startAccountFlow(); }
+		public void startAccountFlowFromSettings(string theme) { startAccountFlow(); }
+		public void signIn(string email, string password) { Device.Send(Receiver, "OnSignInError", "Sign-in unavailable"); }
+		public void signUp(string email, string password) { Device.Send(Receiver, "OnSignUpError", "Sign-up unavailable"); }
+		public void signInWithTokenAutomatically(string showLoggedScreen) { }
+		public void signOut() { Device.Send(Receiver, "OnSignOutSuccess", string.Empty); }
+		public bool hasKiwiAccount() { return false; }
+		public bool isSubscribed() { return false; }
+		public bool isUserLogged() { return false; }
+		public string getUserEmail() { return string.Empty; }
+		public string getUserName() { return string.Empty; }
+		public string getAccountToken() { return string.Empty; }
+		public void fetchUserAccount() { }
+		public void fetchAccountToken() { }
+		public void refreshAccountToken() { }
+		public void fetchAccountSubscriptions() { Device.Send(Receiver, "OnFetchAccountSubscriptionsError", "No account"); }
+		public void showFeedbackSharedLoginScreen() { }
+		public void showTrialSubscriptionScreen() { }
+		public void showOiPromotionDialog(string msisdn) { }
+		public void setCountry(string country) { }
+		public void setLanguage(string language) { }
+	}
+
+	internal static class KiwiUserPluginUnityInterface
+	{
+		public static void fetchProfile() { }
+		public static void fetchUserPrivateSettings() { }
+		public static string getGoogleAccountEmail() { return string.Empty; }
+	}
+}

@@ -1,0 +1,253 @@
+// Stand-in for UnityEngine (Unity engine): built-in components (Camera, renderers, colliders, AudioSource, Animation, Animator, ParticleSystem, TextMesh).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+	/// Maps screen points to the world through its position, rotation and (orthographic) size.
+	public class Camera : Behaviour
+	{
+		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+		public bool orthographic = true;
+		public float orthographicSize = 5f;
+		public float fieldOfView = 60f;
+		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
+		public float depth;
+		public int cullingMask = -1;
+		public RenderTexture targetTexture;
+		float _aspect = -1f;
+
+		public float aspect { get { return _aspect > 0 ? _aspect : Screen.width / (float)Screen.height; } set { _aspect = value; } }
+		public int pixelWidth { get { return Screen.width; } }
+		public int pixelHeight { get { return Screen.height; } }
+		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+
+		public static Camera main
+		{
+			get
+			{
+				Camera first = null;
+				foreach (Camera c in Engine.LiveObjects(typeof(Camera)))
+				{
+					if (!c.enabled) continue;
+					if (c.CompareTag("MainCamera")) return c;
+					if (first == null) first = c;
+				}
+				return first;
+			}
+		}
+
+		float HalfHeight(float z) { return orthographic ? orthographicSize : Mathf.Abs(z) * (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
+		public Vector3 ViewportToWorldPoint(Vector3 v)
+		{
+			float hh = HalfHeight(v.z);
+			var local = new Vector3((v.x * 2 - 1) * hh * aspect, (v.y * 2 - 1) * hh, v.z);
+			return transform.position + transform.rotation * local;
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
+		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
+		public Ray ScreenPointToRay(Vector3 p)
+		{
+			p.z = nearClipPlane;
+			return new Ray(ScreenToWorldPoint(p), transform.rotation * Vector3.forward);
+		}
+	}
+
+	public class Renderer : Component
+	{
+		[SerializeField] bool _enabled = true;
+		[SerializeField] Material[] _materials = new Material[0];
+		public bool enabled { get { return _enabled; } set { _enabled = value; } }
+		public bool isVisible { get { return _enabled && gameObject.activeInHierarchy; } }
+		public Material sharedMaterial { get { return _materials.Length > 0 ? _materials[0] : null; } set { _materials = new[] { value }; } }
+		public Material[] sharedMaterials { get { return _materials; } set { _materials = value ?? new Material[0]; } }
+		public Material material
+		{
+			get { if (_materials.Length == 0 || _materials[0] == null) _materials = new[] { new Material(Shader.Find("Standard")) }; return _materials[0]; }
+			set { sharedMaterial = value; }
+		}
+		public Material[] materials { get { return _materials; } set { sharedMaterials = value; } }
+		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+		public int sortingOrder { get; set; }
+		public string sortingLayerName { get; set; } = "Default";
+		public int sortingLayerID { get; set; }
+	}
+	public class MeshRenderer : Renderer { }
+	public class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = Color.white;
+		public bool flipX, flipY;
+	}
+
+	public class MeshFilter : Component
+	{
+		[SerializeField] Mesh _mesh;
+		public Mesh sharedMesh { get { return _mesh; } set { _mesh = value; } }
+		public Mesh mesh { get { return _mesh ?? (_mesh = new Mesh()); } set { _mesh = value; } }
+	}
+
+	public class Collider : Component
+	{
+		[SerializeField] bool _enabled = true;
+		public bool enabled { get { return _enabled; } set { _enabled = value; } }
+		public bool isTrigger;
+		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+	}
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
+	}
+	public class MeshCollider : Collider
+	{
+		public Mesh sharedMesh;
+		public bool convex;
+	}
+
+	/// Plays nothing; a clip counts as playing for its length on the clock (or until stopped when looping).
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f, pitch = 1f;
+		public bool loop, mute, playOnAwake = true;
+		bool _playing;
+		float _start;
+		public bool isPlaying
+		{
+			get { return _playing && clip != null && (loop || Time.time - _start < clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f)); }
+		}
+		public float time { get { return isPlaying ? Time.time - _start : 0f; } set { _start = Time.time - value; } }
+		public void Play() { _playing = true; _start = Time.time; }
+		public void Stop() { _playing = false; }
+		public void Pause() { _playing = false; }
+	}
+
+	public class AnimationState
+	{
+		internal float _start;
+		internal bool _playing;
+		public AnimationClip clip { get; internal set; }
+		public string name { get; set; }
+		public float speed { get; set; } = 1f;
+		public float weight { get; set; } = 1f;
+		public bool enabled { get { return _playing; } set { _playing = value; } }
+		public WrapMode wrapMode { get; set; }
+		public float length { get { return clip != null ? clip.length : 0f; } }
+		public float time { get { return (Time.time - _start) * speed; } set { _start = Time.time - value / (speed == 0 ? 1 : speed); } }
+		public float normalizedTime { get { return length > 0 ? time / length : 1f; } set { time = value * length; } }
+		internal bool Running
+		{
+			get
+			{
+				if (!_playing) return false;
+				var mode = wrapMode != WrapMode.Default ? wrapMode : clip != null ? clip.wrapMode : WrapMode.Default;
+				return mode == WrapMode.Loop || mode == WrapMode.PingPong || mode == WrapMode.ClampForever || (speed != 0 && time < length);
+			}
+		}
+	}
+
+	/// Legacy animation: clips by name; a clip plays for its length on the clock.
+	public class Animation : Behaviour, IEnumerable
+	{
+		public AnimationClip clip;
+		public bool playAutomatically = true;
+		public WrapMode wrapMode;
+		[SerializeField] List<AnimationClip> _clips = new List<AnimationClip>();
+		readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
+
+		Dictionary<string, AnimationState> States
+		{
+			get
+			{
+				if (clip != null && !_clips.Contains(clip)) _clips.Add(clip);
+				foreach (var c in _clips)
+					if (c != null && !_states.ContainsKey(c.name)) _states[c.name] = new AnimationState { clip = c, name = c.name, wrapMode = wrapMode };
+				return _states;
+			}
+		}
+		public AnimationState this[string name] { get { return States.TryGetValue(name, out var s) ? s : null; } }
+		public bool isPlaying { get { foreach (var s in States.Values) if (s.Running) return true; return false; } }
+		public bool IsPlaying(string name) { var s = this[name]; return s != null && s.Running; }
+		public bool Play() { return clip != null && Play(clip.name); }
+		public bool Play(string animation)
+		{
+			var s = this[animation];
+			if (s == null) return false;
+			foreach (var o in _states.Values) o._playing = false;
+			s._playing = true;
+			s.time = 0;
+			return true;
+		}
+		public bool Play(PlayMode mode) { return Play(); }
+		public bool Play(string animation, PlayMode mode) { return Play(animation); }
+		public void Stop() { foreach (var s in States.Values) s._playing = false; }
+		public void Stop(string name) { var s = this[name]; if (s != null) s._playing = false; }
+		public void Rewind() { foreach (var s in States.Values) s.time = 0; }
+		public void Sample() { }
+		public void AddClip(AnimationClip c, string newName)
+		{
+			var named = c;
+			if (c.name != newName) { named = (AnimationClip)c.ShallowCopy(); named.name = newName; }
+			_clips.Add(named);
+		}
+		public AnimationClip GetClip(string name) { return this[name]?.clip; }
+		public IEnumerator GetEnumerator() { return new List<AnimationState>(States.Values).GetEnumerator(); }
+	}
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+
+	/// Keeps its parameters and the state last asked for.
+	public class Animator : Behaviour
+	{
+		readonly Dictionary<string, object> _params = new Dictionary<string, object>();
+		public float speed { get; set; } = 1f;
+		public string CurrentState { get; private set; }
+		public void Play(string stateName) { CurrentState = stateName; }
+		public void Play(string stateName, int layer) { Play(stateName); }
+		public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
+		public void SetBool(string name, bool value) { _params[name] = value; }
+		public bool GetBool(string name) { return _params.TryGetValue(name, out var v) && v is bool b && b; }
+		public void SetTrigger(string name) { _params[name] = true; }
+		public void SetFloat(string name, float value) { _params[name] = value; }
+		public float GetFloat(string name) { return _params.TryGetValue(name, out var v) && v is float f ? f : 0f; }
+	}
+
+	/// Emits nothing visible; particles live for startLifetime seconds on the clock.
+	public class ParticleSystem : Component
+	{
+		public float startLifetime = 5f;
+		public bool loop = true;
+		bool _playing;
+		float _aliveUntil;
+		public bool isPlaying { get { return _playing; } }
+		public void Play() { _playing = true; }
+		public void Play(bool withChildren) { Play(); }
+		public void Stop() { _playing = false; _aliveUntil = Time.time + startLifetime; }
+		public void Stop(bool withChildren) { Stop(); }
+		public void Pause() { _playing = false; }
+		public void Clear() { _aliveUntil = 0; }
+		public void Emit(int count) { if (count > 0) _aliveUntil = Time.time + startLifetime; }
+		public bool IsAlive() { return _playing || Time.time < _aliveUntil; }
+		public bool IsAlive(bool withChildren) { return IsAlive(); }
+	}
+
+	public class TextMesh : Component
+	{
+		public string text = "";
+		public Color color = Color.white;
+		public Font font;
+		public int fontSize;
+	}
+	public class GUIText : Behaviour
+	{
+		public string text = "";
+		public Material material;
+		public Color color = Color.white;
+		public Font font;
+		public int fontSize;
+	}
+}
