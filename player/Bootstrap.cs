@@ -33,8 +33,8 @@ public static class Bootstrap
 		}
 		ContentUrl = contentUrl;
 		// The content tree's hosts ({0}: "global" or the location code).
-		AppInfo.MainJsonUrl = contentUrl + "content/{0}/bravavo_main.json";
-		AppInfo.VideoGroupsUrl = contentUrl + "content/{0}/videogroups.json";
+		AppInfo.MainJsonUrl = contentUrl + "bravavo_unity/content/{0}/main.json";
+		AppInfo.VideoGroupsUrl = contentUrl + "bravavo_unity/content/{0}/videogroups.json";
 
 		ScenesList = AssetLoader.Load<ScenesList>();
 		Scenes.Register(ScenesList, contentUrl);

@@ -10,15 +10,15 @@ using UnityEngine;
 public static class Scenes
 {
 	/// The managers of the EntryPoint scene, one object each (named after the class, as the Android
-	/// side addresses them), woken in this order. A type the game lacks is reported and skipped.
+	/// side addresses them), woken in this order: a manager's Awake finds (FindObjectOfType) only
+	/// those woken before it. A type the game lacks is reported and skipped.
 	static readonly string[] Managers = {
-		"AnalyticsManager", "FlurryManager", "LocationProvider", "AudioManager", "DownloadManager",
-		"AssetRequestManager", "MainContentController", "BundlesManager", "ZipManager", "ContentTextureManager",
-		"DayCycleManager", "ShaderManager", "Syvelix.BravaVo.SVMClient", "PartnerManager", "SubscriptionManager",
-		"GoogleIABManager", "CarrierIABManager", "KiwiPurchaseManager", "KiwiPurchaseCybenoArManager", "KiwiManager",
-		"LoginManager", "FreeTimeManager", "IncentivePolicyManager", "PushNotificationManager", "BranchManager",
-		"ReferralManager", "AdjustPlugin", "GoogleIndexerManager", "ScenarioManager", "VideoManager",
-		"WindowsManager", "UrlSchemeManager", "SkinManager", "SceneManager" };
+		"AnalyticsManager", "LocationProvider", "AudioManager", "DownloadManager", "AssetRequestManager",
+		"MainContentController", "BundlesManager", "ZipManager", "ContentTextureManager", "DayCycleManager",
+		"ShaderManager", "Syvelix.BravaVo.SVMClient", "PartnerManager", "GoogleIABManager", "CarrierIABManager",
+		"KiwiPurchaseManager", "KiwiPurchaseCybenoArManager", "SubscriptionManager", "KiwiManager", "LoginManager",
+		"FreeTimeManager", "IncentivePolicyManager", "PushNotificationManager", "ReferralManager", "ScenarioManager",
+		"VideoManager", "FlurryManager", "WindowsManager", "UrlSchemeManager", "SkinManager", "SceneManager" };
 
 	static readonly string[] HudButtons = {
 		"ParentMenu", "TalviRixButton", "ShopCartButton", "RandomTvButton", "GoPremiumButton", "SwitchSkinButton" };
@@ -111,8 +111,9 @@ public static class Scenes
 		return root;
 	}
 
-	/// The world: the track pivot, the HUD buttons (each under its anchor), the zooming camera and
-	/// the train, whose controller builds a wagon per segment from the prefabs.
+	/// The world: its manager (the drag surface), the track pivot, the HUD buttons (each under its
+	/// anchor), the zooming camera, the train (a wagon per segment, from the prefabs) and the
+	/// parachute intro, which drives the train in and starts the world.
 	static void World(string name)
 	{
 		Scene(name, false, root =>
@@ -148,6 +149,10 @@ public static class Scenes
 			train._storiesPrefab = Wagon("StoriesClassic", "SkinnableTalviRixWagonController");
 			train._rearPrefab = Wagon("RearClassic");
 			Blanks.Fill(train);
+
+			ParachuteController intro = (ParachuteController)Blanks.Add(Blanks.Child(root, "Parachute"), "ParachuteController");
+			Blanks.Add(intro._lupi, "MeshRenderer");
+			Blanks.Add(intro._background, "MeshRenderer");
 		});
 	}
 

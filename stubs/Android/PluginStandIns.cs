@@ -1,0 +1,86 @@
+// Stand-in for the Android device's Java plugins (crash reports, attribution, indexing, share, referral, carrier billing, screenshots, app launcher, Flurry): reports go to the log, no messaging apps, no referral server, billing never charges
+using AndroidDevice.Support;
+using UnityEngine;
+
+namespace AndroidDevice
+{
+	internal static class CrashlyticsPluginUnityInterface
+	{
+		public static void log(string category, string message) { Debug.Log("[Crashlytics] " + category + ": " + message); }
+		public static void logException(string message, string stackTrace) { Debug.Log("[Crashlytics] exception " + message + "\n" + stackTrace); }
+		public static void setString(string key, string value) { Debug.Log("[Crashlytics] " + key + " = " + value); }
+	}
+
+	internal static class AdjustPluginUnityInterface
+	{
+		public static void trackEvent(string name) { Debug.Log("[Adjust] " + name); }
+	}
+
+	internal static class GoogleIndexerPluginUnityInterface
+	{
+		public static void indexStaticContent(string title, string description, string uri) { Debug.Log("[Indexing] " + title + " (" + description + "): " + uri); }
+		public static void indexWatchableContent(string title, string description, string uri) { Debug.Log("[Indexing] video " + title + " (" + description + "): " + uri); }
+	}
+
+	/// <summary>
+	/// No messaging apps are installed; the system share sheet only shows in the log.
+	/// </summary>
+	internal static class SharePluginUnityInterface
+	{
+		public static bool sendFacebookMessage(string message) { return false; }
+		public static void sendTwitterMessage(string message) { Debug.Log("[Share] Twitter not installed: " + message); }
+		public static bool sendWhatsappMessage(string message) { return false; }
+		public static bool sendSMSMessage(string message) { return false; }
+		public static void sendMessage(string message) { Debug.Log("[Share] " + message); }
+	}
+
+	/// <summary>
+	/// No Branch server is reachable: links and rewards fail, and there are no credits.
+	/// </summary>
+	internal static class BranchPluginUnityInterface
+	{
+		private const string NoServer = "Branch server unreachable";
+
+		public static void createReferralLink(string objectName, string success, string error, string name, string channel)
+		{
+			Device.Send(objectName, error, NoServer + ": no link for " + name + " on " + channel);
+		}
+
+		public static void loadRewards(string objectName, string success, string error) { Device.Send(objectName, error, NoServer); }
+		public static int getCredits() { return 0; }
+		public static void redeemRewards(int credits) { Debug.Log("[Branch] redeem " + credits + ": " + NoServer); }
+	}
+
+	internal static class FortumoPluginUnityInterface
+	{
+		public static string getSkus() { return string.Empty; }
+		public static bool isSupported(string sku) { return false; }
+		public static void subscribe(string objectName, string success, string error, string sku) { Device.Send(objectName, error, "Fortumo unavailable: " + sku + " not charged"); }
+	}
+
+	internal static class BokuPluginUnityInterface
+	{
+		public static string getSkus() { return string.Empty; }
+		public static void subscribe(string objectName, string success, string error, string sku) { Device.Send(objectName, error, "Boku unavailable: " + sku + " not charged"); }
+	}
+
+	internal static class ScreenshotPluginUnityInterface
+	{
+		public static void addToGallery(string path) { Debug.Log("[Gallery] " + path); }
+	}
+
+	/// <summary>
+	/// No other apps are installed.
+	/// </summary>
+	internal static class AppLauncherPluginUnityInterface
+	{
+		public static bool isAppInstalled(string bundleId) { return false; }
+		public static void launchApp(string bundleId, string urlScheme) { Debug.Log("[AppLauncher] " + bundleId + " not installed (" + urlScheme + ")"); }
+	}
+
+	internal static class FlurryAgentUnityInterface
+	{
+		public static void onStartSession() { Debug.Log("[Flurry] session starts"); }
+		public static void onEndSession() { Debug.Log("[Flurry] session ends"); }
+	}
+}
