@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// Does the Unity player's part at launch: a data folder, the content hosts, the scene builders,
@@ -22,25 +23,17 @@ public static class Bootstrap
 		Directory.CreateDirectory(dataPath);
 		Engine.SetDataPath(dataPath);
 
-		if (contentUrl == null)
-		{
-			if (_server == null)
-			{
-				_server = new ContentServer();
-				_server.Start();
-			}
-			contentUrl = _server.BaseUrl;
-		}
-		ContentUrl = contentUrl;
-		// The content tree's hosts ({0}: "global" or the location code).
+		if (contentUrl == null && _server == null) (_server = new ContentServer()).Start();
+		ContentUrl = contentUrl = contentUrl ?? _server.BaseUrl;
+		// The content hosts: the content tree ({0}: "global" or the location code), the apps list
+		// ({0}: language); the asset hosts are set on BundlesManager and ZipManager (see Scenes).
 		AppInfo.MainJsonUrl = contentUrl + "bravavo_unity/content/{0}/main.json";
 		AppInfo.VideoGroupsUrl = contentUrl + "bravavo_unity/content/{0}/videogroups.json";
+		TalviRix.TalviRixSettings.AppsListUrl = contentUrl + "bravavo_unity/talvirix/apps_{0}.json";
 
 		ScenesList = AssetLoader.Load<ScenesList>();
 		Scenes.Register(ScenesList, contentUrl);
-		foreach (SceneData scene in ScenesList.SceneData)
-			if (scene.Category == SceneData.SceneCategory.EntryPoint)
-				Application.LoadLevelAdditive(scene.Name);
+		Application.LoadLevelAdditive(ScenesList.SceneData.First(scene => scene.Category == SceneData.SceneCategory.EntryPoint).Name);
 	}
 
 	/// Stops the content stand-in started by Start.

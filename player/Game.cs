@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Text;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -52,56 +51,38 @@ public class Game
 
 	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-	/// GameObject.Find(name); else the active object whose hierarchy path ends with name; else the
-	/// wagon whose WagonId is name (cloned wagons share their prefab's name).
+	/// GameObject.Find(name) (a name or a path such as "WorldClassic/WorldHUD"); else the wagon whose
+	/// WagonId is name (cloned wagons share their prefab's name).
 	public static GameObject Find(string name)
 	{
-		GameObject go = GameObject.Find(name);
-		if (go != null) return go;
-		foreach (Transform t in Active())
-			if (("/" + PathOf(t)).EndsWith("/" + name, StringComparison.Ordinal)) return t.gameObject;
-		foreach (WagonController wagon in Object.FindObjectsOfType(typeof(WagonController)))
-			if (wagon.WagonId == name) return wagon.gameObject;
-		return null;
+		WagonController wagon = Object.FindObjectsOfType<WagonController>().FirstOrDefault(w => w.WagonId == name);
+		return GameObject.Find(name) ?? (wagon == null ? null : wagon.gameObject);
 	}
-
-	static IEnumerable<Transform> Active() { return Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>(); }
 
 	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
 	/// What the screen shows: every active object by hierarchy path, with its label's text.
 	public static string Dump()
 	{
-		List<string> lines = new List<string>();
-		foreach (Transform t in Active())
-		{
-			UILabel label = t.GetComponent<UILabel>();
-			lines.Add(label != null && !string.IsNullOrEmpty(label.text) ? PathOf(t) + "  \"" + label.text.Replace("\n", "\\n") + "\"" : PathOf(t));
-		}
-		lines.Sort(StringComparer.Ordinal);
-		return string.Join("\n", lines);
+		return string.Join("\n", Object.FindObjectsOfType<Transform>().Select(t => PathOf(t)
+			+ (t.GetComponent<UILabel>() != null && t.GetComponent<UILabel>().text != "" ? "  \"" + t.GetComponent<UILabel>().text.Replace("\n", "\\n") + "\"" : ""))
+			.OrderBy(line => line, StringComparer.Ordinal));
 	}
 
-	/// True once the World scene is the current scene and its train is built.
+	/// True once SceneManager runs the World scene as its current scene (the loader is gone).
 	public static bool WorldActive()
 	{
 		SceneManager manager = SceneManager.Instance;
-		return manager != null && manager.CurrentScene == SceneData.SceneCategory.World
-			&& Object.FindObjectOfType(typeof(SkinnableLocomotiveController)) != null;
+		SceneController current = manager == null ? null : (SceneController)Blanks.Get(manager, "_currentScene");
+		return current != null && manager.CurrentScene == SceneData.SceneCategory.World && current.Name == manager.CurrentSceneName;
 	}
 
-	/// The current scene's name and the train's pieces, front to back.
+	/// The current scene's name and the train's pieces, front to back (a video wagon with its segment).
 	public static string WorldReport()
 	{
-		StringBuilder report = new StringBuilder("scene: " + SceneManager.Instance.CurrentSceneName);
-		SkinnableLocomotiveController train = (SkinnableLocomotiveController)Object.FindObjectOfType(typeof(SkinnableLocomotiveController));
-		List<GameObject> items = (List<GameObject>)Blanks.Get(train, "_locomotiveItems");
-		report.Append("\nwagons: " + items.Count);
-		foreach (GameObject item in items)
-		{
-			WagonController wagon = item.GetComponent<WagonController>();
-			report.Append("\n  " + item.name + (wagon != null && wagon.WagonId != item.name ? " (" + wagon.WagonId + ")" : string.Empty));
-		}
-		return report.ToString();
+		List<GameObject> items = (List<GameObject>)Blanks.Get(Object.FindObjectOfType<SkinnableLocomotiveController>(), "_locomotiveItems");
+		return "scene: " + SceneManager.Instance.CurrentSceneName + "\nwagons: " + items.Count + string.Concat(items.Select(item =>
+			"\n  " + item.name + (item.GetComponent<WagonController>() != null && item.GetComponent<WagonController>().WagonId != item.name
+				? " (" + item.GetComponent<WagonController>().WagonId + ")" : "")));
 	}
 }

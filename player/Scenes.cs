@@ -31,11 +31,7 @@ public static class Scenes
 	{
 		_list = list;
 		_host = host;
-		foreach (SceneData data in list.SceneData)
-		{
-			SceneData scene = data;
-			Engine.RegisterScene(scene.Name, () => Build(scene));
-		}
+		foreach (SceneData scene in list.SceneData) Engine.RegisterScene(scene.Name, () => Build(scene));
 	}
 
 	/// The component that runs each of the other scenes (the games: NAMEController).
@@ -96,7 +92,7 @@ public static class Scenes
 	}
 
 	/// A scene root: the SceneController named after the scene, with the scene's sounds.
-	static GameObject Scene(string name, bool deleteOnChangeScene, Action<GameObject> content)
+	static void Scene(string name, bool deleteOnChangeScene, Action<GameObject> content)
 	{
 		GameObject root = new GameObject(name);
 		root.SetActive(false);
@@ -108,7 +104,6 @@ public static class Scenes
 		content(root);
 		Blanks.Fill(controller);
 		root.SetActive(true);
-		return root;
 	}
 
 	/// The world: its manager (the drag surface), the track pivot, the HUD buttons (each under its

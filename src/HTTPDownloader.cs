@@ -289,7 +289,7 @@ public class HTTPDownloader
             if (httpWebResponse.StatusCode == HttpStatusCode.OK)
             {
                 stream = httpWebResponse.GetResponseStream();
-                stream.ReadTimeout = _timeout;
+                if (stream.CanTimeout) stream.ReadTimeout = _timeout;
                 BytesRead = 0;
                 long contentLength = httpWebResponse.ContentLength;
                 // ContentLength is -1 when the server sends no length, and the int cast wraps for
@@ -351,11 +351,12 @@ public class HTTPDownloader
             }
             // A non-OK status without an exception still ends as Done; callers must check
             // DownloadHttpStatusCode to tell it apart.
+            HttpStatusCode statusCode = httpWebResponse.StatusCode;
             httpWebResponse.Close();
             DownloadState = State.Done;
             // Set after DownloadState, so a poller that sees Done may briefly read the previous
             // status code.
-            DownloadHttpStatusCode = httpWebResponse.StatusCode;
+            DownloadHttpStatusCode = statusCode;
         }
         catch (Exception ex)
         {

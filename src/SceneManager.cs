@@ -119,8 +119,12 @@ public class SceneManager : MonoBehaviour {
 		Application.logMessageReceived += new Application.LogCallback(HandleException);
 	}
 
+	// The first scene is loaded directly: going through LoadScene would hold its 3 s semaphore, and a
+	// startup scene that finishes sooner would lose its own LoadScene request.
 	void Start() {
-		LoadScene(_startupScene, false);
+		_currentSceneCategory = _startupScene;
+		_currentSceneName = SkinManager.Instance.GetSceneName(_startupScene);
+		ApplicationLoadScene(_currentSceneName);
 	}
 
 	private bool _isInteracting = false;

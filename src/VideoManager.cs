@@ -383,6 +383,7 @@ public partial class VideoManager : MonoBehaviour
     var controller = MainContentController.Instance;
     if (controller != null && controller.GetMainJsonData() != null)
     {
+      yield return StartCoroutine(controller.WaitForVideoGroupLoad());
       _videos.Clear ();
       foreach (var segment in controller.GetMainJsonData().Segments)
       {

@@ -1,4 +1,5 @@
 // Stand-in for NGUI (Tasharen's UI library): UICamera (touch delivery as NGUI messages), NGUITools
+using Action = System.Action;
 using UnityEngine;
 
 /// Delivers the host's touches to the touched object as NGUI does: by SendMessage of OnPress,
@@ -15,20 +16,32 @@ public class UICamera : MonoBehaviour
 	/// off, object missing or inactive, collider or button disabled).
 	public static bool Touch(GameObject go)
 	{
-		if (!BeginTouch(go)) return false;
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		if (go != null && go.activeInHierarchy) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		return true;
+		return Press(go, () => { if (go != null && go.activeInHierarchy) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); });
 	}
 
 	/// A drag: OnPress(true), OnDrag(delta), OnPress(false); no click.
 	public static bool Drag(GameObject go, Vector2 delta)
 	{
+		return Press(go, null, () => go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver));
+	}
+
+	/// The finger comes down on the next frame (OnPress(true), mouse button 0 down) and lifts on the one after
+	/// (OnPress(false), mouse button 0 up, then the click), as a touch spans frames on a device.
+	static bool Press(GameObject go, Action afterRelease, Action whileDown = null)
+	{
 		if (!BeginTouch(go)) return false;
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		Engine.NextFrame(() =>
+		{
+			Input._mouseDownFrame = Time.frameCount;
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			if (whileDown != null) whileDown();
+			Engine.NextFrame(() =>
+			{
+				Input._mouseUpFrame = Time.frameCount;
+				go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+				if (afterRelease != null) afterRelease();
+			});
+		});
 		return true;
 	}
 

@@ -217,6 +217,7 @@ namespace UnityEngine
 			_scenes.Clear();
 			Input.NewFrame(new List<KeyCode>());
 			Input.NewFrame(new List<KeyCode>());
+			Input._mouseDownFrame = Input._mouseUpFrame = -1;
 			PlayerPrefs.Unload();
 			Caching.CleanCache();
 			Resources.Clear();
@@ -263,9 +264,11 @@ namespace UnityEngine
 		public static bool GetButtonDown(string buttonName) { return buttonName == "Cancel" && GetKeyDown(KeyCode.Escape); }
 		public static bool GetButton(string buttonName) { return buttonName == "Cancel" && GetKey(KeyCode.Escape); }
 		public static bool GetButtonUp(string buttonName) { return buttonName == "Cancel" && GetKeyUp(KeyCode.Escape); }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		// The frames a touch (UICamera.Touch/Drag) put the finger down and lifted it, as mouse button 0.
+		internal static int _mouseDownFrame = -1, _mouseUpFrame = -1;
+		public static bool GetMouseButton(int button) { return button == 0 && _mouseDownFrame > _mouseUpFrame; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == _mouseDownFrame; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && Time.frameCount == _mouseUpFrame; }
 		public static bool anyKeyDown { get { return _down.Count > 0; } }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool multiTouchEnabled { get; set; } = true;
