@@ -22,6 +22,9 @@ public class ContentServer
 		_root = Path.GetFullPath(root ?? Path.Combine(AppContext.BaseDirectory, "ContentFiles"));
 	}
 
+	/// False: every request is dropped unanswered, as by a host that is down (tests of the error paths).
+	public bool Answering { get; set; } = true;
+
 	/// "http://127.0.0.1:PORT/" while running, else null.
 	public string BaseUrl { get; private set; }
 
@@ -65,6 +68,7 @@ public class ContentServer
 	void Serve(HttpListenerContext context)
 	{
 		HttpListenerResponse response = context.Response;
+		if (!Answering) { response.Abort(); return; }
 		try
 		{
 			string relative = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/');
