@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -8,18 +9,30 @@ using Object = UnityEngine.Object;
 
 /// What a scene file would hold and the player does not have: the serialized reference fields of
 /// the game's components get blank objects of the field's type, as the scene would fill them.
-/// A field of a game component type the scene already holds points at that one; any other blank
+/// A field of a game component type the scene builder added points at that one; any other blank
 /// GameObject or component is a child of the component's object, named after the field; a field
 /// named "...Prefab" gets a prefab instead (Engine.CreatePrefab: it wakes only as a copy), with the
 /// game's component named after the field (_alertPopupPrefab: AlertPopup) if there is one.
 /// Strings become "", null arrays empty, null lists and [Serializable] class fields new, as
-/// Unity's deserializer leaves them.
+/// Unity's deserializer leaves them; a curve goes from 0 to 1 in a second.
 public static class Blanks
 {
 	const int MaxDepth = 3;
 	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 	static readonly Assembly Game = typeof(SceneManager).Assembly;
 	static readonly Dictionary<string, Type> GameTypes = new Dictionary<string, Type>();
+
+	/// What the scene's objects carry besides the field's own type, for the code that reaches them:
+	/// "Type._field" -> component type names (in place of the one named after a prefab field), "/name"
+	/// for a child object, "prefab" to make it a prefab whatever the field's name; for a string field,
+	/// its value; for an array or list field, its length.
+	public static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>();
+
+	/// The components made here for a field: each field gets its own (only the scene's own objects are shared).
+	static readonly ConditionalWeakTable<Component, object> Made = new ConditionalWeakTable<Component, object>();
+
+	/// What a component of the type (by name) gets once its fields are filled: the values a scene sets by hand.
+	public static readonly Dictionary<string, Action<Component>> Setups = new Dictionary<string, Action<Component>>();
 
 	/// The game's type with this simple (or full) name, or null.
 	public static Type GameType(string name)
@@ -64,23 +77,41 @@ public static class Blanks
 				Type ft = f.FieldType;
 				bool serializable = ft.Assembly == Game && ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && depth <= MaxDepth;
 				if (value != null && !(value is Object)) { if (serializable) Fill(value, owner, depth + 1); }
-				else if (ft == typeof(string)) f.SetValue(target, string.Empty);
-				else if (typeof(Object).IsAssignableFrom(ft)) { if (value as Object == null && depth <= MaxDepth) f.SetValue(target, Blank(ft, f.Name, owner, depth)); }
-				else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
-				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+				else if (ft == typeof(string)) f.SetValue(target, Parts.TryGetValue(t.Name + "." + f.Name, out string[] text) ? text[0] : string.Empty);
+				else if (ft == typeof(AnimationCurve)) f.SetValue(target, new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
+				else if (typeof(Object).IsAssignableFrom(ft)) { if (value as Object == null && depth <= MaxDepth) f.SetValue(target, Blank(ft, f.Name, owner, depth, t.Name + "." + f.Name)); }
+				else if (ft.IsArray) f.SetValue(target, Many(ft.GetElementType(), Count(t.Name + "." + f.Name), f.Name.TrimStart('_'), owner));
+				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+				{
+					IList list = (IList)Activator.CreateInstance(ft);
+					foreach (object item in Many(ft.GetGenericArguments()[0], Count(t.Name + "." + f.Name), f.Name.TrimStart('_'), owner)) list.Add(item);
+					f.SetValue(target, list);
+				}
 				else if (serializable && ft.GetConstructor(Type.EmptyTypes) != null)
 				{
 					f.SetValue(target, value = Activator.CreateInstance(ft));
 					Fill(value, owner, depth + 1);
 				}
 			}
+		Action<Component> setup;
+		for (Type t = target.GetType(); target is Component && t != null; t = t.BaseType)
+			if (Setups.TryGetValue(t.Name, out setup)) setup((Component)target);
+	}
+
+	/// The length Parts gives an array or list field ("Type._field: 9"), else 0.
+	static int Count(string key)
+	{
+		string[] parts;
+		return Parts.TryGetValue(key, out parts) ? int.Parse(parts[0]) : 0;
 	}
 
 	/// A blank of type t for the field, or null when none can be made (an abstract type).
-	static Object Blank(Type t, string field, GameObject owner, int depth)
+	static Object Blank(Type t, string field, GameObject owner, int depth, string key = "")
 	{
 		string name = field.TrimStart('_');
-		bool prefab = field.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+		string[] parts;
+		if (!Parts.TryGetValue(key, out parts)) parts = null;
+		bool prefab = field.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || (parts != null && parts.Contains("prefab"));
 		if (typeof(ScriptableObject).IsAssignableFrom(t))
 		{
 			if (t.IsAbstract) return null;
@@ -91,23 +122,33 @@ public static class Blanks
 		}
 		if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return Make(t, name);
 		if (t.IsAbstract) return null;
-		if (!prefab && t.Assembly == Game)
+		if (!prefab && t.Assembly == Game && key != "[]")
 		{
 			Transform root = owner.transform;
 			while (root.parent != null) root = root.parent;
-			Component existing = root.gameObject.GetComponentsInChildren(t, true).FirstOrDefault();
+			Component existing = root.gameObject.GetComponentsInChildren(t, true).FirstOrDefault(c => !Made.TryGetValue(c, out object _));
 			if (existing != null) return existing;
 		}
+		// A prefab is named as its asset would be: _settingsScreenPrefab is SettingsScreen.
+		if (prefab && name.Replace("Prefab", "").Length > 0) name = char.ToUpperInvariant(name[0]) + name.Substring(1).Replace("Prefab", "");
 		GameObject go = prefab ? Engine.CreatePrefab(name) : Child(owner, name);
+		// A part of the field's type or a subtype is the field's component itself (a SubscriptionButton
+		// field given SubscriptionButtonWhite).
+		Type own = parts == null ? null : parts.Select(GameType).FirstOrDefault(p => p != null && t.IsAssignableFrom(p));
+		if (parts != null)
+			foreach (string part in parts)
+				if (part.StartsWith("/")) Child(go, part.Substring(1));
+				else if (part != "prefab" && (own == null || GameType(part) != own)) Add(go, part);
 		if (t == typeof(Transform)) return go.transform;
 		if (t == typeof(GameObject))
 		{
-			string type = name.Replace("Prefab", "");
-			Type named = prefab && type.Length > 0 ? GameType(char.ToUpperInvariant(type[0]) + type.Substring(1)) : null;
+			if (parts != null) return go;
+			Type named = prefab ? GameType(name) : null;
 			if (named != null && typeof(MonoBehaviour).IsAssignableFrom(named) && !named.IsAbstract) Fill(go.AddComponent(named), go, depth + 1);
 			return go;
 		}
-		Component c = go.AddComponent(t);
+		Component c = go.AddComponent(own ?? t);
+		Made.Add(c, null);
 		if (c is Camera) go.tag = "MainCamera";
 		Fill(c, go, depth + 1);
 		return c;
@@ -132,7 +173,7 @@ public static class Blanks
 	public static Array Many(Type elementType, int n, string name, GameObject owner)
 	{
 		Array array = Array.CreateInstance(elementType, n);
-		for (int i = 0; i < n; i++) array.SetValue(Blank(elementType, name + i, owner, 1), i);
+		for (int i = 0; i < n; i++) array.SetValue(Blank(elementType, name + i, owner, 1, "[]"), i);
 		return array;
 	}
 

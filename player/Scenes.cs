@@ -18,10 +18,45 @@ public static class Scenes
 		"ShaderManager", "Syvelix.BravaVo.SVMClient", "PartnerManager", "GoogleIABManager", "CarrierIABManager",
 		"KiwiPurchaseManager", "KiwiPurchaseCybenoArManager", "SubscriptionManager", "KiwiManager", "LoginManager",
 		"FreeTimeManager", "IncentivePolicyManager", "PushNotificationManager", "ReferralManager", "ScenarioManager",
-		"VideoManager", "FlurryManager", "WindowsManager", "UrlSchemeManager", "SkinManager", "SceneManager" };
+		"VideoManager", "FlurryManager", "WebViewPlugin", "WindowsManager", "UrlSchemeManager", "SkinManager", "SceneManager" };
 
 	static readonly string[] HudButtons = {
 		"ParentMenu", "TalviRixButton", "ShopCartButton", "RandomTvButton", "GoPremiumButton", "SwitchSkinButton" };
+
+	/// What the scenes' objects carry for the code that reaches them (see Blanks.Parts), one line per
+	/// set of fields: "Type._field _field2...: parts". WindowsManager's popups: the popup component
+	/// its Show method takes from the prefab.
+	static readonly string[] ObjectParts = {
+		"VideoBoxController._thumb _playIcon _addIcon _downloadingIcon _lockIcon: UISprite",
+		"VideoGroupBoxController._thumb: UISprite",
+		"AWagonManager._root: UIRoot",
+		"MemoryGameController._prefabCard: MemoryCardAnimator", "MemoryGameController._sprites: 20",
+		"VideoWagonTutorialPopup._textKey _soundId: VideoWagonTutorial",
+		"ParentalGateOrangePopup._keys: 9",
+		"SubscriptionPopupNGUI._singleButton _dualButton01 _dualButton02 _tripleButton01 _tripleButton02 _tripleButton03: SubscriptionButtonWhite",
+		"WindowsManager._accountSettingsPopupPrefab: AccountSettingsBluePopup",
+		"WindowsManager._blueAlertPopupOneButtonPrefab _orangeAlertPopupOneButtonPrefab: SubscriptionAlertPopupOneButton",
+		"WindowsManager._carrierBillingSuccessBluePopupPrefab _carrierBillingSuccessOrangePopupPrefab _fortumoFRSuccessBluePopupPrefab: CarrierBillingSuccessPopup",
+		"WindowsManager._carrierBillingPinNotReceivedOrangePopup: prefab CarrierBillingPinNotReceivedOrangePopup",
+		"WindowsManager._subscriptionConfirmationBluePopup _subscriptionConfirmationOrangePopup: prefab SubscriptionConfirmationPopup",
+		"WindowsManager._opinionHelpSupportSelectionScreen: prefab OpinionHelpSupportPopup",
+		"WindowsManager._downloadResoucesPopupPrefab: DownloadingResourcesPopup",
+		"WindowsManager._fortumoFRCancelInfoPrefab _fortumoFRInfoServicePrefab: LegalTextPopup",
+		"WindowsManager._fortumoFRSettingsScreenPrefab: SettingsScreen",
+		"WindowsManager._giftcardSuccessBluePopupPrefab: GiftcardSuccessPopup",
+		"WindowsManager._optInBluePopupPrefab _optInOrangePopupPrefab: OptInPopup",
+		"WindowsManager._orlandoPromotionAccountPopupPrefab _orlandoPromotionHotsitePopupPrefab: OrlandoPromotionPopup",
+		"WindowsManager._orlandoPromotionSubscriptionPopupPrefab: OrlandoPromotionSubscriptionPopup",
+		"WindowsManager._platformSubscriptionPopupPrefab _christmasPlatformSubscriptionPopupPrefab: PlatformSubscriptionPopup",
+		"WindowsManager._restoreSubscriptionPopupOrangePartnerPrefab: RestoreSubscriptionPopupOrangePartners",
+		"WindowsManager._subscriptionPopupOrangeFortumoPrefab _subscriptionPopupOrangeGooglePlayPrefab: SubscriptionPopupOrange",
+		"WindowsManager._subscriptionWhiteGoogleAndPartnerPrefab: SubscriptionPopupWhiteGoogleAndPartner",
+		"WindowsManager._talviRixPartyPopupPrefab _talviRixStoriesPopupPrefab: TalviRixAppPopup",
+		"WindowsManager._talviRixPopupPrefab: TalviRix.TalviRixMenu",
+		"WindowsManager._toastPopupPrefab: InformationPopup",
+		"WindowsManager._videoWagonDownloadTutorialPopupPrefab _videoWagonStreamingTutorialPopupPrefab: VideoWagonTutorialPopup",
+		"WindowsManager._waitingBluePopupPrefab _waitingOrangePopupPrefab: WaitingPopup",
+	};
 
 	static ScenesList _list;
 	static string _host;
@@ -31,7 +66,46 @@ public static class Scenes
 	{
 		_list = list;
 		_host = host;
+		foreach (string line in ObjectParts)
+		{
+			string[] fields = line.Split(':')[0].Split(' '), parts = line.Split(':')[1].Trim().Split(' ');
+			string type = fields[0].Split('.')[0];
+			foreach (string field in fields) Blanks.Parts[type + "." + field.Split('.').Last()] = parts;
+		}
+		Setups();
 		foreach (SceneData scene in list.SceneData) Engine.RegisterScene(scene.Name, () => Build(scene));
+	}
+
+	/// The values the scenes' prefabs are given by hand.
+	static void Setups()
+	{
+		// The apps menu: a button for each app of the apps list (two).
+		Blanks.Setups["TalviRixMenu"] = c => { for (int i = 1; i <= 2; i++) Blanks.Add(Blanks.Child(c.gameObject, "App" + i), "Animation", "TalviRix.TalviRixAppButton"); };
+		// The settings screen's list: language, sign-in and support items.
+		Blanks.Setups["SettingsScreenContentController"] = c => Blanks.Set(c, "_itemsCfg", new[] { "ListItemLanguage", "ListItemLogin", "ListItemSupport" }
+			.Select(type => {
+				SettingsScreenContentController.SettingsItemCfg item = new SettingsScreenContentController.SettingsItemCfg();
+				Component listItem = Blanks.Child(c.gameObject, type).AddComponent(Blanks.GameType(type));
+				if (listItem is ListItemLogin) ((ListItemLogin)listItem)._settingsBackButton = c.transform.parent.GetComponent<SettingsScreen>()._backButtonController._button;
+				Blanks.Fill(listItem);
+				Blanks.Set(item, "_settingItem", listItem);
+				Blanks.Set(item, "_itemHeight", 120);
+				return item;
+			}).ToArray());
+		// A popup is drawn by the NGUI panel on its root.
+		Blanks.Setups["AbstractPopup"] = c => { if (c.GetComponent<UIPanel>() == null) c.gameObject.AddComponent<UIPanel>(); };
+		// A subscription popup's price buttons sit in their layout's group (single, dual, triple).
+		Blanks.Setups["SubscriptionPopupNGUI"] = c => {
+			SubscriptionPopupNGUI popup = (SubscriptionPopupNGUI)c;
+			popup._singleButton.transform.SetParent(popup._singleButtonGroup.transform);
+			foreach (SubscriptionButton b in new[] { popup._dualButton01, popup._dualButton02 }) b.transform.SetParent(popup._dualButtonGroup.transform);
+			foreach (SubscriptionButton b in new[] { popup._tripleButton01, popup._tripleButton02, popup._tripleButton03 }) b.transform.SetParent(popup._tripleButtonGroup.transform);
+		};
+		// The parental gate's number keys, Key1 to Key9, each giving its number.
+		Blanks.Setups["ParentalGateOrangePopup"] = c => {
+			List<ParentalButton> keys = ((ParentalGateOrangePopup)c)._keys;
+			for (int i = 0; i < keys.Count; i++) { keys[i]._input = i + 1; keys[i].name = "Key" + (i + 1); keys[i]._buttonLabel.text = (i + 1).ToString(); }
+		};
 	}
 
 	/// The component that runs each of the other scenes (the games: NAMEController).

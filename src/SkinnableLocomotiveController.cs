@@ -65,6 +65,7 @@ public class SkinnableLocomotiveController : MonoBehaviour
 	{
 		_instance = this;
 		VideoManager.Instance.SetupCharactersVideos(null);
+		WagonTextureDataProvider.Instance.Load();
 		InitTrain();
 
 	}

@@ -15,15 +15,19 @@ public class ContentServer
 
 	readonly string _root;
 	HttpListener _listener;
-	Thread _thread;
 
 	public ContentServer(string root = null)
 	{
 		_root = Path.GetFullPath(root ?? Path.Combine(AppContext.BaseDirectory, "ContentFiles"));
 	}
 
-	/// False: every request is dropped unanswered, as by a host that is down (tests of the error paths).
-	public bool Answering { get; set; } = true;
+	/// False: the host is down and refuses connections (tests of the error paths); true: it serves again,
+	/// on the same address.
+	public bool Answering
+	{
+		get { return _listener != null; }
+		set { if (value && _listener == null) Listen(); else if (!value) Close(); }
+	}
 
 	/// "http://127.0.0.1:PORT/" while running, else null.
 	public string BaseUrl { get; private set; }
@@ -37,25 +41,33 @@ public class ContentServer
 		probe.Stop();
 
 		BaseUrl = "http://127.0.0.1:" + port + "/";
-		_listener = new HttpListener();
-		_listener.Prefixes.Add(BaseUrl);
-		_listener.Start();
-		_thread = new Thread(Listen) { IsBackground = true, Name = "ContentServer" };
-		_thread.Start();
+		Listen();
 		return BaseUrl;
 	}
 
 	public void Stop()
 	{
-		if (_listener == null) return;
-		_listener.Close();
-		_listener = null;
+		Close();
 		BaseUrl = null;
 	}
 
 	void Listen()
 	{
+		_listener = new HttpListener();
+		_listener.Prefixes.Add(BaseUrl);
+		_listener.Start();
 		HttpListener listener = _listener;
+		new Thread(() => Accept(listener)) { IsBackground = true, Name = "ContentServer" }.Start();
+	}
+
+	void Close()
+	{
+		if (_listener != null) _listener.Close();
+		_listener = null;
+	}
+
+	void Accept(HttpListener listener)
+	{
 		while (listener != null && listener.IsListening)
 		{
 			HttpListenerContext context;
@@ -68,7 +80,6 @@ public class ContentServer
 	void Serve(HttpListenerContext context)
 	{
 		HttpListenerResponse response = context.Response;
-		if (!Answering) { response.Abort(); return; }
 		try
 		{
 			string relative = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/');

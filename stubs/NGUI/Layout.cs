@@ -5,6 +5,7 @@ using UnityEngine;
 
 /// Scrolls its children inside the clip region of the UIPanel on the same object: moving the
 /// transform one way and the clip offset the other, so the visible area stays where it is.
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
 	public enum Movement { Horizontal, Vertical, Unrestricted }

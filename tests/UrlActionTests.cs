@@ -1,0 +1,88 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// One deep link per action family, sent as the system sends it (to UrlSchemeManager).
+[Collection("Game")]
+public class UrlActionTests
+{
+	readonly GameSession _session;
+
+	public UrlActionTests(GameSession session) { _session = session; session.EnsureWorld(); }
+
+	[Fact]
+	public void GroupLinkLoadsTheGroupWagonWithABoxForEachList()
+	{
+		int mark = _session.LogMark;
+		Assert.True(_session.Url("bravavo://group/music", () => GameSession.SceneShown(SceneData.SceneCategory.VideoGroupWagon)),
+			"current scene: " + SceneManager.Instance.CurrentScene);
+		Assert.Equal("music", WagonGroupManager.CurrentSegment.Id);
+		Assert.True(UrlSchemeManager.Instance.UrlSchemeFlow);
+		int lists = GameSession.ServedJson("global", "videogroups.json").GetProperty("groups").EnumerateArray()
+			.First(group => group.GetProperty("id").GetString() == "music").GetProperty("lists").GetArrayLength();
+		_session.AssertNoExceptionSince(mark);
+		Assert.Equal(lists, Object.FindObjectsOfType<VideoGroupBoxController>().Count(box => box.EnterGroup != null));
+	}
+
+	[Fact]
+	public void SettingsLinkShowsTheSettingsBehindTheParentalGate()
+	{
+		Assert.True(_session.Url("bravavo://settings", () => Shown<ParentalGateOrangePopup>() != null),
+			"no parental gate shown");
+		Assert.Null(Shown<SettingsScreen>());
+		AnswerParentalGate(Shown<ParentalGateOrangePopup>());
+
+		Assert.True(Engine.RunUntil(() => Shown<SettingsScreen>() != null, 10f), "no settings screen shown");
+	}
+
+	[Fact]
+	public void OpenUrlLinkShowsThePageInTheWebView()
+	{
+		int mark = _session.LogMark;
+		Assert.True(_session.Url("bravavo://open_url/example.com/news", () =>
+			_session.LogSince(mark).Any(line => line.Contains("Web view unavailable, closed:"))), "the web view was not asked");
+
+		string shown = _session.LogSince(mark).First(line => line.Contains("Web view unavailable, closed:"));
+		Assert.Contains("blog/index.html?", shown);
+		Assert.Contains("footurl=" + WWW.EscapeURL("example.com/news"), shown);
+	}
+
+	[Fact]
+	public void SubscriptionLinkAsksTheStoreBehindTheParentalGateAndChargesNothing()
+	{
+		int mark = _session.LogMark;
+		Assert.True(_session.Url("bravavo://subscription/", () => Shown<ParentalGateOrangePopup>() != null),
+			"no parental gate shown");
+		AnswerParentalGate(Shown<ParentalGateOrangePopup>());
+
+		Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Any(line => line.Contains("[GoogleIABManager] purchaseFailed")), 15f),
+			"the store was not asked");
+		Assert.False(SubscriptionManager.Instance.Subscribed);
+	}
+
+	/// The popup of that type open in a window, or null.
+	static T Shown<T>() where T : AbstractPopup
+	{
+		return Object.FindObjectsOfType<WindowWrapper>().Select(window => window.Popup).OfType<T>().FirstOrDefault();
+	}
+
+	/// Taps, in order, the keys of the three numbers the gate spells out in words.
+	static void AnswerParentalGate(ParentalGateOrangePopup gate)
+	{
+		Assert.True(Engine.RunUntil(() => UICamera.InputEnabled, 10f), "touches stay disabled");
+		foreach (string word in gate._randomNumbers.text.Split(',').Select(word => word.Trim()))
+		{
+			int number = Enumerable.Range(1, 9).First(n => LocationProvider.Instance.GetString("NumbersParentalGateValue" + n) == word);
+			Assert.True(UICamera.Touch(gate._keys.First(key => key._input == number).gameObject), "key " + number + " not touched");
+			Engine.RunFrames(3);
+		}
+	}
+
+	[Fact]
+	public void SigninLinkShowsTheSignInPopup()
+	{
+		Assert.True(_session.Url("bravavo://signin", () => WindowsManager.Instance.GetStackSize() > 0), "no window opened");
+		Assert.NotNull(Shown<SignInBluePopup>());
+	}
+}
