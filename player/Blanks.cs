@@ -122,7 +122,7 @@ public static class Blanks
 		}
 		if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return Make(t, name);
 		if (t.IsAbstract) return null;
-		if (!prefab && t.Assembly == Game && key != "[]")
+		if (!prefab && t.Assembly == Game)
 		{
 			Transform root = owner.transform;
 			while (root.parent != null) root = root.parent;
@@ -173,7 +173,7 @@ public static class Blanks
 	public static Array Many(Type elementType, int n, string name, GameObject owner)
 	{
 		Array array = Array.CreateInstance(elementType, n);
-		for (int i = 0; i < n; i++) array.SetValue(Blank(elementType, name + i, owner, 1, "[]"), i);
+		for (int i = 0; i < n; i++) array.SetValue(Blank(elementType, name + i, owner, 1), i);
 		return array;
 	}
 

@@ -29,10 +29,10 @@ public static class Scenes
 	static readonly string[] ObjectParts = {
 		"VideoBoxController._thumb _playIcon _addIcon _downloadingIcon _lockIcon: UISprite",
 		"VideoGroupBoxController._thumb: UISprite",
-		"AWagonManager._root: UIRoot",
+		"AWagonManager._root: UIRoot", "InformationPopup._clickable: BoxCollider",
 		"MemoryGameController._prefabCard: MemoryCardAnimator", "MemoryGameController._sprites: 20",
 		"VideoWagonTutorialPopup._textKey _soundId: VideoWagonTutorial",
-		"ParentalGateOrangePopup._keys: 9",
+		"ParentalGateOrangePopup._keys: 9", "ListItemAvaliation._buttons: 5",
 		"SubscriptionPopupNGUI._singleButton _dualButton01 _dualButton02 _tripleButton01 _tripleButton02 _tripleButton03: SubscriptionButtonWhite",
 		"WindowsManager._accountSettingsPopupPrefab: AccountSettingsBluePopup",
 		"WindowsManager._blueAlertPopupOneButtonPrefab _orangeAlertPopupOneButtonPrefab: SubscriptionAlertPopupOneButton",
@@ -101,6 +101,11 @@ public static class Scenes
 			foreach (SubscriptionButton b in new[] { popup._dualButton01, popup._dualButton02 }) b.transform.SetParent(popup._dualButtonGroup.transform);
 			foreach (SubscriptionButton b in new[] { popup._tripleButton01, popup._tripleButton02, popup._tripleButton03 }) b.transform.SetParent(popup._tripleButtonGroup.transform);
 		};
+		// The feedback screen's two rating questions.
+		Blanks.Setups["FeedbackScreen"] = c => {
+			Blanks.Set(((FeedbackScreen)c)._likeAppItem, "_titleKey", "FeedbackLikeApp");
+			Blanks.Set(((FeedbackScreen)c)._recommendUsItem, "_titleKey", "FeedbackRecommend");
+		};
 		// The parental gate's number keys, Key1 to Key9, each giving its number.
 		Blanks.Setups["ParentalGateOrangePopup"] = c => {
 			List<ParentalButton> keys = ((ParentalGateOrangePopup)c)._keys;
@@ -142,6 +147,7 @@ public static class Scenes
 		T Get<T>() { return objects.Select(go => go.GetComponent<T>()).First(c => c != null); }
 
 		Blanks.Set(Get<SceneManager>(), "_scenesList", _list);
+		Get<SceneManager>().gameObject.AddComponent<UIRoot>();	// the UI root the popups measure the screen by
 		LocationProvider location = Get<LocationProvider>();
 		location._supportedLocations = AssetLoader.Load<SupportedLocations>();
 		location._supportedCarrierBillingLocations = AssetLoader.Load<SupportedCarrierBillingLocations>();
