@@ -233,19 +233,6 @@ public class CarrierIABManager : MonoBehaviour
 		subscribePendingEvent.Fire ();
         }
 
-        public void ValidPinCode (string json)
-        {
-                Debug.Log ("[CarrierIABManager] VALID_PIN_CODE");
-                if (validPinCodeEvent != null) {
-                        validPinCodeEvent.Fire (JsonToKiwiSubscription (json));
-                }
-        }
-
-        public void InvalidPinCode (string empty)
-        {
-                invalidPinCodeEvent.Fire ();
-        }
-
         public void SmsSucceededEvent (string empty)
         {
                 smsSucceededEvent.Fire ();

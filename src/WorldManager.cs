@@ -40,17 +40,12 @@ public class WorldManager : MonoBehaviour
 	/// <summary>
 	/// Degrees the world turns per pixel dragged.
 	/// </summary>
-	public float _degreesPerPixel = 0.1f;
+	private const float DegreesPerPixel = 0.1f;
 
 	private bool _pressed;
 	private bool _dragging;
 	private int _dragFrames;
 	private bool _canCheckUpdate;
-
-	public static WorldManager Instance
-	{
-		get { return _instance; }
-	}
 
 	public static void RegisterWorldCircleListener(CircleController listener)
 	{
@@ -201,7 +196,7 @@ public class WorldManager : MonoBehaviour
 		}
 
 		// Dragging left turns the world so that its objects follow the finger to the left.
-		float angle = -delta.x * _degreesPerPixel;
+		float angle = -delta.x * DegreesPerPixel;
 		for (int i = 0; i < _worldCircleListeners.Count; i++)
 		{
 			CircleController circle = _worldCircleListeners[i];

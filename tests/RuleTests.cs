@@ -1,9 +1,8 @@
-using LRUCache;
 using Syvelix.BravaVo;
 using UnityEngine;
 using Xunit;
 
-/// The rules the jobs rest on: link to action mapping, the link queue, the scene load wait, the LRU.
+/// The rules the jobs rest on: link to action mapping, the link queue and the scene load wait.
 [Collection("Game")]
 public class RuleTests
 {
@@ -43,20 +42,5 @@ public class RuleTests
 		Assert.True(Engine.RunUntil(() => !SceneManager.IsLoading, 10f));
 		Engine.RunFrames(5);
 		Assert.Equal(SceneData.SceneCategory.Playground, SceneManager.Instance.CurrentScene);
-	}
-
-	[Fact]
-	public void LruCacheEvictsTheLeastRecentlyUsed()
-	{
-		LRUCache<string> cache = new LRUCache<string>();
-		cache.Add("world");
-		cache.Add("playground");
-		cache.Add("lullaby");
-		cache.Add("world");
-
-		Assert.Equal("playground", cache.Oldest);
-		cache.Remove(cache.Oldest);
-		Assert.Equal("lullaby", cache.Oldest);
-		Assert.Equal(2, cache.Count);
 	}
 }

@@ -1,38 +1,23 @@
 // Stand-in for NGUI (Tasharen's UI library): EventDelegate, UIButtonColor, UIButton, UIToggle, UIProgressBar, UISlider, UIInput
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
-/// A callback kept in a list: a delegate, or a method name on a target script (as the inspector sets it).
+/// A callback kept in a list.
 [Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
-	[SerializeField] MonoBehaviour mTarget;
-	[SerializeField] string mMethodName;
 	Callback mCallback;
 
 	public EventDelegate(Callback call) { mCallback = call; }
 
-	public EventDelegate(MonoBehaviour target, string methodName)
-	{
-		mTarget = target;
-		mMethodName = methodName;
-	}
-
 	public bool Execute()
 	{
-		if (mCallback != null) { mCallback(); return true; }
-		if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;
-		for (Type t = mTarget.GetType(); t != null; t = t.BaseType)
-		{
-			MethodInfo m = t.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-			if (m != null) { m.Invoke(mTarget, null); return true; }
-		}
-		Debug.LogError("EventDelegate: no method " + mMethodName + " on " + mTarget.GetType().Name);
-		return false;
+		if (mCallback == null) return false;
+		mCallback();
+		return true;
 	}
 
 	public static void Execute(List<EventDelegate> list)
@@ -156,8 +141,7 @@ public class UISlider : UIProgressBar
 {
 }
 
-/// A text field: keeps its value, shows it (or the default text when empty) on its label, and runs
-/// onSubmit when submitted.
+/// A text field: keeps its value and shows it (or the default text when empty) on its label.
 public class UIInput : MonoBehaviour
 {
 	public enum KeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
@@ -168,7 +152,6 @@ public class UIInput : MonoBehaviour
 	public int characterLimit;
 	public KeyboardType keyboardType = KeyboardType.Default;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
-	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField] string mValue = "";
 	[SerializeField] string mDefaultText;
@@ -195,10 +178,8 @@ public class UIInput : MonoBehaviour
 			Init();
 			string v = value ?? "";
 			if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
-			if (mValue == v) { UpdateLabel(); return; }
 			mValue = v;
 			UpdateLabel();
-			EventDelegate.Execute(onChange);
 		}
 	}
 
@@ -210,12 +191,6 @@ public class UIInput : MonoBehaviour
 			if (value) mSelection = this;
 			else if (mSelection == this) mSelection = null;
 		}
-	}
-
-	/// What the Return key does: runs onSubmit.
-	public void Submit()
-	{
-		EventDelegate.Execute(onSubmit);
 	}
 
 	void UpdateLabel()

@@ -74,12 +74,6 @@ namespace Spine
 			_tracks[trackIndex] = null;
 		}
 
-		public void ClearTracks()
-		{
-			for (int i = 0; i < _tracks.Count; i++)
-				ClearTrack(i);
-		}
-
 		/// <summary>Complete at each end of the animation (each cycle when looping); then the queued entry
 		/// takes over once its delay is reached, or a finished one-shot with nothing queued is cleared.</summary>
 		public void Update(float delta)

@@ -48,8 +48,6 @@ namespace UnityEngine
 			_pixels = (Color[])colors.Clone();
 		}
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 		public bool Resize(int width, int height) { _width = width; _height = height; _pixels = null; return true; }
 
 		/// Reads the size from a PNG or JPEG header; the pixels stay blank.
@@ -132,20 +130,15 @@ namespace UnityEngine
 		public RenderTexture(int width, int height, int depth) { _width = width; _height = height; this.depth = depth; }
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
-		public bool Create() { return true; }
-		public void Release() { }
 	}
 
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
 		public Vector2 pivot { get; private set; }
-		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / 100f, rect.height / 100f, 0)); } }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
+			return new Sprite { texture = texture, pivot = pivot, name = texture != null ? texture.name : "" };
 		}
 	}
 
@@ -160,7 +153,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> _props = new Dictionary<string, object>();
 		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
-		public Material(Material source) { shader = source.shader; name = source.name; _props = new Dictionary<string, object>(source._props); }
 		public Shader shader { get; set; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
@@ -168,9 +160,6 @@ namespace UnityEngine
 		public Texture GetTexture(string name) { return _props.TryGetValue(name, out var v) ? v as Texture : null; }
 		public void SetColor(string name, Color value) { _props[name] = value; }
 		public Color GetColor(string name) { return _props.TryGetValue(name, out var v) && v is Color c ? c : Color.white; }
-		public void SetFloat(string name, float value) { _props[name] = value; }
-		public float GetFloat(string name) { return _props.TryGetValue(name, out var v) && v is float f ? f : 0f; }
-		public void SetInt(string name, int value) { _props[name] = (float)value; }
 	}
 
 	public class Mesh : Object
@@ -178,8 +167,6 @@ namespace UnityEngine
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public int[] triangles { get; set; } = new int[0];
 		public Color[] colors { get; set; } = new Color[0];
-		public Bounds bounds { get; set; }
-		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; colors = new Color[0]; }
 	}
 
 	/// A silent clip: name and length only.
@@ -187,22 +174,16 @@ namespace UnityEngine
 	{
 		public float length { get; set; } = 1f;
 		public int frequency { get; set; } = 44100;
-		public int channels { get; set; } = 2;
-		public int samples { get { return (int)(length * frequency); } }
 	}
 
 	public class AnimationClip : Object
 	{
 		public float length { get; set; } = 1f;
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; } = true;
-		public float frameRate { get; set; } = 60f;
 	}
 
 	public class Font : Object
 	{
-		public Material material { get; set; }
-		public bool dynamic { get { return true; } }
 	}
 
 	public class TextAsset : Object

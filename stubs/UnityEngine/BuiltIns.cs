@@ -14,16 +14,13 @@ namespace UnityEngine
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
-		public float depth;
-		public int cullingMask = -1;
+		public float nearClipPlane = 0.3f;
 		public RenderTexture targetTexture;
 		float _aspect = -1f;
 
 		public float aspect { get { return _aspect > 0 ? _aspect : Screen.width / (float)Screen.height; } set { _aspect = value; } }
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
-		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 
 		public static Camera main
 		{
@@ -69,24 +66,18 @@ namespace UnityEngine
 			get { if (_materials.Length == 0 || _materials[0] == null) _materials = new[] { new Material(Shader.Find("Standard")) }; return _materials[0]; }
 			set { sharedMaterial = value; }
 		}
-		public Material[] materials { get { return _materials; } set { sharedMaterials = value; } }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
 	}
 	public class MeshRenderer : Renderer { }
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
 
 	public class MeshFilter : Component
 	{
 		[SerializeField] Mesh _mesh;
-		public Mesh sharedMesh { get { return _mesh; } set { _mesh = value; } }
 		public Mesh mesh { get { return _mesh ?? (_mesh = new Mesh()); } set { _mesh = value; } }
 	}
 
@@ -94,7 +85,6 @@ namespace UnityEngine
 	{
 		[SerializeField] bool _enabled = true;
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
-		public bool isTrigger;
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 	public class BoxCollider : Collider
@@ -106,7 +96,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
-		public bool convex;
 	}
 
 	/// Plays nothing; a clip counts as playing for its length on the clock (or until stopped when looping).
@@ -114,17 +103,15 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop, mute, playOnAwake = true;
+		public bool loop, mute;
 		bool _playing;
 		float _start;
 		public bool isPlaying
 		{
 			get { return _playing && clip != null && (loop || Time.time - _start < clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f)); }
 		}
-		public float time { get { return isPlaying ? Time.time - _start : 0f; } set { _start = Time.time - value; } }
 		public void Play() { _playing = true; _start = Time.time; }
 		public void Stop() { _playing = false; }
-		public void Pause() { _playing = false; }
 	}
 
 	public class AnimationState
@@ -134,12 +121,9 @@ namespace UnityEngine
 		public AnimationClip clip { get; internal set; }
 		public string name { get; set; }
 		public float speed { get; set; } = 1f;
-		public float weight { get; set; } = 1f;
-		public bool enabled { get { return _playing; } set { _playing = value; } }
 		public WrapMode wrapMode { get; set; }
 		public float length { get { return clip != null ? clip.length : 0f; } }
 		public float time { get { return (Time.time - _start) * speed; } set { _start = Time.time - value / (speed == 0 ? 1 : speed); } }
-		public float normalizedTime { get { return length > 0 ? time / length : 1f; } set { time = value * length; } }
 		internal bool Running
 		{
 			get
@@ -155,7 +139,6 @@ namespace UnityEngine
 	public class Animation : Behaviour, IEnumerable
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		[SerializeField] List<AnimationClip> _clips = new List<AnimationClip>();
 		readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
@@ -172,7 +155,6 @@ namespace UnityEngine
 		}
 		public AnimationState this[string name] { get { return States.TryGetValue(name, out var s) ? s : null; } }
 		public bool isPlaying { get { foreach (var s in States.Values) if (s.Running) return true; return false; } }
-		public bool IsPlaying(string name) { var s = this[name]; return s != null && s.Running; }
 		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string animation)
 		{
@@ -183,12 +165,7 @@ namespace UnityEngine
 			s.time = 0;
 			return true;
 		}
-		public bool Play(PlayMode mode) { return Play(); }
-		public bool Play(string animation, PlayMode mode) { return Play(animation); }
-		public void Stop() { foreach (var s in States.Values) s._playing = false; }
 		public void Stop(string name) { var s = this[name]; if (s != null) s._playing = false; }
-		public void Rewind() { foreach (var s in States.Values) s.time = 0; }
-		public void Sample() { }
 		public void AddClip(AnimationClip c, string newName)
 		{
 			var named = c;
@@ -198,56 +175,37 @@ namespace UnityEngine
 		public AnimationClip GetClip(string name) { return this[name]?.clip; }
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(States.Values).GetEnumerator(); }
 	}
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
 	/// Keeps its parameters and the state last asked for.
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, object> _params = new Dictionary<string, object>();
-		public float speed { get; set; } = 1f;
 		public string CurrentState { get; private set; }
 		public void Play(string stateName) { CurrentState = stateName; }
-		public void Play(string stateName, int layer) { Play(stateName); }
-		public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
 		public void SetBool(string name, bool value) { _params[name] = value; }
-		public bool GetBool(string name) { return _params.TryGetValue(name, out var v) && v is bool b && b; }
 		public void SetTrigger(string name) { _params[name] = true; }
-		public void SetFloat(string name, float value) { _params[name] = value; }
-		public float GetFloat(string name) { return _params.TryGetValue(name, out var v) && v is float f ? f : 0f; }
 	}
 
 	/// Emits nothing visible; particles live for startLifetime seconds on the clock.
 	public class ParticleSystem : Component
 	{
 		public float startLifetime = 5f;
-		public bool loop = true;
 		bool _playing;
 		float _aliveUntil;
-		public bool isPlaying { get { return _playing; } }
 		public void Play() { _playing = true; }
-		public void Play(bool withChildren) { Play(); }
 		public void Stop() { _playing = false; _aliveUntil = Time.time + startLifetime; }
-		public void Stop(bool withChildren) { Stop(); }
-		public void Pause() { _playing = false; }
-		public void Clear() { _aliveUntil = 0; }
 		public void Emit(int count) { if (count > 0) _aliveUntil = Time.time + startLifetime; }
 		public bool IsAlive() { return _playing || Time.time < _aliveUntil; }
-		public bool IsAlive(bool withChildren) { return IsAlive(); }
 	}
 
 	public class TextMesh : Component
 	{
 		public string text = "";
 		public Color color = Color.white;
-		public Font font;
-		public int fontSize;
 	}
 	public class GUIText : Behaviour
 	{
 		public string text = "";
 		public Material material;
-		public Color color = Color.white;
-		public Font font;
-		public int fontSize;
 	}
 }

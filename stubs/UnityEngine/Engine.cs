@@ -238,17 +238,12 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup { get { return (float)Engine.Clock; } }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -262,13 +257,11 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return _down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
 		public static bool GetButtonDown(string buttonName) { return buttonName == "Cancel" && GetKeyDown(KeyCode.Escape); }
-		public static bool GetButton(string buttonName) { return buttonName == "Cancel" && GetKey(KeyCode.Escape); }
 		public static bool GetButtonUp(string buttonName) { return buttonName == "Cancel" && GetKeyUp(KeyCode.Escape); }
 		// The frames a touch (UICamera.Touch/Drag) put the finger down and lifted it, as mouse button 0.
 		internal static int _mouseDownFrame = -1, _mouseUpFrame = -1;
 		public static bool GetMouseButton(int button) { return button == 0 && _mouseDownFrame > _mouseUpFrame; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == _mouseDownFrame; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && Time.frameCount == _mouseUpFrame; }
 		public static bool anyKeyDown { get { return _down.Count > 0; } }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool multiTouchEnabled { get; set; } = true;
@@ -277,12 +270,5 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
 	}
 
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319,
-		Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
-	}
+	public enum KeyCode { Escape = 27 }
 }

@@ -35,7 +35,6 @@ namespace UnityEngine
 		public int layer { get; set; }
 		public bool activeSelf { get { return _activeSelf; } }
 		public bool activeInHierarchy { get { return _live; } }
-		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value)
 		{

@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal bool _destroyed;
 
 		public virtual string name { get { return _name; } set { _name = value ?? ""; } }
-		public int GetInstanceID() { return _id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		internal static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o._destroyed; }
@@ -35,15 +34,11 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, default, default); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, true, position, rotation); }
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, default, default); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, default, default); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, true, position, rotation); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, default, default); }
 
 		public static void Destroy(Object obj) { Engine.QueueDestroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { Engine.QueueDestroy(obj, t); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -56,7 +51,6 @@ namespace UnityEngine
 			return null;
 		}
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.LiveObjects(type)).ToArray(); }
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			var list = new List<T>();
@@ -75,7 +69,6 @@ namespace UnityEngine
 			Messages.Send(so, "OnEnable");
 			return so;
 		}
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 
 	/// Copies a hierarchy the way Instantiate does: same component types, serialized fields copied, references

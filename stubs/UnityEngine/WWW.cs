@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -12,9 +11,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public sealed class WWW : IDisposable
@@ -36,7 +32,6 @@ namespace UnityEngine
 		}
 
 		public string url { get; }
-		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
 		async Task Fetch()
 		{
@@ -52,9 +47,6 @@ namespace UnityEngine
 				{
 					using (var resp = await _http.GetAsync(url, _cancel.Token))
 					{
-						foreach (var h in resp.Headers) responseHeaders[h.Key] = string.Join(", ", h.Value);
-						foreach (var h in resp.Content.Headers) responseHeaders[h.Key] = string.Join(", ", h.Value);
-						responseHeaders["STATUS"] = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
 						_bytes = await resp.Content.ReadAsByteArrayAsync(_cancel.Token);
 						if (!resp.IsSuccessStatusCode) _error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
 					}
@@ -70,16 +62,6 @@ namespace UnityEngine
 		public float progress { get { return _done ? 1f : 0f; } }
 		public string error { get { return _done ? _error : null; } }
 		public byte[] bytes { get { return _done ? _bytes : new byte[0]; } }
-		public string text
-		{
-			get
-			{
-				var b = bytes;
-				int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
-				return Encoding.UTF8.GetString(b, skip, b.Length - skip);
-			}
-		}
-		public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
 		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 		public AssetBundle assetBundle
 		{
@@ -104,7 +86,6 @@ namespace UnityEngine
 		static readonly HashSet<string> _cached = new HashSet<string>();
 		internal static void Add(string url, int version) { lock (_cached) _cached.Add(version + " " + url); }
 		public static bool ready { get { return true; } }
-		public static bool enabled { get; set; } = true;
 		public static bool IsVersionCached(string url, int version) { lock (_cached) return _cached.Contains(version + " " + url); }
 		public static bool CleanCache() { lock (_cached) _cached.Clear(); return true; }
 	}
