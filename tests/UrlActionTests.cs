@@ -80,6 +80,28 @@ public class UrlActionTests
 	}
 
 	[Fact]
+	public void OpenPopupLinkShowsTheAppsMenu()
+	{
+		Assert.True(_session.Url("bravavo://open_popup/pk_world", () => Shown<TalviRix.TalviRixMenu>() != null), "no apps menu shown");
+	}
+
+	[Fact]
+	public void PartnerLinkWelcomesThePartnersUser()
+	{
+		Assert.True(_session.Url("bravavo://partner/partner_sku/x/5511999999999", () => Shown<PartnerWelcomePopup>() != null),
+			"no partner welcome shown");
+	}
+
+	[Fact]
+	public void PromocodeLinkRedeemsTheCodeAndShowsTheServersAnswer()
+	{
+		Assert.True(_session.Url("bravavo://promocode/123456789", () => WindowsManager.Instance.GetStackSize() > 0), "no answer shown");
+		string invalid = LocationProvider.Instance.GetString("PromocodeInvalidCodeTitle");
+		Assert.Contains(Object.FindObjectsOfType<UILabel>(), label => label.text == invalid && label.gameObject.activeInHierarchy);
+		Assert.False(SubscriptionManager.Instance.Subscribed);
+	}
+
+	[Fact]
 	public void SigninLinkShowsTheSignInPopup()
 	{
 		Assert.True(_session.Url("bravavo://signin", () => WindowsManager.Instance.GetStackSize() > 0), "no window opened");
