@@ -7,7 +7,7 @@ using UnityEngine;
 /// their components, blanks for what the scene would reference (see Blanks), and the few values
 /// the code needs. Objects are built inactive and switched on at the end, so every component has
 /// its fields before its Awake runs.
-public static class Scenes
+public static partial class Scenes
 {
 	/// The managers of the EntryPoint scene, one object each (named after the class, as the Android
 	/// side addresses them), woken in this order: a manager's Awake finds (FindObjectOfType) only
@@ -66,15 +66,33 @@ public static class Scenes
 	{
 		_list = list;
 		_host = host;
-		foreach (string line in ObjectParts)
+		AddParts(ObjectParts);
+		Setups();
+		PlaygroundSetups();
+		WorldSetups();
+		ParentAreaSetups();
+		SubscriptionSetups();
+		CarrierSetups();
+		foreach (SceneData scene in list.SceneData) Engine.RegisterScene(scene.Name, () => Build(scene));
+	}
+
+	/// Adds lines of ObjectParts' form to Blanks.Parts.
+	static void AddParts(params string[] lines)
+	{
+		foreach (string line in lines)
 		{
 			string[] fields = line.Split(':')[0].Split(' '), parts = line.Split(':')[1].Trim().Split(' ');
 			string type = fields[0].Split('.')[0];
 			foreach (string field in fields) Blanks.Parts[type + "." + field.Split('.').Last()] = parts;
 		}
-		Setups();
-		foreach (SceneData scene in list.SceneData) Engine.RegisterScene(scene.Name, () => Build(scene));
 	}
+
+	// Each area's parts and hand-set values, in a file of its own (Playground.cs, WorldScene.cs, ...).
+	static partial void PlaygroundSetups();
+	static partial void WorldSetups();
+	static partial void ParentAreaSetups();
+	static partial void SubscriptionSetups();
+	static partial void CarrierSetups();
 
 	/// The values the scenes' prefabs are given by hand.
 	static void Setups()
