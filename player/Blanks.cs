@@ -149,7 +149,10 @@ public static class Blanks
 		}
 		Component c = go.AddComponent(own ?? t);
 		Made.Add(c, null);
-		if (c is Camera) go.tag = "MainCamera";
+		// A scene's camera is its main camera; the EntryPoint's and the prefabs' (popups, fade) are not.
+		Transform top = go.transform;
+		while (top.parent != null) top = top.parent;
+		if (c is Camera && top.GetComponent<SceneController>() != null) go.tag = "MainCamera";
 		Fill(c, go, depth + 1);
 		return c;
 	}

@@ -213,6 +213,7 @@ public static partial class Scenes
 		{
 			Blanks.Add(Blanks.Child(root, "WorldManager"), "WorldManager");
 			Blanks.Child(root, "WorldLayersPivot");
+			WorldDayCycle(root);
 
 			GameObject hud = Blanks.Child(root, "WorldHUD");
 			Blanks.Add(hud, "UIPanel");
@@ -231,9 +232,10 @@ public static partial class Scenes
 			GameObject camera = Blanks.Child(root, "WorldCamera");
 			Blanks.Add(camera, "Camera", "Animation", "WorldCameraController");
 			camera.tag = "MainCamera";
+			camera.transform.position = new Vector3(0, 2, 0);	// where the parachute intro starts its descent
 
 			SkinnableLocomotiveController train = Blanks.Child(root, "Train").AddComponent<SkinnableLocomotiveController>();
-			train._locomotivePrefab = Wagon("LocomotiveClassic", "WagonController");
+			train._locomotivePrefab = Wagon("LocomotiveClassic", "WagonController", "SkeletonAnimation", "Syvelix.BravaVo.SkinnableSpineLocomotiveController");
 			train._wagonPrefab = Wagon("VideoWagonClassic", "SkinnableVideoWagonController");
 			Blanks.Add(train._wagonPrefab.GetComponent<SkinnableVideoWagonController>()._imageObject, "MeshRenderer");
 			train._playgroundPrefab = Wagon("PlaygroundClassic", "SkinnablePlaygroundWagonController");

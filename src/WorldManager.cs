@@ -12,6 +12,7 @@ public class WorldManager : MonoBehaviour
 {
 	private static List<CircleController> _worldCircleListeners = new List<CircleController>();
 	private static bool _introExecuted;
+	private static bool _openHandled;
 	private static WorldManager _instance;
 
 	/// <summary>
@@ -72,11 +73,19 @@ public class WorldManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called by the intro (parachute or layer animation) once it has played or been skipped.
+	/// Called by the intro (parachute or layer animation) once it has played or been skipped: the
+	/// HUD comes up, and the first time in a launch the app's open is handled (sign-in by token and
+	/// the scenario's open offers).
 	/// </summary>
 	public static void IntroExecuted()
 	{
 		_introExecuted = true;
+		WorldCameraController.Instance.EnableHud();
+		if (!_openHandled)
+		{
+			_openHandled = true;
+			ScenarioManager.Instance.HandleOnOpen();
+		}
 	}
 
 	/// <summary>

@@ -26,6 +26,8 @@ public class GameSession : IDisposable
 	/// The log lines written while the host did not answer.
 	public List<string> LogWhileDown { get; private set; }
 	public bool WorldStarted { get; private set; }
+	/// The world camera's height when the World was first shown (the parachute intro starts there).
+	public float IntroCameraY { get; private set; }
 
 	public GameSession()
 	{
@@ -47,6 +49,7 @@ public class GameSession : IDisposable
 
 		Server.Answering = true;
 		WorldStarted = Engine.RunUntil(Game.WorldActive, 60f);
+		if (WorldStarted) IntroCameraY = WorldCameraController.Instance.transform.position.y;
 	}
 
 	public int LogMark { get { lock (_log) return _log.Count; } }
@@ -73,7 +76,7 @@ public class GameSession : IDisposable
 			SceneManager.Instance.LoadScene(SceneData.SceneCategory.World, false);
 			Engine.RunUntil(Game.WorldActive, 20f);
 		}
-		Engine.RunUntil(() => !SceneManager.IsLoading && !SceneManager.Instance.IsFading, 10f);
+		Engine.RunUntil(() => !SceneManager.IsLoading && !SceneManager.Instance.IsFading && WorldManager.WorldStarted(), 20f);
 		Assert.True(Game.WorldActive(), "the World scene could not be brought back");
 	}
 

@@ -61,30 +61,62 @@ namespace AndroidDevice.Support
 
 	/// <summary>
 	/// The native video player's activity in front of Unity: Unity pauses on the next frame and
-	/// resumes when playback ends.
+	/// resumes when playback ends. With auto-repeat the whole playlist plays again until the user
+	/// presses back; Android's back key goes to the player in front and closes it.
 	/// </summary>
 	internal class VideoPlayback : MonoBehaviour
 	{
+		private List<string> _videos;
+		private int _startIndex;
 		private float _seconds;
+		private bool _repeat;
+		private bool _paused;
 
-		public static void Play(float seconds)
+		public static void Play(List<string> videos, int startIndex, float seconds, bool repeat)
 		{
 			GameObject go = new GameObject("VideoPlayerActivity");
 			DontDestroyOnLoad(go);
-			go.AddComponent<VideoPlayback>()._seconds = seconds;
+			VideoPlayback playback = go.AddComponent<VideoPlayback>();
+			playback._videos = videos;
+			playback._startIndex = Math.Max(0, startIndex);
+			playback._seconds = seconds;
+			playback._repeat = repeat;
 		}
 
 		private IEnumerator Start()
 		{
 			yield return null;
 			Pause(true);
-			yield return new WaitForSeconds(_seconds);
+			for (int from = _startIndex; ; from = 0) {
+				foreach (string video in _videos.Skip(from)) {
+					Debug.Log("[Android] Video player plays " + video);
+				}
+				yield return new WaitForSeconds(_seconds * _videos.Skip(from).Count());
+				if (!_repeat) {
+					break;
+				}
+			}
+			Close();
+		}
+
+		private void Update()
+		{
+			if (_paused && Input.GetKeyDown(KeyCode.Escape)) {
+				Input.Consume(KeyCode.Escape);
+				StopAllCoroutines();
+				Close();
+			}
+		}
+
+		private void Close()
+		{
 			Pause(false);
 			Destroy(gameObject);
 		}
 
-		private static void Pause(bool paused)
+		private void Pause(bool paused)
 		{
+			_paused = paused;
 			Debug.Log("[Android] Video player " + (paused ? "starts" : "ends"));
 			Engine.SendToAll("OnApplicationPause", paused);
 		}
@@ -134,17 +166,15 @@ namespace AndroidDevice
 
 		/// <summary>
 		/// The player's activity covers Unity: Unity pauses on the next frame and resumes when the
-		/// videos from startIndex have played ("videoSeconds" each, default 1).
+		/// videos from startIndex have played ("videoSeconds" each, default 1), or, with autoRepeat 1,
+		/// when the user presses back. The two modes (1 on, 0 off) are reported.
 		/// </summary>
 		public void playVideo(int autoRepeat, int babyMode, int startIndex)
 		{
-			List<string> videos = _playList.Skip(Math.Max(0, startIndex)).ToList();
+			List<string> videos = _playList.ToList();
 			_playList.Clear();
-			foreach (string video in videos) {
-				Debug.Log("[Android] Video player plays " + video);
-			}
-			float seconds = float.Parse(Device.Setting("videoSeconds", "1"), CultureInfo.InvariantCulture) * videos.Count;
-			VideoPlayback.Play(seconds);
+			Debug.Log("[Android] Video player: auto-repeat " + (autoRepeat == 1 ? "on" : "off") + ", baby mode " + (babyMode == 1 ? "on" : "off"));
+			VideoPlayback.Play(videos, startIndex, float.Parse(Device.Setting("videoSeconds", "1"), CultureInfo.InvariantCulture), autoRepeat == 1);
 		}
 
 		public void setVideoScreenNormal() { Debug.Log("[Android] Video screen normal"); }

@@ -254,6 +254,8 @@ namespace UnityEngine
 		internal static void NewFrame(List<KeyCode> pressed) { _up = _down; _down = new HashSet<KeyCode>(pressed); }
 
 		public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
+		/// A key taken by a window in front of Unity (the Android video player): Unity does not see it.
+		internal static void Consume(KeyCode key) { _down.Remove(key); }
 		public static bool GetKey(KeyCode key) { return _down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
 		public static bool GetButtonDown(string buttonName) { return buttonName == "Cancel" && GetKeyDown(KeyCode.Escape); }

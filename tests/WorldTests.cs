@@ -1,0 +1,260 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Syvelix.BravaVo;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// Issue 9: the world's start, videos and downloads, chests, lullaby, companion apps, day and night, Elvivo.
+[Collection("Game")]
+public class WorldTests
+{
+	readonly GameSession _session;
+
+	public WorldTests(GameSession session) { _session = session; session.EnsureWorld(); }
+
+	[Fact]
+	public void FirstWorldViewShowsTheHudAndHandlesTheAppOpen()
+	{
+		Assert.True(WorldManager.WorldStarted());
+		Assert.True(ParentMenu.Instance.gameObject.activeInHierarchy);
+		Assert.True(TalviRixButton.Instance.gameObject.activeInHierarchy);
+		Assert.True(GoPremiumButton.Instance.gameObject.activeInHierarchy);
+		// The app's open: the automatic sign-in by token, and the scenario's first open is marked.
+		Assert.Contains(_session.LogSince(0), line => line.Contains("Automatically logging using token"));
+		Assert.False((bool)typeof(ScenarioManager).GetMethod("IsFirstOpen", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ScenarioManager.Instance, null));
+	}
+
+	[Fact]
+	public void AppOpenIsHandledOnlyOncePerLaunch()
+	{
+		int mark = _session.LogMark;
+		// What the intro does when it ends again (a World scene built anew).
+		WorldManager.IntroExecuted();
+		Engine.RunFrames(5);
+
+		Assert.DoesNotContain(_session.LogSince(mark), line => line.Contains("Automatically logging using token"));
+		Assert.True(ParentMenu.Instance.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void IntroDescendsFromAboveTheWorld()
+	{
+		Assert.True(_session.IntroCameraY > 1.5f, "the intro started at " + _session.IntroCameraY);
+		Assert.Equal(0f, WorldCameraController.Instance.transform.position.y);
+	}
+
+	[Fact]
+	public void GoPremiumButtonShowsItsTexts()
+	{
+		UILabel title = (UILabel)Blanks.Get(GoPremiumButton.Instance, "_title"), message = (UILabel)Blanks.Get(GoPremiumButton.Instance, "_message");
+		Assert.Equal(LocationProvider.Instance.GetString("GoPremiumButtonTitleKey"), title.text);
+		Assert.Equal(LocationProvider.Instance.GetString("GoPremiumButtonMessageKey"), message.text);
+		Assert.Equal(1f, title.color.a);
+	}
+
+	[Fact]
+	public void DownloadModeDownloadsAFreeVideoPlaysItFromTheFileAndEraseAllRemovesIt()
+	{
+		// What the parent menu's download button calls.
+		VideoManager.Instance.ChangeStreamMode(false);
+		try
+		{
+			VideoBoxController box = OpenFirstVideo("lupi_list");
+			VideoListData.VideoData video = WagonVideosManager.CurrentCharacter.VideoList.Videos[box.VideoIndex];
+			Assert.True(Engine.RunUntil(() => box._addIcon.activeSelf, 10f), "no add icon");
+
+			Assert.True(UICamera.Touch(box.gameObject));
+			Assert.True(Engine.RunUntil(() => box._downloadingIcon.activeSelf, 5f), "no progress icon");
+			Assert.True(Engine.RunUntil(() => box._playIcon.activeSelf, 10f), "no play icon");
+			string path = VideoManager.GetVideoPath("lupi_list", video.Id, false);
+			Assert.True(File.Exists(path));
+
+			int mark = _session.LogMark;
+			Assert.True(UICamera.Touch(box.gameObject));
+			Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Any(line => line.Contains("[Android] Video player ends")), 10f), "not played");
+			Assert.Contains(_session.LogSince(mark), line => line.Contains("Video player plays " + video.Name + " (" + path + ")"));
+
+			// What the settings' free space row calls once confirmed.
+			VideoManager.Instance.EraseAllVideos();
+			Assert.False(File.Exists(path));
+			Assert.Equal(VideoManager.VideoState.Empty, VideoManager.Instance.GetVideoStateById("lupi_list", video.Id));
+		}
+		finally
+		{
+			VideoManager.Instance.ChangeStreamMode(true);
+		}
+	}
+
+	[Fact]
+	public void AutoRepeatPlaysThePlaylistOnUntilBack()
+	{
+		// What the settings' auto-repeat and baby mode rows store.
+		PlayerPrefs.SetInt("auto_repeat", 1);
+		PlayerPrefs.SetInt("baby_mode", 1);
+		try
+		{
+			VideoBoxController box = OpenFirstVideo("lupi_list");
+			Assert.True(Engine.RunUntil(() => box._playIcon.activeSelf, 10f), "no play icon");
+			int mark = _session.LogMark;
+			Assert.True(UICamera.Touch(box.gameObject));
+			Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Count(line => line.Contains("Video player plays")) >= 3, 10f), "the playlist did not play again");
+			Assert.Contains(_session.LogSince(mark), line => line.Contains("Video player: auto-repeat on, baby mode on"));
+			Assert.DoesNotContain(_session.LogSince(mark), line => line.Contains("Video player ends"));
+
+			_session.Game.RunCommand("back");
+			Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Any(line => line.Contains("Video player ends")), 5f), "back did not stop it");
+			Engine.RunFrames(10);
+			Assert.True(GameSession.SceneShown(SceneData.SceneCategory.VideoWagon), "back reached the wagon behind the player");
+		}
+		finally
+		{
+			PlayerPrefs.SetInt("auto_repeat", 0);
+			PlayerPrefs.SetInt("baby_mode", 0);
+		}
+	}
+
+	[Fact]
+	public void ChestLinkFromAFreshWorldOpensTheListInItsGroupWagon()
+	{
+		WagonGroupManager.CurrentSegment = null;
+		string group = GameSession.ServedJson("global", "main.json").GetProperty("segments").EnumerateArray()
+			.First(segment => segment.GetProperty("playables").GetArrayLength() > 1).GetProperty("id").GetString();
+
+		Open("bravavo://chest/songs_list", SceneData.SceneCategory.VideoWagon);
+		Assert.Equal("songs_list", WagonVideosManager.CurrentCharacter.Id);
+		Assert.Equal(group, WagonGroupManager.CurrentSegment.Id);
+
+		Engine.RunUntil(() => WindowsManager.Instance.GetStackSize() == 0, 5f);
+		_session.Game.RunCommand("back");
+		Assert.True(Engine.RunUntil(() => GameSession.SceneShown(SceneData.SceneCategory.VideoGroupWagon), 10f), "back did not lead to the group");
+	}
+
+	[Fact]
+	public void ChestLinkOfAListInNoGroupSegmentIsDropped()
+	{
+		WagonGroupManager.CurrentSegment = null;
+		_session.Game.RunCommand("url bravavo://chest/lupi_list");
+		Engine.RunFrames(20);
+
+		Assert.True(Game.WorldActive());
+		Assert.False(SceneManager.IsLoading);
+	}
+
+	[Fact]
+	public void PartyAndStoriesWagonsOpenTheirAppPopupWhoseGetLeadsToTheStore()
+	{
+		foreach (string wagon in new[] { "PartyClassic(Clone)", "StoriesClassic(Clone)" })
+		{
+			SkinnableTalviRixWagonController app = Game.Find(wagon).GetComponent<SkinnableTalviRixWagonController>();
+			int mark = _session.LogMark;
+			Assert.Equal("", _session.Game.RunCommand("click " + wagon));
+			Assert.True(Engine.RunUntil(() => Shown<TalviRixAppPopup>() != null, 10f), "no popup for " + wagon);
+			TalviRixAppPopup popup = Shown<TalviRixAppPopup>();
+			Assert.Equal(LocationProvider.Instance.GetString((string)Blanks.Get(popup, "_ballonTextKey")), ((UILabel)Blanks.Get(popup, "_balloonLabel")).text);
+
+			Assert.True(UICamera.Touch(popup.transform.Find("GetButton").gameObject));
+			Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Any(line => line.Contains("Application.OpenURL: market://details?id=" + app.StoreId)), 5f),
+				"no store page for " + wagon);
+			Assert.True(UICamera.Touch(popup.transform.Find("CloseButton").gameObject));
+			Assert.True(Engine.RunUntil(() => Shown<TalviRixAppPopup>() == null, 5f), "not closed");
+			_session.AssertNoExceptionSince(mark);
+		}
+	}
+
+	[Fact]
+	public void AtNightTheLullabyRoomAndTheWorldsLayersAndWagonsSwitchToNight()
+	{
+		Open("bravavo://lullaby", SceneData.SceneCategory.Lullaby);
+		string zone = Environment.GetEnvironmentVariable("TZ");
+		try
+		{
+			SetHostZone(NightZone());
+			Assert.True(Engine.RunUntil(() => DayCycleManager.CachedIsNight, 5f), "no night at " + DateTime.Now);
+			SkinnableLullabyController room = Object.FindObjectOfType<SkinnableLullabyController>();
+			Assert.Equal((Color)Blanks.Get(room, "_nightColor"), ((Camera)Blanks.Get(room, "_camera")).backgroundColor);
+
+			_session.Game.RunCommand("back");
+			Assert.True(Engine.RunUntil(Game.WorldActive, 10f));
+			Engine.RunFrames(5);
+			LayerManager layers = Object.FindObjectOfType<LayerManager>();
+			Assert.True(layers._nightLayers.All(layer => layer.gameObject.activeSelf) && layers._dayLayers.All(layer => !layer.gameObject.activeSelf));
+			DayCycleColorController hills = layers._worldLayers[0].GetComponentInChildren<DayCycleColorController>();
+			Assert.Equal(hills._nightColor, hills.GetComponent<SpriteRenderer>().color);
+			Assert.All(Object.FindObjectOfType<SkyController>()._stars, star => Assert.True(star.GetComponent<Renderer>().enabled));
+			Assert.All(Object.FindObjectsOfType<SkinnableVideoWagonController>(), wagon => Assert.All(wagon._doubleStateElements,
+				lights => Assert.Equal(lights.State1, wagon.SkeletonAnimation.skeleton.FindSlot(lights.SlotName).Attachment.Name)));
+			SkinnableSpineLocomotiveController locomotive = Object.FindObjectOfType<SkinnableSpineLocomotiveController>();
+			Assert.All(locomotive._doubleStateElements, lights => Assert.Equal(lights.State1,
+				locomotive.GetComponent<SkeletonAnimation>().skeleton.FindSlot(lights.SlotName).Attachment.Name));
+		}
+		finally
+		{
+			SetHostZone(zone);
+		}
+	}
+
+	[Fact]
+	public void InBrazilTheVideoWagonsElvivoButtonOpensItsPopup()
+	{
+		string country = LocationProvider.Instance.CurrentContentLocation.LocationCode;
+		LocationProvider.Instance.SetContentLocation("BR");
+		try
+		{
+			OpenFirstVideo("lupi_list");
+			GameObject button = Object.FindObjectOfType<WagonVideosManager>()._specialOfferButton;
+			Assert.True(button.activeInHierarchy, "no Elvivo button");
+			Assert.True(UICamera.Touch(button));
+			Assert.True(Engine.RunUntil(() => Shown<ElvivoPopup>() != null, 5f), "no Elvivo popup");
+
+			Assert.True(UICamera.Touch(Shown<ElvivoPopup>().transform.Find("CloseButton").gameObject));
+			Assert.True(Engine.RunUntil(() => WindowsManager.Instance.GetStackSize() == 0, 5f), "not closed");
+		}
+		finally
+		{
+			LocationProvider.Instance.SetContentLocation(country);
+		}
+	}
+
+	[Fact]
+	public void ElvivoButtonStaysHiddenOutsideBrazil()
+	{
+		OpenFirstVideo("lupi_list");
+		Assert.False(Object.FindObjectOfType<WagonVideosManager>()._specialOfferButton.activeSelf);
+	}
+
+	/// Opens the list's video wagon by its character link; returns the box of its first free video.
+	VideoBoxController OpenFirstVideo(string list)
+	{
+		Open("bravavo://character/" + list, SceneData.SceneCategory.VideoWagon);
+		int free = WagonVideosManager.CurrentCharacter.VideoList.Videos.FindIndex(video => VideoManager.Instance.IsVideoAvailable(video));
+		return Object.FindObjectsOfType<VideoBoxController>().First(box => box.PlayVideo != null && box.VideoIndex == free);
+	}
+
+	/// Sends the link and waits until its scene is shown and its fade is over.
+	void Open(string url, SceneData.SceneCategory scene)
+	{
+		Assert.True(_session.Url(url, () => GameSession.SceneShown(scene) && !SceneManager.Instance.IsFading), "current scene: " + SceneManager.Instance.CurrentScene);
+	}
+
+	static T Shown<T>() where T : AbstractPopup
+	{
+		return Object.FindObjectsOfType<WindowWrapper>().Select(window => window.Popup).OfType<T>().FirstOrDefault();
+	}
+
+	/// A zone of the host clock where it is now 22:00 or so (Etc/GMT-N is N hours ahead of UTC).
+	static string NightZone()
+	{
+		int ahead = (22 - DateTime.UtcNow.Hour + 24) % 24;
+		if (ahead > 14) ahead -= 24;
+		return "Etc/GMT" + (ahead > 0 ? "-" : "+") + Math.Abs(ahead);
+	}
+
+	static void SetHostZone(string zone)
+	{
+		Environment.SetEnvironmentVariable("TZ", zone);
+		TimeZoneInfo.ClearCachedData();
+	}
+}
