@@ -535,7 +535,8 @@ public class ScenarioManager : MonoBehaviour {
 
 	bool CanShowOnOpen(List<ScenarioEvent> scenarioEventList) {
 		// Note: Window Events have priority by order in scenario
-		if (IsFirstOpen())
+		// On the first open only the first-open events may show.
+		if (IsFirstOpen() && scenarioEventList.Exists(scenarioEvent => scenarioEvent.Trigger != ScenarioEvent.EventTrigger.FirstOpen))
 			return false;
 
 		ScenarioEvent firstEventFound = null;

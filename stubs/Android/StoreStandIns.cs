@@ -1,5 +1,6 @@
 // Stand-in for the Android device/Java plugin classes of stores and accounts: subscription, Google, carrier and direct billing, purchase plugins, free time, web view, partner, account, user; not subscribed, no account, never charges
 using System;
+using System.Collections;
 using AndroidDevice.Support;
 using UnityEngine;
 
@@ -30,7 +31,8 @@ namespace AndroidDevice
 	}
 
 	/// <summary>
-	/// Google Play billing: no purchases, and every purchase fails.
+	/// Google Play billing: billing is supported, there are no purchases, and every purchase fails
+	/// on the store's purchase screen.
 	/// </summary>
 	internal class GoogleIABPlugin
 	{
@@ -39,10 +41,46 @@ namespace AndroidDevice
 
 		public static GoogleIABPlugin instance() { return _instance; }
 
-		public void init(bool enableLogging) { }
+		public void init(bool enableLogging) { Device.Send(Receiver, "billingSupported", string.Empty); }
 		public bool areSubscriptionsSupported() { return true; }
 		public void queryInventory() { Device.Send(Receiver, "queryInventorySucceeded", "{\"purchases\":[]}"); }
-		public void purchaseProduct(string sku, string developerPayload) { Device.Send(Receiver, "purchaseFailed", "Billing unavailable: " + sku + " not charged"); }
+		public void purchaseProduct(string sku, string developerPayload) { NativeScreen.Show("store purchase " + sku, Receiver, "purchaseFailed", "Billing unavailable: " + sku + " not charged"); }
+	}
+
+	/// <summary>
+	/// A native screen in front of Unity (the store's purchase dialog, the account flow): Unity
+	/// pauses on the next frame and resumes when the screen closes a second later; then the
+	/// screen's answer reaches its receiver.
+	/// </summary>
+	internal class NativeScreen : MonoBehaviour
+	{
+		private string _name;
+		private string _receiver;
+		private string _method;
+		private string _answer;
+
+		public static void Show(string name, string receiver, string method, string answer)
+		{
+			GameObject go = new GameObject("NativeScreen");
+			DontDestroyOnLoad(go);
+			NativeScreen screen = go.AddComponent<NativeScreen>();
+			screen._name = name;
+			screen._receiver = receiver;
+			screen._method = method;
+			screen._answer = answer;
+		}
+
+		private IEnumerator Start()
+		{
+			yield return null;
+			Debug.Log("[Android] " + _name + " opens");
+			Engine.SendToAll("OnApplicationPause", true);
+			yield return new WaitForSeconds(1f);
+			Debug.Log("[Android] " + _name + " closes");
+			Engine.SendToAll("OnApplicationPause", false);
+			Device.Send(_receiver, _method, _answer);
+			Destroy(gameObject);
+		}
 	}
 
 	/// <summary>

@@ -166,6 +166,32 @@ public class SubscriptionManager : MonoBehaviour
         _cancellationType = (CancellationType)PlayerPrefs.GetInt(CancellationTypeKey, (int)CancellationType.None);
     }
 
+    // The store's half of the subscription check: the billing service answers Init, then its
+    // inventory tells whether a store subscription is there.
+    void OnEnable() {
+        GoogleIABManager.billingSupportedEvent += OnGoogleBillingSupported;
+        GoogleIABManager.queryInventorySucceededEvent += OnGoogleInventory;
+    }
+
+    void OnDisable() {
+        GoogleIABManager.billingSupportedEvent -= OnGoogleBillingSupported;
+        GoogleIABManager.queryInventorySucceededEvent -= OnGoogleInventory;
+    }
+
+    private void OnGoogleBillingSupported() {
+        GoogleIABManager.Instance.QueryInventory();
+    }
+
+    private void OnGoogleInventory(List<GooglePurchase> purchases) {
+        bool hasSubscription = purchases.Count > 0;
+        if (hasSubscription) {
+            SetSubscribed(SubscriptionType.GooglePlay, purchases[0].productId);
+        } else {
+            SetUnsubscribed(SubscriptionType.GooglePlay, null);
+        }
+        SetGoogleSubscription(hasSubscription);
+    }
+
     void Start() {
         CheckPendingCancellation();
         CheckPendingSubscription();
