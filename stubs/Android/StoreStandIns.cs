@@ -1,6 +1,9 @@
-// Stand-in for the Android device/Java plugin classes of stores and accounts: subscription, Google, carrier and direct billing, purchase plugins, free time, web view, partner, account, user; not subscribed, no account, never charges
+// Stand-in for the Android device/Java plugin classes of stores and accounts: subscription, Google, carrier and direct billing, purchase plugins, free time, web view, partner, account, user; not subscribed, accounts kept in the data folder, never charges
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 using AndroidDevice.Support;
 using UnityEngine;
 
@@ -50,7 +53,7 @@ namespace AndroidDevice
 	/// <summary>
 	/// A native screen in front of Unity (the store's purchase dialog, the account flow): Unity
 	/// pauses on the next frame and resumes when the screen closes a second later; then the
-	/// screen's answer reaches its receiver.
+	/// screen's answer, if it has one, reaches its receiver.
 	/// </summary>
 	internal class NativeScreen : MonoBehaviour
 	{
@@ -78,7 +81,9 @@ namespace AndroidDevice
 			yield return new WaitForSeconds(1f);
 			Debug.Log("[Android] " + _name + " closes");
 			Engine.SendToAll("OnApplicationPause", false);
-			Device.Send(_receiver, _method, _answer);
+			if (_method != null) {
+				Device.Send(_receiver, _method, _answer);
+			}
 			Destroy(gameObject);
 		}
 	}
@@ -207,36 +212,105 @@ namespace AndroidDevice
 	}
 
 	/// <summary>
-	/// The account service: no account on this device; sign-in and sign-up are refused. Replies go
-	/// to LoginManager.
+	/// The account service: accounts (e-mail and password) and the signed-in account's token are
+	/// kept in Accounts.json in the data folder. Sign-up creates an account, sign-in needs its e-mail
+	/// and password, the saved token signs in again on a later launch; refusals carry the service's
+	/// error codes. The native account flow and trial screen are screens the user goes through and
+	/// closes. Replies go to LoginManager.
 	/// </summary>
 	internal class AccountPlugin
 	{
 		private const string Receiver = "LoginManager";
+		private const string InvalidCredential = "SERVER_ERROR_INVALID_CREDENTIAL";
 		private static readonly AccountPlugin _instance = new AccountPlugin();
 
 		public static AccountPlugin instance() { return _instance; }
 
-		public void startAccountFlow() { Debug.Log("[Android] Account flow: no account service"); }
+		private class Store
+		{
+			public Dictionary<string, string> Accounts { get; set; } = new Dictionary<string, string>();
+			public string Email { get; set; }
+			public string Token { get; set; }
+		}
+
+		private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "Accounts.json"); } }
+
+		private static Store Load() { return File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : new Store(); }
+
+		private static void Save(Store store) { File.WriteAllText(FilePath, JsonSerializer.Serialize(store)); }
+
+		public void startAccountFlow() { NativeScreen.Show("account flow", Receiver, "OnAccountFlowFinishedSuccessfuly", string.Empty); }
 		public void startAccountFlow(string theme) { startAccountFlow(); }
 		public void startAccountFlowFromSettings() { startAccountFlow(); }
 		public void startAccountFlowFromSettings(string theme) { startAccountFlow(); }
-		public void signIn(string email, string password) { Device.Send(Receiver, "OnSignInError", "Sign-in unavailable"); }
-		public void signUp(string email, string password) { Device.Send(Receiver, "OnSignUpError", "Sign-up unavailable"); }
-		public void signInWithTokenAutomatically(string showLoggedScreen) { }
-		public void signOut() { Device.Send(Receiver, "OnSignOutSuccess", string.Empty); }
-		public bool hasKiwiAccount() { return false; }
+
+		public void signUp(string email, string password)
+		{
+			Store store = Load();
+			if (string.IsNullOrEmpty(email) || string.IsNullOrEmpty(password)) {
+				Device.Send(Receiver, "OnSignUpError", "INVALID_PARAMETERS");
+			} else if (store.Accounts.ContainsKey(email)) {
+				Device.Send(Receiver, "OnSignUpError", "SERVER_ERROR_CREDENTIAL_ALREADY_EXISTS");
+			} else {
+				store.Accounts[email] = password;
+				Save(store);
+				Device.Send(Receiver, "OnSignUpSuccess", email);
+			}
+		}
+
+		public void signIn(string email, string password)
+		{
+			Store store = Load();
+			string known;
+			if (email == null || !store.Accounts.TryGetValue(email, out known) || known != password) {
+				Device.Send(Receiver, "OnSignInError", InvalidCredential);
+				return;
+			}
+			store.Email = email;
+			store.Token = Guid.NewGuid().ToString("N");
+			Save(store);
+			Device.Send(Receiver, "OnSignInSuccess", email);
+		}
+
+		public void signInWithTokenAutomatically(string showLoggedScreen)
+		{
+			Store store = Load();
+			if (!string.IsNullOrEmpty(store.Token)) {
+				Device.Send(Receiver, "OnSignInSuccess", store.Email);
+			}
+		}
+
+		public void signOut()
+		{
+			Store store = Load();
+			store.Email = null;
+			store.Token = null;
+			Save(store);
+			Device.Send(Receiver, "OnSignOutSuccess", string.Empty);
+		}
+
+		public bool hasKiwiAccount() { return isUserLogged(); }
 		public bool isSubscribed() { return false; }
-		public bool isUserLogged() { return false; }
-		public string getUserEmail() { return string.Empty; }
-		public string getUserName() { return string.Empty; }
-		public string getAccountToken() { return string.Empty; }
+		public bool isUserLogged() { return !string.IsNullOrEmpty(Load().Token); }
+		public string getUserEmail() { return Load().Email ?? string.Empty; }
+		public string getUserName() { return getUserEmail(); }
+		public string getAccountToken() { return Load().Token ?? string.Empty; }
 		public void fetchUserAccount() { }
 		public void fetchAccountToken() { }
 		public void refreshAccountToken() { }
-		public void fetchAccountSubscriptions() { Device.Send(Receiver, "OnFetchAccountSubscriptionsError", "No account"); }
+
+		// A signed-in account has no subscription (an empty SKU).
+		public void fetchAccountSubscriptions()
+		{
+			if (isUserLogged()) {
+				Device.Send(Receiver, "OnFetchAccountSubscriptionsSuccess", string.Empty);
+			} else {
+				Device.Send(Receiver, "OnFetchAccountSubscriptionsError", InvalidCredential);
+			}
+		}
+
 		public void showFeedbackSharedLoginScreen() { }
-		public void showTrialSubscriptionScreen() { }
+		public void showTrialSubscriptionScreen() { NativeScreen.Show("trial subscription screen", null, null, null); }
 		public void showOiPromotionDialog(string msisdn) { }
 		public void setCountry(string country) { }
 		public void setLanguage(string language) { }

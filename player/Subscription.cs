@@ -1,0 +1,94 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// The account and subscription area's scene parts: the paywall popups' showcases and the buttons
+/// their prefabs wire to a method, and the labels of the account, referral and promo code inputs.
+public static partial class Scenes
+{
+	static partial void SubscriptionSetups()
+	{
+		AddParts(
+			"PlatformSubscriptionPopup._carrierPopup: Animator CarrierPopup",
+			"ChurnPopup._carrierPopup: Animator CarrierPopup",
+			"WindowsManager._referralFreeDaysPopupPrefab: ReferralFreeDaysPopup ReferralFreeDaysLabels",
+			"WindowsManager._orlandoPromotionSubscriptionPopupPrefab: Animation OrlandoPromotionSubscriptionPopup");
+
+		// An input shows its text (or its default text) on its label.
+		Blanks.Setups["ListItemPromocode"] = c => Label(((ListItemPromocode)c)._codeInput);
+		Blanks.Setups["ReferralFreeDaysPopup"] = c => Label(((ReferralFreeDaysPopup)c)._nameInputField);
+		Blanks.Setups["SignInBluePopup"] = c => Label(((SignInBluePopup)c)._emailInput, ((SignInBluePopup)c)._passwordInput);
+		Blanks.Setups["CreateAccountBluePopup"] = c => Label(((CreateAccountBluePopup)c)._emailInput, ((CreateAccountBluePopup)c)._passwordInput);
+
+		// The detailed subscription popup: the apps its two menus show in turn (four, each with its
+		// Animator), its buttons, and one button for each app to choose.
+		Blanks.Setups["PlatformSubscriptionLeftMenuBackground"] = c => Apps(c, 4);
+		Blanks.Setups["PlatformSubscriptionRightMenu"] = c => Apps(c, 4);
+		Blanks.Setups["PlatformSubscriptionPopup"] = c => {
+			Buttons(c, "OnSubscriptionClicked", "OnCloseClicked", "OnCloseCarrierPopupClicked");
+			MethodInfo[] choices = c.GetType().GetMethods().Where(m => m.DeclaringType == c.GetType() && m.Name.StartsWith("On") && m.Name.EndsWith("Selected"))
+				.OrderBy(m => m.MetadataToken).ToArray();
+			for (int i = 0; i < choices.Length; i++) Button(c, "App" + (i + 1), choices[i].Name);
+		};
+		Blanks.Setups["ChurnPopup"] = c => Buttons(c, "OnSubscriptionClicked", "OnCloseClicked", "OnCloseCarrierPopupClicked");
+		// The promotion's uGUI popups: their buttons, and the billing choice's two animations.
+		Blanks.Setups["OrlandoPromotionSubscriptionPopup"] = c => {
+			Buttons(c, "OnSubscriptionClicked", "OnGooglePlayButtonClicked", "OnCarrierButtonClicked", "OnRestoreButtonClicked",
+				"OnCloseClicked", "OnFooterButtonClicked", "OnCloseBillingSelectionClicked");
+			foreach (string clip in new[] { "BillingSelectionEnable", "BillingSelectionDisable" })
+				c.GetComponent<Animation>().AddClip(new AnimationClip { name = clip }, clip);
+		};
+		Blanks.Setups["OrlandoPromotionPopup"] = c => Buttons(c, "OnMainButtonClicked", "OnFooterButtonClicked");
+	}
+
+	static void Label(params UIInput[] inputs)
+	{
+		foreach (UIInput input in inputs) input.label = Blanks.Child(input.gameObject, "label").AddComponent<UILabel>();
+	}
+
+	/// A button for each handler, named after it (OnCloseClicked: Close, OnGooglePlayButtonClicked: GooglePlayButton).
+	static void Buttons(Component popup, params string[] handlers)
+	{
+		foreach (string handler in handlers) Button(popup, handler.Substring(2).Replace("Clicked", ""), handler);
+	}
+
+	/// A child button whose click calls the popup's method, as the prefab wires it (NGUI's UIButtonMessage).
+	static void Button(Component popup, string name, string method)
+	{
+		GameObject go = Blanks.Child(popup.gameObject, name);
+		go.AddComponent<BoxCollider>();
+		PrefabButton button = go.AddComponent<PrefabButton>();
+		button.target = popup.gameObject;
+		button.functionName = method;
+	}
+
+	/// Fills the showcase's _selectableApps with n apps, each an object with an Animator; the first is selected.
+	static void Apps(Component menu, int n)
+	{
+		FieldInfo field = Blanks.FieldOf(menu.GetType(), "_selectableApps");
+		Array apps = Array.CreateInstance(field.FieldType.GetElementType(), n);
+		for (int i = 0; i < n; i++)
+		{
+			object app = Activator.CreateInstance(field.FieldType.GetElementType(), true);
+			GameObject go = Blanks.Child(menu.gameObject, "app" + (i + 1));
+			go.AddComponent<Animator>();
+			Blanks.Set(app, "app", go);
+			Blanks.Set(app, "isSelected", i == 0);
+			apps.SetValue(app, i);
+		}
+		field.SetValue(menu, apps);
+	}
+}
+
+/// A button that sends its click to a method of the target, as a prefab wires it.
+public class PrefabButton : MonoBehaviour
+{
+	public GameObject target;
+	public string functionName;
+
+	void OnClick()
+	{
+		target.SendMessage(functionName);
+	}
+}
