@@ -3,15 +3,17 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-/// The account and subscription area's scene parts: the paywall popups' showcases and the buttons
-/// their prefabs wire to a method, and the labels of the account, referral and promo code inputs.
+/// The account and subscription area's scene parts: the paywall popups' texts, showcases and the
+/// buttons their prefabs wire to a method, and the labels of the account, referral and promo code inputs.
 public static partial class Scenes
 {
 	static partial void SubscriptionSetups()
 	{
 		AddParts(
-			"PlatformSubscriptionPopup._carrierPopup: Animator CarrierPopup",
-			"ChurnPopup._carrierPopup: Animator CarrierPopup",
+			"WindowsManager._platformSubscriptionPopupPrefab _christmasPlatformSubscriptionPopupPrefab: PlatformSubscriptionPopup PlatformSubscriptionPopupLocalization PlatformSubscriptionRightMenuLocalization",
+			"WindowsManager._churnPopupPrefab: ChurnPopup ChurnPopupLocalization",
+			"PlatformSubscriptionPopup._carrierPopup: Animator CarrierPopupLocalization CarrierPopup",
+			"ChurnPopup._carrierPopup: Animator CarrierPopupLocalization CarrierPopup",
 			"WindowsManager._referralFreeDaysPopupPrefab: ReferralFreeDaysPopup ReferralFreeDaysLabels",
 			"WindowsManager._orlandoPromotionSubscriptionPopupPrefab: Animation OrlandoPromotionSubscriptionPopup");
 
@@ -31,6 +33,9 @@ public static partial class Scenes
 				.OrderBy(m => m.MetadataToken).ToArray();
 			for (int i = 0; i < choices.Length; i++) Button(c, "App" + (i + 1), choices[i].Name);
 		};
+		// The plain (not Christmas) popup has no promotion labels.
+		Blanks.Setups["PlatformSubscriptionPopupLocalization"] = c => Blanks.Set(c, "limitedTimeOffer", null);
+		Blanks.Setups["PlatformSubscriptionRightMenuLocalization"] = c => Blanks.Set(c, "subscriptionSubtextButton", null);
 		Blanks.Setups["ChurnPopup"] = c => Buttons(c, "OnSubscriptionClicked", "OnCloseClicked", "OnCloseCarrierPopupClicked");
 		// The promotion's uGUI popups: their buttons, and the billing choice's two animations.
 		Blanks.Setups["OrlandoPromotionSubscriptionPopup"] = c => {

@@ -1,4 +1,5 @@
-// Stand-in for the Android device's Java plugins (crash reports, attribution, indexing, share, referral, carrier billing, screenshots, app launcher, Flurry): reports go to the log, no messaging apps, no referral server, billing never charges
+// Stand-in for the Android device's Java plugins (crash reports, attribution, indexing, share, referral, carrier billing, screenshots, app launcher, Flurry): reports go to the log, no messaging apps, referral links made from what they are given and no rewards, billing never charges
+using System;
 using AndroidDevice.Support;
 using UnityEngine;
 
@@ -35,20 +36,20 @@ namespace AndroidDevice
 	}
 
 	/// <summary>
-	/// No Branch server is reachable: links and rewards fail, and there are no credits.
+	/// The link service: a referral link is made from the name and channel it is given; there are
+	/// no rewards to load and no credits.
 	/// </summary>
 	internal static class BranchPluginUnityInterface
 	{
-		private const string NoServer = "Branch server unreachable";
-
 		public static void createReferralLink(string objectName, string success, string error, string name, string channel)
 		{
-			Device.Send(objectName, error, NoServer + ": no link for " + name + " on " + channel);
+			Device.Send(objectName, success, "https://link.example/referral?name=" + Uri.EscapeDataString(name) + "&channel=" + channel);
 		}
 
-		public static void loadRewards(string objectName, string success, string error) { Device.Send(objectName, error, NoServer); }
+		// No referral named this user: no referrer, no credits.
+		public static void loadRewards(string objectName, string success, string error) { Device.Send(objectName, success, string.Empty); }
 		public static int getCredits() { return 0; }
-		public static void redeemRewards(int credits) { Debug.Log("[Branch] redeem " + credits + ": " + NoServer); }
+		public static void redeemRewards(int credits) { Debug.Log("[Branch] redeem " + credits); }
 	}
 
 	internal static class FortumoPluginUnityInterface

@@ -16,12 +16,17 @@ namespace Syvelix.BravaVo
             RestoreController restoreController = null;
 
             // France and Great Britain restore through the payment backend using all provider
-            // SKUs, Fortumo for France and Boku for Great Britain; every other country uses
-            // carrier restore.
+            // SKUs, Fortumo for France and Boku for Great Britain; countries with carrier billing
+            // use carrier restore, the others the store's.
             if (fr || gb)
 			{
                 string[] skus = fr == true ? FortumoManager.Instance.Skus : BokuManager.Instance.Skus;
 				restoreController = new RestoreControllerKiwi(skus, flowTemplate);
+			}
+			else if (LocationProvider.Instance.CurrentCarrierBillingLocation == null)
+			{
+				// Without carrier billing in the country the purchase is the store's.
+				restoreController = new RestoreControllerKiwi(null, flowTemplate);
 			}
 			else
 			{

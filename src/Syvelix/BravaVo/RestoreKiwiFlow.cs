@@ -14,6 +14,12 @@ namespace Syvelix.BravaVo
 
         public override void Start() 
         {
+            // No provider SKUs: the store's subscription is restored.
+            if (_skus == null)
+            {
+                SubscriptionManager.Instance.RestoreSubscription();
+                return;
+            }
             KiwiManager.Instance.RestoreSubscription(_skus, KiwiManager.EPlatformType.MOZCA_FORTUMO);
         }
 
