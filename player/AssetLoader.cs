@@ -67,7 +67,9 @@ public static class AssetLoader
 			return text;
 		}
 		if (typeof(Object).IsAssignableFrom(t)) return Blanks.Make(t, v.GetString());
-		object o = Activator.CreateInstance(t, true);
+		// As Unity's deserializer: the parameterless constructor if there is one, else no constructor at all.
+		object o = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+			? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 		Fill(o, v);
 		return o;
 	}

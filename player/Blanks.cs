@@ -150,8 +150,21 @@ public static class Blanks
 		Component c = go.AddComponent(own ?? t);
 		Made.Add(c, null);
 		if (c is Camera) go.tag = "MainCamera";
+		// A button takes touches through its collider, as NGUI needs.
+		if (TakesTouches(c.GetType()) && go.GetComponent<Collider>() == null) go.AddComponent<BoxCollider>();
+		// An input shows its text on its label.
+		if (c is UIInput) ((UIInput)c).label = Child(go, "Label").AddComponent<UILabel>();
 		Fill(c, go, depth + 1);
 		return c;
+	}
+
+	/// A game component that answers touches (declares OnClick or OnPress), or NGUI's button.
+	static bool TakesTouches(Type t)
+	{
+		if (typeof(UIButton).IsAssignableFrom(t)) return true;
+		for (; t != null && t.Assembly == Game; t = t.BaseType)
+			if (t.GetMethods(Fields).Any(m => m.Name == "OnClick" || m.Name == "OnPress")) return true;
+		return false;
 	}
 
 	/// A blank asset (texture, clip, material...) by its simplest constructor (1 for sizes, null for
@@ -173,7 +186,15 @@ public static class Blanks
 	public static Array Many(Type elementType, int n, string name, GameObject owner)
 	{
 		Array array = Array.CreateInstance(elementType, n);
-		for (int i = 0; i < n; i++) array.SetValue(Blank(elementType, name + i, owner, 1), i);
+		for (int i = 0; i < n; i++)
+			if (typeof(Object).IsAssignableFrom(elementType)) array.SetValue(Blank(elementType, name + i, owner, 1), i);
+			else
+			{
+				// A plain [Serializable] class: a new one, its fields filled.
+				object item = Activator.CreateInstance(elementType, true);
+				Fill(item, owner, 2);
+				array.SetValue(item, i);
+			}
 		return array;
 	}
 

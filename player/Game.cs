@@ -5,8 +5,8 @@ using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
-/// The host's input, one line at a time (see README): frames N, click NAME, drag NAME DX DY, back,
-/// url URI, dump, quit. RunCommand returns what the line prints.
+/// The host's input, one line at a time (see README): frames N, click NAME, hold NAME SECONDS, drag NAME DX DY,
+/// drag NAME TONAME, type NAME TEXT, back, url URI, dump, quit. RunCommand returns what the line prints.
 public class Game
 {
 	public bool Quit { get; private set; }
@@ -22,13 +22,31 @@ public class Game
 				Engine.RunFrames(int.Parse(rest, CultureInfo.InvariantCulture));
 				return string.Empty;
 			case "click":
+			case "hold":
 			case "drag":
+			case "type":
 			{
-				string name = words[0] == "drag" && words.Length >= 4 ? string.Join(" ", words, 1, words.Length - 3) : rest;
+				// The object's name comes first (it may hold spaces: the words before the command's own).
+				int own = words[0] == "drag" ? (words.Length >= 4 && IsNumber(words[words.Length - 1]) ? 2 : 1) : words[0] == "click" ? 0 : 1;
+				if (words[0] == "type")
+				{
+					string field = rest.Split(' ')[0];
+					return Type(field, rest.Substring(field.Length).TrimStart(' '));
+				}
+				if (words.Length < 2 + own) return "usage: " + words[0] + " NAME" + (words[0] == "hold" ? " SECONDS" : words[0] == "drag" ? " DX DY | TONAME" : "");
+				string name = string.Join(" ", words, 1, words.Length - 1 - own);
 				GameObject go = Find(name);
 				if (go == null) return "not found: " + name;
-				bool delivered = words[0] == "click" ? UICamera.Touch(go)
-					: UICamera.Drag(go, new Vector2(Number(words[words.Length - 2]), Number(words[words.Length - 1])));
+				bool delivered;
+				if (words[0] == "click") delivered = UICamera.Touch(go);
+				else if (words[0] == "hold") delivered = UICamera.Hold(go, Number(words[words.Length - 1]));
+				else if (own == 2) delivered = UICamera.Drag(go, new Vector2(Number(words[words.Length - 2]), Number(words[words.Length - 1])));
+				else
+				{
+					GameObject to = Find(words[words.Length - 1]);
+					if (to == null) return "not found: " + words[words.Length - 1];
+					delivered = UICamera.Drag(go, UICamera.ScreenPoint(to) - UICamera.ScreenPoint(go));
+				}
 				return delivered ? string.Empty : "not delivered: " + name;
 			}
 			case "back":
@@ -50,23 +68,54 @@ public class Game
 	}
 
 	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+	static bool IsNumber(string s) { return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out float _); }
 
-	/// GameObject.Find(name) (a name or a path such as "WorldClassic/WorldHUD"); else the wagon whose
-	/// WagonId is name (cloned wagons share their prefab's name).
+	/// The keyboard on the field NAME (its UIInput): TEXT becomes its text; a closing \n presses return.
+	static string Type(string name, string text)
+	{
+		GameObject go = Find(name);
+		UIInput input = go == null ? null : go.GetComponent<UIInput>();
+		if (input == null) return "not found: " + name;
+		if (!input.enabled || !go.activeInHierarchy) return "not delivered: " + name;
+		bool pressReturn = text.EndsWith("\\n", StringComparison.Ordinal);
+		input.Type(pressReturn ? text.Substring(0, text.Length - 2) : text, pressReturn);
+		return string.Empty;
+	}
+
+	/// An active object by name or path ("WorldClassic/WorldHUD"), or a wagon by its WagonId (cloned wagons
+	/// share their prefab's name); NAME#N is the Nth of those that answer to NAME, in dump's order.
 	public static GameObject Find(string name)
 	{
+		int hash = name.LastIndexOf('#'), index = 1;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out index)) name = name.Substring(0, hash);
+		else index = 1;
+		List<GameObject> found = Shown().Where(t => t.name == name.Split('/').Last() && ("/" + PathOf(t)).EndsWith("/" + name, StringComparison.Ordinal))
+			.Select(t => t.gameObject).ToList();
 		WagonController wagon = Object.FindObjectsOfType<WagonController>().FirstOrDefault(w => w.WagonId == name);
-		return GameObject.Find(name) ?? (wagon == null ? null : wagon.gameObject);
+		if (found.Count == 0 && wagon != null) found.Add(wagon.gameObject);
+		return index >= 1 && index <= found.Count ? found[index - 1] : null;
 	}
 
 	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
-	/// What the screen shows: every active object by hierarchy path, with its label's text.
+	/// The active objects in dump's order: by hierarchy path.
+	static IEnumerable<Transform> Shown()
+	{
+		return Object.FindObjectsOfType<Transform>().OrderBy(t => PathOf(t), StringComparer.Ordinal);
+	}
+
+	/// What the screen shows: every active object by hierarchy path (#N after a name that several share: the
+	/// Nth of that name), with its label's text.
 	public static string Dump()
 	{
-		return string.Join("\n", Object.FindObjectsOfType<Transform>().Select(t => PathOf(t)
-			+ (t.GetComponent<UILabel>() != null && t.GetComponent<UILabel>().text != "" ? "  \"" + t.GetComponent<UILabel>().text.Replace("\n", "\\n") + "\"" : ""))
-			.OrderBy(line => line, StringComparer.Ordinal));
+		Dictionary<string, int> seen = new Dictionary<string, int>();
+		ILookup<string, Transform> byName = Shown().ToLookup(t => t.name);
+		return string.Join("\n", Shown().Select(t => {
+			seen[t.name] = seen.TryGetValue(t.name, out int n) ? n + 1 : 1;
+			UILabel label = t.GetComponent<UILabel>();
+			return PathOf(t) + (byName[t.name].Count() > 1 ? "#" + seen[t.name] : "")
+				+ (label != null && label.text != "" ? "  \"" + label.text.Replace("\n", "\\n") + "\"" : "");
+		}));
 	}
 
 	/// True once SceneManager runs the World scene as its current scene (the loader is gone).

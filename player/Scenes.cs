@@ -249,7 +249,13 @@ public static partial class Scenes
 		});
 	}
 
-	/// A train piece: placed by the train on its circle (so it does not place itself), with its controller.
+	/// A wagon's skeleton (Spine's JSON): its front and rear connection bones a wagon's length apart.
+	const string WagonSkeleton = "{\"bones\":[{\"name\":\"root\"},{\"name\":\"front_connection\",\"parent\":\"root\",\"x\":-300},"
+		+ "{\"name\":\"rear_connection\",\"parent\":\"root\",\"x\":300}],\"slots\":[{\"name\":\"front_connection\",\"bone\":\"front_connection\"},"
+		+ "{\"name\":\"rear_connection\",\"bone\":\"rear_connection\"}]}";
+
+	/// A train piece: placed by the train on its circle (so it does not place itself), with its controller;
+	/// a skinnable piece's skeleton has the wagon's skeleton data.
 	static GameObject Wagon(string name, params string[] components)
 	{
 		GameObject prefab = Engine.CreatePrefab(name);
@@ -257,6 +263,12 @@ public static partial class Scenes
 		circle._autoInitialize = false;
 		Blanks.Fill(circle);
 		Blanks.Add(prefab, components);
+		SkinnableWagonController wagon = prefab.GetComponent<SkinnableWagonController>();
+		if (wagon != null)
+		{
+			wagon._skeletonAnimation.skeletonDataAsset = (SkeletonDataAsset)ScriptableObject.CreateInstance(typeof(SkeletonDataAsset));
+			wagon._skeletonAnimation.skeletonDataAsset.skeletonJSON = new TextAsset(WagonSkeleton);
+		}
 		return prefab;
 	}
 }

@@ -145,13 +145,16 @@ public class UISlider : UIProgressBar
 public class UIInput : MonoBehaviour
 {
 	public enum KeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+	public enum Validation { None, Integer }
 
 	static UIInput mSelection;
 
 	public UILabel label;
 	public int characterLimit;
 	public KeyboardType keyboardType = KeyboardType.Default;
+	public Validation validation = Validation.None;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
+	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField] string mValue = "";
 	[SerializeField] string mDefaultText;
@@ -178,8 +181,10 @@ public class UIInput : MonoBehaviour
 			Init();
 			string v = value ?? "";
 			if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+			if (mValue == v) return;
 			mValue = v;
 			UpdateLabel();
+			EventDelegate.Execute(onChange);
 		}
 	}
 
@@ -190,11 +195,27 @@ public class UIInput : MonoBehaviour
 		{
 			if (value) mSelection = this;
 			else if (mSelection == this) mSelection = null;
+			UpdateLabel();
 		}
+	}
+
+	/// The host's keyboard: the field is selected and the keyboard's text becomes its value a character at
+	/// a time (the number and phone pads and Integer validation take digits only; past the character limit
+	/// nothing is taken), return runs onSubmit, then the keyboard closes.
+	public void Type(string text, bool pressReturn)
+	{
+		isSelected = true;
+		value = "";
+		bool digitsOnly = validation == Validation.Integer || keyboardType == KeyboardType.NumberPad || keyboardType == KeyboardType.PhonePad;
+		foreach (char c in text)
+			if (!digitsOnly || char.IsDigit(c)) value = mValue + c;
+		if (pressReturn) EventDelegate.Execute(onSubmit);
+		isSelected = false;
 	}
 
 	void UpdateLabel()
 	{
+		Init();
 		if (label != null) label.text = string.IsNullOrEmpty(mValue) && !isSelected ? mDefaultText : mValue;
 	}
 

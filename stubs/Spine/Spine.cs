@@ -122,11 +122,23 @@ namespace Spine
 		}
 	}
 
-	/// <summary>The skeleton's slots, skin and tint. There is no skeleton data here: a slot the code names
-	/// is made on first ask, and any skin or attachment name is taken.</summary>
+	/// <summary>The skeleton's slots, skin and tint. Slots and bones come from the skeleton data when there is
+	/// some; a slot the data lacks (or with no data, any slot) is made on first ask at the origin, and any skin
+	/// or attachment name is taken.</summary>
 	public class Skeleton
 	{
 		readonly Dictionary<string, Slot> _slots = new Dictionary<string, Slot>();
+
+		public Skeleton() { }
+
+		public Skeleton(SkeletonData data)
+		{
+			Dictionary<string, Bone> bones = new Dictionary<string, Bone>();
+			foreach (SkeletonData.BoneData b in data.bones)
+				bones[b.name] = new Bone(b, b.parent == null ? null : bones[b.parent]);
+			foreach (SkeletonData.SlotData s in data.slots)
+				_slots[s.name] = new Slot(s.name, bones[s.bone]);
+		}
 		public float R { get; set; } = 1f;
 		public float G { get; set; } = 1f;
 		public float B { get; set; } = 1f;
@@ -157,10 +169,11 @@ namespace Spine
 	public class Slot
 	{
 		public Attachment attachment;
-		public Slot(string name)
+		public Slot(string name) : this(name, new Bone(null, null)) { }
+		internal Slot(string name, Bone bone)
 		{
 			Data = new SlotData(name);
-			Bone = new Bone();
+			Bone = bone;
 		}
 		public SlotData Data { get; private set; }
 		public Bone Bone { get; private set; }
@@ -178,10 +191,35 @@ namespace Spine
 		public float A { get; set; } = 1f;
 	}
 
-	/// <summary>No bone data: every bone stays at the skeleton's origin.</summary>
+	/// <summary>A bone in its setup pose: its world position is its parent's plus its own offset, turned by the
+	/// parent's rotation (no data: the skeleton's origin).</summary>
 	public class Bone
 	{
+		internal Bone(SkeletonData.BoneData data, Bone parent)
+		{
+			if (data == null) return;
+			float cos = (float)Math.Cos(Rotation(parent) * Math.PI / 180), sin = (float)Math.Sin(Rotation(parent) * Math.PI / 180);
+			float px = parent == null ? 0 : parent.WorldX, py = parent == null ? 0 : parent.WorldY;
+			WorldX = px + data.x * cos - data.y * sin;
+			WorldY = py + data.x * sin + data.y * cos;
+			WorldRotation = Rotation(parent) + data.rotation;
+		}
+		static float Rotation(Bone parent) { return parent == null ? 0 : parent.WorldRotation; }
 		public float WorldX { get; private set; }
+		public float WorldY { get; private set; }
+		public float WorldRotation { get; private set; }
+	}
+
+	/// <summary>The setup pose of a skeleton as Spine's JSON export holds it: bones (name, parent, x, y,
+	/// rotation) and slots (name, bone).</summary>
+	public class SkeletonData
+	{
+		public class BoneData { public string name { get; set; } public string parent { get; set; } public float x { get; set; } public float y { get; set; } public float rotation { get; set; } }
+		public class SlotData { public string name { get; set; } public string bone { get; set; } }
+		public List<BoneData> bones { get; set; } = new List<BoneData>();
+		public List<SlotData> slots { get; set; } = new List<SlotData>();
+
+		public static SkeletonData FromJson(string json) { return System.Text.Json.JsonSerializer.Deserialize<SkeletonData>(json); }
 	}
 
 	public class Skin

@@ -4,8 +4,27 @@ using UnityEngine;
 
 public class SkeletonRenderer : MonoBehaviour
 {
-	[NonSerialized] public Spine.Skeleton skeleton = new Spine.Skeleton();
+	public SkeletonDataAsset skeletonDataAsset;
 	public float zSpacing;
+	[NonSerialized] Spine.Skeleton _skeleton;
+
+	/// <summary>Built from the data asset on first use (a skeleton with no data has its slots made on first ask).</summary>
+	public Spine.Skeleton skeleton
+	{
+		get
+		{
+			if (_skeleton == null) _skeleton = skeletonDataAsset == null ? new Spine.Skeleton() : new Spine.Skeleton(skeletonDataAsset.GetSkeletonData(false));
+			return _skeleton;
+		}
+	}
+}
+
+/// <summary>The skeleton's exported JSON.</summary>
+public class SkeletonDataAsset : ScriptableObject
+{
+	public TextAsset skeletonJSON;
+
+	public Spine.SkeletonData GetSkeletonData(bool quiet) { return Spine.SkeletonData.FromJson(skeletonJSON.text); }
 }
 
 /// <summary>Runs its AnimationState on the frame clock.</summary>

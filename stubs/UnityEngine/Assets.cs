@@ -199,9 +199,13 @@ namespace UnityEngine
 
 	static class Blanks
 	{
-		/// A blank asset of the asked type carrying the name; a GameObject (or component) is an empty prefab.
+		/// The prefab registered under the name (Engine.RegisterPrefab), or its component of the asked type;
+		/// else a blank asset of the asked type carrying the name; a GameObject (or component) is an empty prefab.
 		internal static Object Make(Type type, string name)
 		{
+			var prefab = Engine.Prefab(name);
+			if (prefab != null && (type == null || type == typeof(Object) || type == typeof(GameObject))) return prefab;
+			if (prefab != null && typeof(Component).IsAssignableFrom(type) && prefab.GetComponent(type) != null) return prefab.GetComponent(type);
 			if (type == null || type == typeof(Object) || type == typeof(GameObject)) return Engine.CreatePrefab(name);
 			if (typeof(Component).IsAssignableFrom(type)) return Engine.CreatePrefab(name, type).GetComponent(type);
 			if (typeof(ScriptableObject).IsAssignableFrom(type)) { var so = ScriptableObject.CreateInstance(type); so.name = name; return so; }
@@ -250,7 +254,7 @@ namespace UnityEngine
 	}
 
 	/// A downloaded bundle. If its bytes are a JSON object {"assetName": "TypeName"}, that is its index: it holds those
-	/// assets, of those types. Either way the assets are blanks of their type with their name.
+	/// assets, of those types. Either way an asset is the prefab registered under its name, else a blank of its type.
 	public class AssetBundle : Object
 	{
 		Dictionary<string, string> _index;
@@ -272,7 +276,7 @@ namespace UnityEngine
 		public Object LoadAsset(string name, Type type)
 		{
 			if (_destroyed) return null;
-			Type stored = type ?? typeof(Texture2D);
+			Type stored = type ?? (Engine.Prefab(name) != null ? typeof(GameObject) : typeof(Texture2D));
 			if (_index != null)
 			{
 				if (!_index.TryGetValue(name, out var typeName)) return null;

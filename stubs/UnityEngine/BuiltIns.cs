@@ -46,6 +46,13 @@ namespace UnityEngine
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
 		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
+		/// Where a world point shows on the screen (the inverse of ScreenToWorldPoint).
+		internal Vector3 WorldToScreen(Vector3 w)
+		{
+			var local = Quaternion.Inverse(transform.rotation) * (w - transform.position);
+			float hh = HalfHeight(local.z);
+			return new Vector3((local.x / (hh * aspect) + 1) * 0.5f * pixelWidth, (local.y / hh + 1) * 0.5f * pixelHeight, local.z);
+		}
 		public Ray ScreenPointToRay(Vector3 p)
 		{
 			p.z = nearClipPlane;
@@ -84,6 +91,7 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		[SerializeField] bool _enabled = true;
+		public bool isTrigger;
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}

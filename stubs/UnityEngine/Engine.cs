@@ -35,6 +35,17 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(string name, Action build) { _scenes[name] = build; }
+
+		static readonly Dictionary<string, Func<GameObject>> _prefabBuilders = new Dictionary<string, Func<GameObject>>();
+		static readonly Dictionary<string, GameObject> _prefabs = new Dictionary<string, GameObject>();
+		/// A prefab that Resources.Load and asset bundles hand out under its name; built (a CreatePrefab) on first ask.
+		public static void RegisterPrefab(string name, Func<GameObject> build) { _prefabBuilders[name] = build; }
+		internal static GameObject Prefab(string name)
+		{
+			if (name == null || !_prefabBuilders.TryGetValue(name, out var build)) return null;
+			if (!_prefabs.TryGetValue(name, out var prefab) || !prefab) _prefabs[name] = prefab = build();
+			return prefab;
+		}
 		internal static bool LoadScene(string name)
 		{
 			if (!_scenes.TryGetValue(name, out var build))
@@ -109,6 +120,7 @@ namespace UnityEngine
 			var behaviours = Behaviours.ToArray();
 			foreach (var mb in behaviours)
 				if (!mb._started && mb._isOn && !mb._destroyed) { mb._started = true; Messages.Send(mb, "Start"); }
+			Physics.SendTriggers();
 			foreach (var mb in behaviours)
 				if (mb._started && mb._isOn && !mb._destroyed) Messages.Send(mb, "Update");
 			foreach (var c in Coroutines.ToArray())
@@ -215,12 +227,15 @@ namespace UnityEngine
 			lock (_nextFrame) _nextFrame.Clear();
 			lock (_pressed) _pressed.Clear();
 			_scenes.Clear();
+			_prefabBuilders.Clear();
+			_prefabs.Clear();
 			Input.NewFrame(new List<KeyCode>());
 			Input.NewFrame(new List<KeyCode>());
-			Input._mouseDownFrame = Input._mouseUpFrame = -1;
+			Input._mouseDownFrame = Input._mouseUpFrame = Input._touchFrame = -1;
 			PlayerPrefs.Unload();
 			Caching.CleanCache();
 			Resources.Clear();
+			Physics.Reset();
 			Application.ResetState();
 			QuitRequested = false;
 			_clock = System.Diagnostics.Stopwatch.StartNew();
@@ -247,7 +262,9 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 	}
 
-	/// No pointer or keyboard here: keys come from Engine.PressKey (Android's back key is Escape).
+	/// Keys come from Engine.PressKey (Android's back key is Escape). The finger is the host's touch
+	/// (UICamera.Touch, Hold, Drag): during the frames it is delivered, it is touch 0 and mouse button 0
+	/// ("Fire1"), at the touched object's point on the screen.
 	public static class Input
 	{
 		static HashSet<KeyCode> _down = new HashSet<KeyCode>(), _up = new HashSet<KeyCode>();
@@ -256,18 +273,32 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
 		public static bool GetKey(KeyCode key) { return _down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
-		public static bool GetButtonDown(string buttonName) { return buttonName == "Cancel" && GetKeyDown(KeyCode.Escape); }
-		public static bool GetButtonUp(string buttonName) { return buttonName == "Cancel" && GetKeyUp(KeyCode.Escape); }
-		// The frames a touch (UICamera.Touch/Drag) put the finger down and lifted it, as mouse button 0.
-		internal static int _mouseDownFrame = -1, _mouseUpFrame = -1;
+		public static bool GetButtonDown(string buttonName) { return buttonName == "Cancel" ? GetKeyDown(KeyCode.Escape) : buttonName == "Fire1" && GetMouseButtonDown(0); }
+		public static bool GetButtonUp(string buttonName) { return buttonName == "Cancel" ? GetKeyUp(KeyCode.Escape) : buttonName == "Fire1" && Time.frameCount == _mouseUpFrame; }
+		// The frames a touch put the finger down and lifted it, and where it is in the frame it was last set.
+		internal static int _mouseDownFrame = -1, _mouseUpFrame = -1, _touchFrame = -1;
+		static Touch _touch;
+		/// The finger in this frame: Began puts it down, Ended lifts it.
+		internal static void SetTouch(Vector2 position, TouchPhase phase)
+		{
+			_touch = new Touch { position = position, phase = phase };
+			_touchFrame = Time.frameCount;
+			if (phase == TouchPhase.Began) _mouseDownFrame = Time.frameCount;
+			if (phase == TouchPhase.Ended) _mouseUpFrame = Time.frameCount;
+		}
 		public static bool GetMouseButton(int button) { return button == 0 && _mouseDownFrame > _mouseUpFrame; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == _mouseDownFrame; }
 		public static bool anyKeyDown { get { return _down.Count > 0; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		/// Where the finger was last.
+		public static Vector3 mousePosition { get { return _touch.position; } }
 		public static bool multiTouchEnabled { get; set; } = true;
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		public static int touchCount { get { return _touchFrame == Time.frameCount ? 1 : 0; } }
+		public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new[] { _touch }; } }
+		public static Touch GetTouch(int index)
+		{
+			if (index < 0 || index >= touchCount) throw new ArgumentException("Index out of bounds.");
+			return _touch;
+		}
 	}
 
 	public enum KeyCode { Escape = 27 }

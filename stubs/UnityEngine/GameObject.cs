@@ -61,20 +61,30 @@ namespace UnityEngine
 			return true;
 		}
 
+		/// After a change of active flags or parent: the whole branch is marked active (or not) first, then its
+		/// behaviours wake and enable (or disable), parents before children, as Unity does.
 		internal void RefreshActive()
+		{
+			var changed = new List<GameObject>();
+			Mark(changed);
+			foreach (var go in changed)
+				foreach (var c in go._components.ToArray())
+				{
+					if (go._live != go._shouldRun) break;
+					if (!(c is MonoBehaviour mb) || c._destroyed) continue;
+					if (go._live) mb.Activate(); else mb.Deactivate();
+				}
+		}
+		bool _shouldRun;
+		void Mark(List<GameObject> changed)
 		{
 			bool now = ComputeLive();
 			if (now != _live)
 			{
-				_live = now;
-				foreach (var c in _components.ToArray())
-				{
-					if (!(c is MonoBehaviour mb) || c._destroyed) continue;
-					if (_live != now) break;
-					if (now) mb.Activate(); else mb.Deactivate();
-				}
+				_live = _shouldRun = now;
+				changed.Add(this);
 			}
-			foreach (var child in _transform._children.ToArray()) child.gameObject.RefreshActive();
+			foreach (var child in _transform._children.ToArray()) child.gameObject.Mark(changed);
 		}
 
 		internal IEnumerable<GameObject> Hierarchy(bool onlyActive)

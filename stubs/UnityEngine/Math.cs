@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine (Unity engine): Vector2/3/4, Quaternion, Color, Color32, Rect, Bounds, Ray, RaycastHit, Mathf, Random, AnimationCurve.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 
 namespace UnityEngine
@@ -228,10 +229,75 @@ namespace UnityEngine
 		public Collider collider { get; set; }
 	}
 
-	/// No physics here: nothing is ever hit.
+	/// Colliders as boxes (their bounds): rays hit the nearest enabled one, and trigger messages go to two
+	/// objects whose colliders, one a trigger, start or stop overlapping. No bodies, no forces.
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
+		const float Skin = 0.001f;
+		static HashSet<(Collider, Collider)> _overlapping = new HashSet<(Collider, Collider)>();
+
+		static List<Collider> Colliders()
+		{
+			var list = new List<Collider>();
+			foreach (Collider c in Engine.LiveObjects(typeof(Collider))) if (c.enabled) list.Add(c);
+			return list;
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+		{
+			hitInfo = default;
+			float nearest = float.MaxValue;
+			foreach (var c in Colliders())
+			{
+				Bounds b = c.bounds;
+				Vector3 lo = b.min - Vector3.one * Skin, hi = b.max + Vector3.one * Skin;
+				float enter = 0f, exit = float.MaxValue;
+				for (int axis = 0; axis < 3 && enter <= exit; axis++)
+				{
+					float o = Axis(ray.origin, axis), d = Axis(ray.direction, axis), l = Axis(lo, axis), h = Axis(hi, axis);
+					if (Math.Abs(d) < 1e-9f) { if (o < l || o > h) exit = -1f; continue; }
+					float t0 = (l - o) / d, t1 = (h - o) / d;
+					enter = Math.Max(enter, Math.Min(t0, t1));
+					exit = Math.Min(exit, Math.Max(t0, t1));
+				}
+				if (enter > exit || enter >= nearest) continue;
+				nearest = enter;
+				hitInfo = new RaycastHit { point = ray.origin + ray.direction * enter, collider = c };
+			}
+			return hitInfo.collider != null;
+		}
+		static float Axis(Vector3 v, int axis) { return axis == 0 ? v.x : axis == 1 ? v.y : v.z; }
+
+		/// Once a frame: OnTriggerEnter/OnTriggerExit(other) to both objects of each pair that starts/stops overlapping.
+		internal static void SendTriggers()
+		{
+			var colliders = Colliders();
+			var now = new HashSet<(Collider, Collider)>();
+			if (colliders.Exists(c => c.isTrigger))
+			{
+				var bounds = colliders.ConvertAll(c => c.bounds);
+				for (int i = 0; i < colliders.Count; i++)
+					for (int j = i + 1; j < colliders.Count; j++)
+						if ((colliders[i].isTrigger || colliders[j].isTrigger) && colliders[i].gameObject != colliders[j].gameObject && Overlap(bounds[i], bounds[j]))
+							now.Add((colliders[i], colliders[j]));
+			}
+			var was = _overlapping;
+			_overlapping = now;
+			foreach (var p in now) if (!was.Contains(p)) Send(p, "OnTriggerEnter");
+			foreach (var p in was)
+				if (!now.Contains(p) && p.Item1 && p.Item2 && p.Item1.gameObject.activeInHierarchy && p.Item2.gameObject.activeInHierarchy) Send(p, "OnTriggerExit");
+		}
+		static bool Overlap(Bounds a, Bounds b)
+		{
+			Vector3 amin = a.min, amax = a.max, bmin = b.min, bmax = b.max;
+			return amin.x <= bmax.x && bmin.x <= amax.x && amin.y <= bmax.y && bmin.y <= amax.y && amin.z <= bmax.z && bmin.z <= amax.z;
+		}
+		static void Send((Collider, Collider) p, string message)
+		{
+			p.Item1.gameObject.SendMessage(message, p.Item2, SendMessageOptions.DontRequireReceiver);
+			p.Item2.gameObject.SendMessage(message, p.Item1, SendMessageOptions.DontRequireReceiver);
+		}
+		internal static void Reset() { _overlapping.Clear(); }
 	}
 
 	public static class Mathf
