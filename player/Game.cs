@@ -6,7 +6,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 
 /// The host's input, one line at a time (see README): frames N, click NAME, drag NAME DX DY, back,
-/// url URI, dump, quit. RunCommand returns what the line prints.
+/// url URI, page METHOD [TEXT], dump, quit. RunCommand returns what the line prints.
 public class Game
 {
 	public bool Quit { get; private set; }
@@ -32,8 +32,12 @@ public class Game
 				return delivered ? string.Empty : "not delivered: " + name;
 			}
 			case "back":
-				Engine.PressKey(KeyCode.Escape);
+				// A native screen in front of the game (a web page, the secret screen) takes the key.
+				if (!AndroidDevice.Support.NativeScreen.Back()) Engine.PressKey(KeyCode.Escape);
 				return string.Empty;
+			case "page":
+				// The open web page answers the game (UnitySendMessage to WebViewPlugin) and closes.
+				return AndroidDevice.WebViewPlugin.Answer(words.Length > 1 ? words[1] : "", words.Length > 2 ? rest.Substring(words[1].Length).Trim() : "");
 			case "url":
 				// URL CALL SITE: a deep link from the system, as the Android activity hands it to
 				// Unity (UnitySendMessage to the UrlSchemeManager object, received next frame).

@@ -99,17 +99,6 @@ public static partial class Scenes
 	{
 		// The apps menu: a button for each app of the apps list (two).
 		Blanks.Setups["TalviRixMenu"] = c => { for (int i = 1; i <= 2; i++) Blanks.Add(Blanks.Child(c.gameObject, "App" + i), "Animation", "TalviRix.TalviRixAppButton"); };
-		// The settings screen's list: language, sign-in and support items.
-		Blanks.Setups["SettingsScreenContentController"] = c => Blanks.Set(c, "_itemsCfg", new[] { "ListItemLanguage", "ListItemLogin", "ListItemSupport" }
-			.Select(type => {
-				SettingsScreenContentController.SettingsItemCfg item = new SettingsScreenContentController.SettingsItemCfg();
-				Component listItem = Blanks.Child(c.gameObject, type).AddComponent(Blanks.GameType(type));
-				if (listItem is ListItemLogin) ((ListItemLogin)listItem)._settingsBackButton = c.transform.parent.GetComponent<SettingsScreen>()._backButtonController._button;
-				Blanks.Fill(listItem);
-				Blanks.Set(item, "_settingItem", listItem);
-				Blanks.Set(item, "_itemHeight", 120);
-				return item;
-			}).ToArray());
 		// A popup is drawn by the NGUI panel on its root.
 		Blanks.Setups["AbstractPopup"] = c => { if (c.GetComponent<UIPanel>() == null) c.gameObject.AddComponent<UIPanel>(); };
 		// A subscription popup's price buttons sit in their layout's group (single, dual, triple).
@@ -118,11 +107,6 @@ public static partial class Scenes
 			popup._singleButton.transform.SetParent(popup._singleButtonGroup.transform);
 			foreach (SubscriptionButton b in new[] { popup._dualButton01, popup._dualButton02 }) b.transform.SetParent(popup._dualButtonGroup.transform);
 			foreach (SubscriptionButton b in new[] { popup._tripleButton01, popup._tripleButton02, popup._tripleButton03 }) b.transform.SetParent(popup._tripleButtonGroup.transform);
-		};
-		// The feedback screen's two rating questions.
-		Blanks.Setups["FeedbackScreen"] = c => {
-			Blanks.Set(((FeedbackScreen)c)._likeAppItem, "_titleKey", "FeedbackLikeApp");
-			Blanks.Set(((FeedbackScreen)c)._recommendUsItem, "_titleKey", "FeedbackRecommend");
 		};
 		// The parental gate's number keys, Key1 to Key9, each giving its number.
 		Blanks.Setups["ParentalGateOrangePopup"] = c => {

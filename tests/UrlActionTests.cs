@@ -37,15 +37,23 @@ public class UrlActionTests
 	}
 
 	[Fact]
-	public void OpenUrlLinkShowsThePageInTheWebView()
+	public void OpenUrlLinkShowsThePageInTheWebViewUntilBack()
 	{
 		int mark = _session.LogMark;
 		Assert.True(_session.Url("bravavo://open_url/example.com/news", () =>
-			_session.LogSince(mark).Any(line => line.Contains("Web view unavailable, closed:"))), "the web view was not asked");
+			_session.LogSince(mark).Any(line => line.Contains("Web view shows"))), "the web view was not asked");
 
-		string shown = _session.LogSince(mark).First(line => line.Contains("Web view unavailable, closed:"));
+		string shown = _session.LogSince(mark).First(line => line.Contains("Web view shows"));
 		Assert.Contains("blog/index.html?", shown);
 		Assert.Contains("footurl=" + WWW.EscapeURL("example.com/news"), shown);
+		Engine.RunFrames(30);
+		Assert.Contains("WebView  \"file:///android_asset/www/blog/index.html?", Game.Dump());
+		Assert.True((bool)Blanks.Get(AudioManager.Instance, "_halt"), "the blog page does not halt the sounds");
+
+		_session.Game.RunCommand("back");
+		Engine.RunFrames(3);
+		Assert.DoesNotContain("WebView  ", Game.Dump());
+		Assert.False((bool)Blanks.Get(AudioManager.Instance, "_halt"), "the game was not told the page closed");
 	}
 
 	[Fact]

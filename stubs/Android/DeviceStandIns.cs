@@ -1,4 +1,4 @@
-// Stand-in for the Android device/Java plugin classes of the device: UnityPlayer activity and video player, Build$VERSION, java.util.HashMap, storage, location, scenario, downloads, SVM signing, analytics/feedback/push logs
+// Stand-in for the Android device/Java plugin classes of the device: UnityPlayer activity, video player and the native screens in front of Unity, Build$VERSION, java.util.HashMap, storage, location, scenario, downloads, SVM signing, analytics/feedback/push logs
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -89,6 +89,58 @@ namespace AndroidDevice.Support
 			Engine.SendToAll("OnApplicationPause", paused);
 		}
 	}
+
+	/// <summary>
+	/// A native screen in front of Unity (a web view page, the secret screen's activity): an object
+	/// that dump shows with its text, open until Android's back key (Back, which the player asks
+	/// before Unity gets the key) or its own code closes it. An activity pauses Unity while open.
+	/// </summary>
+	public class NativeScreen : MonoBehaviour
+	{
+		private static readonly List<NativeScreen> _open = new List<NativeScreen>();
+		private Action _onBack;
+		private bool _pausesUnity;
+
+		public static NativeScreen Open(string name, string text, bool pausesUnity, Action onBack)
+		{
+			GameObject go = new GameObject(name);
+			DontDestroyOnLoad(go);
+			go.AddComponent<UILabel>().text = text;
+			NativeScreen screen = go.AddComponent<NativeScreen>();
+			screen._pausesUnity = pausesUnity;
+			screen._onBack = onBack;
+			_open.Add(screen);
+			if (pausesUnity) {
+				Engine.NextFrame(() => Engine.SendToAll("OnApplicationPause", true));
+			}
+			return screen;
+		}
+
+		/// <summary>
+		/// Android's back key: closes the screen in front and returns true, or false when none is open.
+		/// </summary>
+		public static bool Back()
+		{
+			if (_open.Count == 0) {
+				return false;
+			}
+			NativeScreen screen = _open[_open.Count - 1];
+			screen.Close();
+			if (screen._onBack != null) {
+				screen._onBack();
+			}
+			return true;
+		}
+
+		public void Close()
+		{
+			_open.Remove(this);
+			Destroy(gameObject);
+			if (_pausesUnity) {
+				Engine.NextFrame(() => Engine.SendToAll("OnApplicationPause", false));
+			}
+		}
+	}
 }
 
 namespace AndroidDevice
@@ -121,8 +173,10 @@ namespace AndroidDevice
 
 		public void openSecretScreen(string contentLocation, string scenario, string subscriptionType, string scenarioPath, string freeDaysExpiration, object sdcardMounted, bool nonSubscriberSimulation)
 		{
-			Debug.Log("[Android] Secret screen: location " + contentLocation + ", scenario " + scenario + ", subscription " + subscriptionType
-				+ ", scenario file " + scenarioPath + ", free days until " + freeDaysExpiration + ", sdcard " + sdcardMounted + ", simulate non-subscriber " + nonSubscriberSimulation);
+			string info = "location " + contentLocation + ", scenario " + scenario + ", subscription " + subscriptionType
+				+ ", scenario file " + scenarioPath + ", free days until " + freeDaysExpiration + ", sdcard " + sdcardMounted + ", simulate non-subscriber " + nonSubscriberSimulation;
+			Debug.Log("[Android] Secret screen: " + info);
+			NativeScreen.Open("SecretScreen", info, true, null);
 		}
 
 		public void startLearnToDrawActivity(string json) { Debug.Log("[Android] Learn to draw activity: " + json); }

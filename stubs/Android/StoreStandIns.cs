@@ -129,23 +129,44 @@ namespace AndroidDevice
 	}
 
 	/// <summary>
-	/// There is no web view: each popup closes at once (WebViewPlugin.OnClosePressed).
+	/// The web view: a page stays open in front of the game until the user closes it (back:
+	/// OnClosePressed) or the page answers the game (Answer).
 	/// </summary>
-	internal class WebViewPlugin
+	public class WebViewPlugin
 	{
 		private static readonly WebViewPlugin _instance = new WebViewPlugin();
+		private static NativeScreen _page;
 
 		public static WebViewPlugin instance() { return _instance; }
 
-		public void showSponsoredOfferPopup(string url) { Close(url); }
-		public void showSubscriptionPopup(string remoteUrl, string localUrl) { Close(remoteUrl); }
-		public void showStandardPopup(string url) { Close(url); }
-		public void showBlogPopup(string url) { Close(url); }
+		public void showSponsoredOfferPopup(string url) { Show(url); }
+		public void showSubscriptionPopup(string remoteUrl, string localUrl) { Show(remoteUrl); }
+		public void showStandardPopup(string url) { Show(url); }
+		public void showBlogPopup(string url) { Show(url); }
 
-		private static void Close(string url)
+		private static void Show(string url)
 		{
-			Debug.Log("[Android] Web view unavailable, closed: " + url);
-			Device.Send("WebViewPlugin", "OnClosePressed", string.Empty);
+			Debug.Log("[Android] Web view shows " + url);
+			_page = NativeScreen.Open("WebView", url, false, () => {
+				_page = null;
+				Device.Send("WebViewPlugin", "OnClosePressed", string.Empty);
+			});
+		}
+
+		/// <summary>
+		/// The open page answers the game as its script does through the Java bridge (UnitySendMessage
+		/// to WebViewPlugin: an offer chosen, the offer's success, the first offer confirmed), and
+		/// closes. Returns what the player prints.
+		/// </summary>
+		public static string Answer(string method, string text)
+		{
+			if (_page == null) {
+				return "no web page open";
+			}
+			_page.Close();
+			_page = null;
+			Device.Send("WebViewPlugin", method, text);
+			return string.Empty;
 		}
 	}
 
