@@ -24,12 +24,12 @@ public static partial class Scenes
 			{
 				GameObject go = Blanks.Child(c.gameObject, name);
 				Component button = go.AddComponent(Blanks.GameType(name));
+				go.AddComponent<BoxCollider>();
 				if (button is GraphicalButton)
 					((GraphicalButton)button).sprites = Enumerable.Range(0, button is VolumeButton ? 2 : 1)
 						.Select(i => (GraphicalButton.SpritePair)Pair(typeof(GraphicalButton.SpritePair), go, i.ToString())).ToArray();
 				else
 				{
-					go.AddComponent<BoxCollider>();
 					Type pair = typeof(DualStateButton).GetNestedType("SpritePair", BindingFlags.NonPublic);
 					Blanks.Set(button, "PairOn", Pair(pair, go, "On"));
 					Blanks.Set(button, "PairOff", Pair(pair, go, "Off"));
@@ -69,7 +69,8 @@ public static partial class Scenes
 		};
 
 		// The feedback screen's two rating questions, each with its five score buttons (1 to 5),
-		// and the e-mail row: its e-mail and comment inputs show their text in its labels.
+		// and the e-mail row: its e-mail and comment inputs show their text in its labels (in place of
+		// the input's own blank label).
 		Blanks.Setups["FeedbackScreen"] = c => {
 			FeedbackScreen feedback = (FeedbackScreen)c;
 			Blanks.Set(feedback._likeAppItem, "_titleKey", "FeedbackLikeApp");
@@ -78,6 +79,7 @@ public static partial class Scenes
 				for (int i = 0; i < item._buttons.Length; i++) item._buttons[i]._identifier = i + 1;
 			ListItemEmail email = feedback._emailItem;
 			UIInput comment = (UIInput)Blanks.Add(Blanks.Child(email.gameObject, "msgInput"), "UIInput");
+			email._emailInput.label.gameObject.SetActive(false);
 			foreach (UIInput input in new[] { email._emailInput, comment })
 			{
 				input.label = input == comment ? email._msg : email._email;
