@@ -30,7 +30,6 @@ public static partial class Scenes
 		"VideoBoxController._thumb _playIcon _addIcon _downloadingIcon _lockIcon: UISprite",
 		"VideoGroupBoxController._thumb: UISprite",
 		"AWagonManager._root: UIRoot", "InformationPopup._clickable: BoxCollider",
-		"MemoryGameController._prefabCard: MemoryCardAnimator", "MemoryGameController._sprites: 20",
 		"VideoWagonTutorialPopup._textKey _soundId: VideoWagonTutorial",
 		"ParentalGateOrangePopup._keys: 9", "ListItemAvaliation._buttons: 5",
 		"SubscriptionPopupNGUI._singleButton _dualButton01 _dualButton02 _tripleButton01 _tripleButton02 _tripleButton03: SubscriptionButtonWhite",

@@ -164,7 +164,7 @@ public class LoaderManager : MonoBehaviour
         CrashlyticsPlugin.Log("Initialization", "DownloadInitialBundles");
         stopWatch.Reset();
         stopWatch.Start();
-
+        yield return StartCoroutine(BundlesManager.Instance.DownloadInitialBundles());
         stopWatch.Stop();
         Debug.Log(string.Format("[LoaderManager] DownloadInitialBundles: {0} ms", stopWatch.ElapsedMilliseconds));
         

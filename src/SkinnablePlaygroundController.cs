@@ -75,6 +75,17 @@ public class SkinnablePlaygroundController : MonoBehaviour, IDayCycleListener, I
                         AudioManager.Instance.Play("Confirm");
                 }
 
+                // A game's resources download on its first tap, under the download message; the
+                // game opens when the message closes, if they are in by then and the playground is
+                // still shown.
+                if (!BundlesManager.Instance.IsResourcesBundleReady(minigame)) {
+                        BundlesManager.Instance.Load(minigame);
+                        WindowsManager.Instance.ShowDownloadResourcesPopup(DownloadingResourcesFeedback.GetDownloadOnlyOnceText(), () => {
+                                if (gameObject.activeInHierarchy && BundlesManager.Instance.IsResourcesBundleReady(minigame)) OpenMiniGameHandler(minigame);
+                        });
+                        return;
+                }
+
                 string miniGameName = SkinManager.Instance.GetSceneName(minigame);
                 System.Collections.Generic.Dictionary<string, string> confirmationParameters = new System.Collections.Generic.Dictionary<string, string>();
                 confirmationParameters.Add("brincadeira", miniGameName);

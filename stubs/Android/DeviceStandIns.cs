@@ -60,18 +60,21 @@ namespace AndroidDevice.Support
 	}
 
 	/// <summary>
-	/// The native video player's activity in front of Unity: Unity pauses on the next frame and
-	/// resumes when playback ends.
+	/// A native activity in front of Unity (the video player, the learn-to-draw lesson): Unity
+	/// pauses on the next frame and resumes when the activity ends.
 	/// </summary>
 	internal class VideoPlayback : MonoBehaviour
 	{
 		private float _seconds;
+		private string _activity;
 
-		public static void Play(float seconds)
+		public static void Play(float seconds, string activity = "Video player")
 		{
 			GameObject go = new GameObject("VideoPlayerActivity");
 			DontDestroyOnLoad(go);
-			go.AddComponent<VideoPlayback>()._seconds = seconds;
+			VideoPlayback playback = go.AddComponent<VideoPlayback>();
+			playback._seconds = seconds;
+			playback._activity = activity;
 		}
 
 		private IEnumerator Start()
@@ -83,9 +86,9 @@ namespace AndroidDevice.Support
 			Destroy(gameObject);
 		}
 
-		private static void Pause(bool paused)
+		private void Pause(bool paused)
 		{
-			Debug.Log("[Android] Video player " + (paused ? "starts" : "ends"));
+			Debug.Log("[Android] " + _activity + (paused ? " starts" : " ends"));
 			Engine.SendToAll("OnApplicationPause", paused);
 		}
 	}
@@ -125,7 +128,14 @@ namespace AndroidDevice
 				+ ", scenario file " + scenarioPath + ", free days until " + freeDaysExpiration + ", sdcard " + sdcardMounted + ", simulate non-subscriber " + nonSubscriberSimulation);
 		}
 
-		public void startLearnToDrawActivity(string json) { Debug.Log("[Android] Learn to draw activity: " + json); }
+		/// <summary>
+		/// The lesson's activity covers Unity for "learnToDrawSeconds" (default 1), then Unity resumes.
+		/// </summary>
+		public void startLearnToDrawActivity(string json)
+		{
+			Debug.Log("[Android] Learn to draw activity: " + json);
+			VideoPlayback.Play(float.Parse(Device.Setting("learnToDrawSeconds", "1"), CultureInfo.InvariantCulture), "Learn to draw activity");
+		}
 
 		public void addVideoToPlayList(string groupId, string groupName, string videoId, string videoName, string url, string path, bool hasSubtitle, bool isStream, bool isNewVideo, string videoType, string videoSource)
 		{
