@@ -60,21 +60,24 @@ namespace AndroidDevice.Support
 	}
 
 	/// <summary>
-	/// A native activity in front of Unity (the video player, the learn-to-draw lesson): Unity
-	/// pauses on the next frame and resumes when the activity ends.
+	/// A native activity in front of Unity (the video player, the learn-to-draw lesson, the store's
+	/// purchase dialog, the account flow): Unity pauses on the next frame and resumes when the
+	/// activity ends; then the activity's answer, if it has one, is sent.
 	/// </summary>
 	internal class VideoPlayback : MonoBehaviour
 	{
 		private float _seconds;
 		private string _activity;
+		private Action _ended;
 
-		public static void Play(float seconds, string activity = "Video player")
+		public static void Play(float seconds, string activity = "Video player", Action ended = null)
 		{
 			GameObject go = new GameObject("VideoPlayerActivity");
 			DontDestroyOnLoad(go);
 			VideoPlayback playback = go.AddComponent<VideoPlayback>();
 			playback._seconds = seconds;
 			playback._activity = activity;
+			playback._ended = ended;
 		}
 
 		private IEnumerator Start()
@@ -83,6 +86,9 @@ namespace AndroidDevice.Support
 			Pause(true);
 			yield return new WaitForSeconds(_seconds);
 			Pause(false);
+			if (_ended != null) {
+				_ended();
+			}
 			Destroy(gameObject);
 		}
 

@@ -47,45 +47,7 @@ namespace AndroidDevice
 		public void init(bool enableLogging) { Device.Send(Receiver, "billingSupported", string.Empty); }
 		public bool areSubscriptionsSupported() { return true; }
 		public void queryInventory() { Device.Send(Receiver, "queryInventorySucceeded", "{\"purchases\":[]}"); }
-		public void purchaseProduct(string sku, string developerPayload) { NativeScreen.Show("store purchase " + sku, Receiver, "purchaseFailed", "Billing unavailable: " + sku + " not charged"); }
-	}
-
-	/// <summary>
-	/// A native screen in front of Unity (the store's purchase dialog, the account flow): Unity
-	/// pauses on the next frame and resumes when the screen closes a second later; then the
-	/// screen's answer, if it has one, reaches its receiver.
-	/// </summary>
-	internal class NativeScreen : MonoBehaviour
-	{
-		private string _name;
-		private string _receiver;
-		private string _method;
-		private string _answer;
-
-		public static void Show(string name, string receiver, string method, string answer)
-		{
-			GameObject go = new GameObject("NativeScreen");
-			DontDestroyOnLoad(go);
-			NativeScreen screen = go.AddComponent<NativeScreen>();
-			screen._name = name;
-			screen._receiver = receiver;
-			screen._method = method;
-			screen._answer = answer;
-		}
-
-		private IEnumerator Start()
-		{
-			yield return null;
-			Debug.Log("[Android] " + _name + " opens");
-			Engine.SendToAll("OnApplicationPause", true);
-			yield return new WaitForSeconds(1f);
-			Debug.Log("[Android] " + _name + " closes");
-			Engine.SendToAll("OnApplicationPause", false);
-			if (_method != null) {
-				Device.Send(_receiver, _method, _answer);
-			}
-			Destroy(gameObject);
-		}
+		public void purchaseProduct(string sku, string developerPayload) { VideoPlayback.Play(1f, "Store purchase " + sku, () => Device.Send(Receiver, "purchaseFailed", "Billing unavailable: " + sku + " not charged")); }
 	}
 
 	/// <summary>
@@ -260,7 +222,7 @@ namespace AndroidDevice
 
 		private static void Save(Store store) { File.WriteAllText(FilePath, JsonSerializer.Serialize(store)); }
 
-		public void startAccountFlow() { NativeScreen.Show("account flow", Receiver, "OnAccountFlowFinishedSuccessfuly", string.Empty); }
+		public void startAccountFlow() { VideoPlayback.Play(1f, "Account flow", () => Device.Send(Receiver, "OnAccountFlowFinishedSuccessfuly", string.Empty)); }
 		public void startAccountFlow(string theme) { startAccountFlow(); }
 		public void startAccountFlowFromSettings() { startAccountFlow(); }
 		public void startAccountFlowFromSettings(string theme) { startAccountFlow(); }
@@ -331,7 +293,7 @@ namespace AndroidDevice
 		}
 
 		public void showFeedbackSharedLoginScreen() { }
-		public void showTrialSubscriptionScreen() { NativeScreen.Show("trial subscription screen", null, null, null); }
+		public void showTrialSubscriptionScreen() { VideoPlayback.Play(1f, "Trial subscription screen"); }
 		public void showOiPromotionDialog(string msisdn) { }
 		public void setCountry(string country) { }
 		public void setLanguage(string language) { }
