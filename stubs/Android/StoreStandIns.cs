@@ -1,6 +1,5 @@
 // Stand-in for the Android device/Java plugin classes of stores and accounts: subscription, Google, carrier and direct billing, purchase plugins, free time, web view, partner, account, user; not subscribed, accounts kept in the data folder, never charges
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
