@@ -12,28 +12,16 @@ public static partial class Scenes
 {
 	static readonly Color Night = new Color(0.2f, 0.25f, 0.5f, 1f), Day = new Color(0.55f, 0.85f, 1f, 1f);
 
-	/// A scene button's On Click: calls the method the scene names on its target (NGUI's
-	/// UIButton.onClick list as the scene sets it).
-	public class ClickCall : MonoBehaviour
-	{
-		public Component _target;
-		public string _method;
-
-		void OnClick() { _target.gameObject.SendMessage(_method); }
-	}
-
-	static void Button(Component target, string name, string method)
-	{
-		ClickCall call = Blanks.Child(target.gameObject, name).AddComponent<ClickCall>();
-		call._target = target;
-		call._method = method;
-	}
-
 	static partial void WorldSetups()
 	{
 		AddParts("WagonVideosManager._specialOfferButton: ElvivoWagonButton");
-		// The wagon shows or hides the Elvivo button itself, each time it is shown.
-		Blanks.Setups["WagonVideosManager"] = c => ((WagonVideosManager)c)._specialOfferButton.tag = "NotDisable";
+		// The wagon shows or hides the Elvivo button itself, each time it is shown; the banner sits in
+		// its own frame, which an Elvivo list hides.
+		Blanks.Setups["WagonVideosManager"] = c => {
+			WagonVideosManager wagon = (WagonVideosManager)c;
+			wagon._specialOfferButton.tag = "NotDisable";
+			wagon._bannerLocation.transform.SetParent(Blanks.Child(c.gameObject, "bannerFrame").transform);
+		};
 		Blanks.Setups["GoPremiumButton"] = c => {
 			foreach (GoPremiumButtonModifierData modifier in (GoPremiumButtonModifierData[])Blanks.Get(c, "_modifiers"))
 			{
@@ -57,6 +45,18 @@ public static partial class Scenes
 			Blanks.Set(c, "_audioId", app + "Balloon");
 			Button(c, "GetButton", "OnGetPressed");
 			Button(c, "CloseButton", "OnClosePressed");
+		};
+		// An Elvivo segment's wagon, and the banner and background of its video wagon, loaded by name.
+		Engine.RegisterPrefab("ElvivoWagonClassic", () => {
+			GameObject wagon = Wagon("ElvivoWagonClassic", "SkinnableVideoWagonController");
+			Blanks.Add(wagon.GetComponent<SkinnableVideoWagonController>()._imageObject, "MeshRenderer");
+			return wagon;
+		});
+		Engine.RegisterPrefab("ElvivoBanner", () => Blanks.Add(Engine.CreatePrefab("ElvivoBanner"), "ElvivoBannerController").gameObject);
+		Engine.RegisterPrefab("ElvivoBackground", () => Engine.CreatePrefab("ElvivoBackground"));
+		Blanks.Setups["ElvivoBannerController"] = c => {
+			Blanks.Set(c, "url", _host + "bravavo_unity/elvivo/index.html");
+			Button(c, "LearnMoreButton", "OnLearnMoreClicked");
 		};
 		Blanks.Setups["ElvivoPopup"] = c => {
 			Blanks.Set(c, "_url", _host + "bravavo_unity/elvivo/index.html");
@@ -82,6 +82,7 @@ public static partial class Scenes
 			Blanks.Set(c, "_lullabyObjects", new[] { lampObject });
 			Blanks.Set(c, "_lampSlot", "lamp");
 			Blanks.Set(c, "_backgroundAspectRatio", 16f / 9f);
+			((Camera)Blanks.Get(c, "_camera")).transform.position = new Vector3(0, 0, -10);	// in front of the room, looking in
 			Blanks.Set(c, "_dayColor", Day);
 			Blanks.Set(c, "_nightColor", Night);
 		};

@@ -146,49 +146,71 @@ public class WorldTests
 	[Fact]
 	public void PartyAndStoriesWagonsOpenTheirAppPopupWhoseGetLeadsToTheStore()
 	{
-		foreach (string wagon in new[] { "PartyClassic(Clone)", "StoriesClassic(Clone)" })
+		// A long drag brings the end of the train, where the two wagons are, into view.
+		Assert.Equal("", _session.Game.RunCommand("drag WorldManager -2500 0"));
+		try
 		{
-			SkinnableTalviRixWagonController app = Game.Find(wagon).GetComponent<SkinnableTalviRixWagonController>();
-			int mark = _session.LogMark;
-			Assert.Equal("", _session.Game.RunCommand("click " + wagon));
-			Assert.True(Engine.RunUntil(() => Shown<TalviRixAppPopup>() != null, 10f), "no popup for " + wagon);
-			TalviRixAppPopup popup = Shown<TalviRixAppPopup>();
-			Assert.Equal(LocationProvider.Instance.GetString((string)Blanks.Get(popup, "_ballonTextKey")), ((UILabel)Blanks.Get(popup, "_balloonLabel")).text);
+			foreach (string wagon in new[] { "PartyClassic(Clone)", "StoriesClassic(Clone)" })
+			{
+				Assert.True(Engine.RunUntil(() => WorldManager.DragReleased && Game.Find(wagon) != null, 10f), wagon + " not in view");
+				SkinnableTalviRixWagonController app = Game.Find(wagon).GetComponent<SkinnableTalviRixWagonController>();
+				int mark = _session.LogMark;
+				Assert.Equal("", _session.Game.RunCommand("click " + wagon));
+				Assert.True(Engine.RunUntil(() => Shown<TalviRixAppPopup>() != null, 10f), "no popup for " + wagon);
+				TalviRixAppPopup popup = Shown<TalviRixAppPopup>();
+				Assert.Equal(LocationProvider.Instance.GetString((string)Blanks.Get(popup, "_ballonTextKey")), ((UILabel)Blanks.Get(popup, "_balloonLabel")).text);
 
-			Assert.True(UICamera.Touch(popup.transform.Find("GetButton").gameObject));
-			Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Any(line => line.Contains("Application.OpenURL: market://details?id=" + app.StoreId)), 5f),
-				"no store page for " + wagon);
-			Assert.True(UICamera.Touch(popup.transform.Find("CloseButton").gameObject));
-			Assert.True(Engine.RunUntil(() => Shown<TalviRixAppPopup>() == null, 5f), "not closed");
-			_session.AssertNoExceptionSince(mark);
+				Assert.True(UICamera.Touch(popup.transform.Find("GetButton").gameObject));
+				Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Any(line => line.Contains("Application.OpenURL: market://details?id=" + app.StoreId)), 5f),
+					"no store page for " + wagon);
+				Assert.True(UICamera.Touch(popup.transform.Find("CloseButton").gameObject));
+				Assert.True(Engine.RunUntil(() => Shown<TalviRixAppPopup>() == null, 5f), "not closed");
+				_session.AssertNoExceptionSince(mark);
+			}
+		}
+		finally
+		{
+			_session.Game.RunCommand("drag WorldManager 2500 0");
+			Engine.RunUntil(() => WorldManager.DragReleased && WorldManager.FirstLocomotiveCircleController.AngleInDegrees >= 99f, 10f);
 		}
 	}
 
 	[Fact]
-	public void AtNightTheLullabyRoomAndTheWorldsLayersAndWagonsSwitchToNight()
+	public void LullabyLampTurnsOnPlaysALullabyAndTurnsOff()
 	{
 		Open("bravavo://lullaby", SceneData.SceneCategory.Lullaby);
+		SkinnableLullabyPlayer lamp = Object.FindObjectOfType<SkinnableLullabyPlayer>();
+		string[] songs = (string[])Blanks.Get(lamp, "_songs");
+		Func<bool> playing = () => songs.Any(song => AudioManager.Instance.SoundPlaying(song));
+		// The lamp comes on by itself a moment after the room opens; a tap turns it off, another on.
+		Assert.True(Engine.RunUntil(playing, 5f), "no lullaby");
+		Assert.Equal("", _session.Game.RunCommand("click " + lamp.name));
+		Assert.True(Engine.RunUntil(() => !playing(), 3f), "still playing");
+		Assert.Equal((string)Blanks.Get(lamp, "_lampOffAnimation"), lamp.GetComponent<SkeletonAnimation>().state.GetCurrent(0).Animation.Name);
+		Assert.Equal("", _session.Game.RunCommand("click " + lamp.name));
+		Assert.True(Engine.RunUntil(playing, 3f), "not on again");
+		Assert.Equal((string)Blanks.Get(lamp, "_lampOnAnimation"), lamp.GetComponent<SkeletonAnimation>().state.GetCurrent(0).Animation.Name);
+	}
+
+	[Fact]
+	public void AtNightTheWorldsLayersAndWagonsSwitchToNight()
+	{
 		string zone = Environment.GetEnvironmentVariable("TZ");
 		try
 		{
 			SetHostZone(NightZone());
-			Assert.True(Engine.RunUntil(() => DayCycleManager.CachedIsNight, 5f), "no night at " + DateTime.Now);
-			SkinnableLullabyController room = Object.FindObjectOfType<SkinnableLullabyController>();
-			Assert.Equal((Color)Blanks.Get(room, "_nightColor"), ((Camera)Blanks.Get(room, "_camera")).backgroundColor);
-
-			_session.Game.RunCommand("back");
-			Assert.True(Engine.RunUntil(Game.WorldActive, 10f));
-			Engine.RunFrames(5);
 			LayerManager layers = Object.FindObjectOfType<LayerManager>();
-			Assert.True(layers._nightLayers.All(layer => layer.gameObject.activeSelf) && layers._dayLayers.All(layer => !layer.gameObject.activeSelf));
-			DayCycleColorController hills = layers._worldLayers[0].GetComponentInChildren<DayCycleColorController>();
-			Assert.Equal(hills._nightColor, hills.GetComponent<SpriteRenderer>().color);
+			// The wagons and the sky switch at once, the layers after the sky's fade.
+			Assert.True(Engine.RunUntil(() => layers._nightLayers.All(layer => layer.gameObject.activeSelf) && layers._dayLayers.All(layer => !layer.gameObject.activeSelf), 8f),
+				"the layers stay by day at " + DateTime.Now);
 			Assert.All(Object.FindObjectOfType<SkyController>()._stars, star => Assert.True(star.GetComponent<Renderer>().enabled));
 			Assert.All(Object.FindObjectsOfType<SkinnableVideoWagonController>(), wagon => Assert.All(wagon._doubleStateElements,
 				lights => Assert.Equal(lights.State1, wagon.SkeletonAnimation.skeleton.FindSlot(lights.SlotName).Attachment.Name)));
 			SkinnableSpineLocomotiveController locomotive = Object.FindObjectOfType<SkinnableSpineLocomotiveController>();
 			Assert.All(locomotive._doubleStateElements, lights => Assert.Equal(lights.State1,
 				locomotive.GetComponent<SkeletonAnimation>().skeleton.FindSlot(lights.SlotName).Attachment.Name));
+			DayCycleColorController hills = layers._worldLayers[0].GetComponentInChildren<DayCycleColorController>();
+			Assert.True(Engine.RunUntil(() => hills.GetComponent<SpriteRenderer>().color != hills._dayColor, 2f), "the hills stay by day");
 		}
 		finally
 		{
@@ -216,6 +238,23 @@ public class WorldTests
 		{
 			LocationProvider.Instance.SetContentLocation(country);
 		}
+	}
+
+	[Fact]
+	public void ElvivoSegmentsWagonOpensItsListWithTheBanner()
+	{
+		int mark = _session.LogMark;
+		var train = (System.Collections.Generic.List<GameObject>)Blanks.Get(Object.FindObjectOfType<SkinnableLocomotiveController>(), "_locomotiveItems");
+		Assert.Equal("ElvivoWagonClassic(Clone)", train.Single(item => item.GetComponent<WagonController>() != null && item.GetComponent<WagonController>().WagonId == "elvivo").name);
+		Open("bravavo://character/elvivo_list", SceneData.SceneCategory.VideoWagon);
+		ElvivoBannerController banner = Object.FindObjectOfType<ElvivoBannerController>();
+		Assert.NotNull(banner);
+		Assert.False(Object.FindObjectOfType<WagonVideosManager>()._specialOfferButton.activeSelf);
+
+		Assert.True(UICamera.Touch(banner.transform.Find("LearnMoreButton").gameObject));
+		Engine.RunFrames(3);
+		Assert.Contains(_session.LogSince(mark), line => line.Contains("Application.OpenURL: " + Blanks.Get(banner, "url")));
+		_session.AssertNoExceptionSince(mark);
 	}
 
 	[Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the Android device/Java plugin classes of the device: UnityPlayer activity and video player, Build$VERSION, java.util.HashMap, storage, location, scenario, downloads, SVM signing, analytics/feedback/push logs
+// Stand-in for the Android device/Java plugin classes of the device: UnityPlayer activity, video player and the native screens in front of Unity, Build$VERSION, java.util.HashMap, storage, location, scenario, downloads, SVM signing, analytics/feedback/push logs
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -60,65 +60,94 @@ namespace AndroidDevice.Support
 	}
 
 	/// <summary>
-	/// The native video player's activity in front of Unity: Unity pauses on the next frame and
-	/// resumes when playback ends. With auto-repeat the whole playlist plays again until the user
-	/// presses back; Android's back key goes to the player in front and closes it.
+	/// A native activity in front of Unity (the video player, the learn-to-draw lesson, the store's
+	/// purchase dialog, the account flow): Unity pauses on the next frame and resumes when the
+	/// activity ends; then the activity's answer, if it has one, is sent.
 	/// </summary>
 	internal class VideoPlayback : MonoBehaviour
 	{
-		private List<string> _videos;
-		private int _startIndex;
 		private float _seconds;
-		private bool _repeat;
-		private bool _paused;
+		private string _activity;
+		private Action _ended;
 
-		public static void Play(List<string> videos, int startIndex, float seconds, bool repeat)
+		public static void Play(float seconds, string activity = "Video player", Action ended = null)
 		{
 			GameObject go = new GameObject("VideoPlayerActivity");
 			DontDestroyOnLoad(go);
 			VideoPlayback playback = go.AddComponent<VideoPlayback>();
-			playback._videos = videos;
-			playback._startIndex = Math.Max(0, startIndex);
 			playback._seconds = seconds;
-			playback._repeat = repeat;
+			playback._activity = activity;
+			playback._ended = ended;
 		}
 
 		private IEnumerator Start()
 		{
 			yield return null;
 			Pause(true);
-			for (int from = _startIndex; ; from = 0) {
-				foreach (string video in _videos.Skip(from)) {
-					Debug.Log("[Android] Video player plays " + video);
-				}
-				yield return new WaitForSeconds(_seconds * _videos.Skip(from).Count());
-				if (!_repeat) {
-					break;
-				}
-			}
-			Close();
-		}
-
-		private void Update()
-		{
-			if (_paused && Input.GetKeyDown(KeyCode.Escape)) {
-				Input.Consume(KeyCode.Escape);
-				StopAllCoroutines();
-				Close();
-			}
-		}
-
-		private void Close()
-		{
+			yield return new WaitForSeconds(_seconds);
 			Pause(false);
+			if (_ended != null) {
+				_ended();
+			}
 			Destroy(gameObject);
 		}
 
 		private void Pause(bool paused)
 		{
-			_paused = paused;
-			Debug.Log("[Android] Video player " + (paused ? "starts" : "ends"));
+			Debug.Log("[Android] " + _activity + (paused ? " starts" : " ends"));
 			Engine.SendToAll("OnApplicationPause", paused);
+		}
+	}
+
+	/// <summary>
+	/// A native screen in front of Unity (a web view page, the secret screen's activity): an object
+	/// that dump shows with its text, open until Android's back key (Back, which the player asks
+	/// before Unity gets the key) or its own code closes it. An activity pauses Unity while open.
+	/// </summary>
+	public class NativeScreen : MonoBehaviour
+	{
+		private static readonly List<NativeScreen> _open = new List<NativeScreen>();
+		private Action _onBack;
+		private bool _pausesUnity;
+
+		public static NativeScreen Open(string name, string text, bool pausesUnity, Action onBack)
+		{
+			GameObject go = new GameObject(name);
+			DontDestroyOnLoad(go);
+			go.AddComponent<UILabel>().text = text;
+			NativeScreen screen = go.AddComponent<NativeScreen>();
+			screen._pausesUnity = pausesUnity;
+			screen._onBack = onBack;
+			_open.Add(screen);
+			if (pausesUnity) {
+				Engine.NextFrame(() => Engine.SendToAll("OnApplicationPause", true));
+			}
+			return screen;
+		}
+
+		/// <summary>
+		/// Android's back key: closes the screen in front and returns true, or false when none is open.
+		/// </summary>
+		public static bool Back()
+		{
+			if (_open.Count == 0) {
+				return false;
+			}
+			NativeScreen screen = _open[_open.Count - 1];
+			screen.Close();
+			if (screen._onBack != null) {
+				screen._onBack();
+			}
+			return true;
+		}
+
+		public void Close()
+		{
+			_open.Remove(this);
+			Destroy(gameObject);
+			if (_pausesUnity) {
+				Engine.NextFrame(() => Engine.SendToAll("OnApplicationPause", false));
+			}
 		}
 	}
 }
@@ -153,11 +182,20 @@ namespace AndroidDevice
 
 		public void openSecretScreen(string contentLocation, string scenario, string subscriptionType, string scenarioPath, string freeDaysExpiration, object sdcardMounted, bool nonSubscriberSimulation)
 		{
-			Debug.Log("[Android] Secret screen: location " + contentLocation + ", scenario " + scenario + ", subscription " + subscriptionType
-				+ ", scenario file " + scenarioPath + ", free days until " + freeDaysExpiration + ", sdcard " + sdcardMounted + ", simulate non-subscriber " + nonSubscriberSimulation);
+			string info = "location " + contentLocation + ", scenario " + scenario + ", subscription " + subscriptionType
+				+ ", scenario file " + scenarioPath + ", free days until " + freeDaysExpiration + ", sdcard " + sdcardMounted + ", simulate non-subscriber " + nonSubscriberSimulation;
+			Debug.Log("[Android] Secret screen: " + info);
+			NativeScreen.Open("SecretScreen", info, true, null);
 		}
 
-		public void startLearnToDrawActivity(string json) { Debug.Log("[Android] Learn to draw activity: " + json); }
+		/// <summary>
+		/// The lesson's activity covers Unity for "learnToDrawSeconds" (default 1), then Unity resumes.
+		/// </summary>
+		public void startLearnToDrawActivity(string json)
+		{
+			Debug.Log("[Android] Learn to draw activity: " + json);
+			VideoPlayback.Play(float.Parse(Device.Setting("learnToDrawSeconds", "1"), CultureInfo.InvariantCulture), "Learn to draw activity");
+		}
 
 		public void addVideoToPlayList(string groupId, string groupName, string videoId, string videoName, string url, string path, bool hasSubtitle, bool isStream, bool isNewVideo, string videoType, string videoSource)
 		{
@@ -166,15 +204,36 @@ namespace AndroidDevice
 
 		/// <summary>
 		/// The player's activity covers Unity: Unity pauses on the next frame and resumes when the
-		/// videos from startIndex have played ("videoSeconds" each, default 1), or, with autoRepeat 1,
-		/// when the user presses back. The two modes (1 on, 0 off) are reported.
+		/// videos from startIndex have played ("videoSeconds" each, default 1). With autoRepeat 1 the
+		/// whole playlist plays on until Android's back key closes the player. The two modes (1 on,
+		/// 0 off) are reported.
 		/// </summary>
 		public void playVideo(int autoRepeat, int babyMode, int startIndex)
 		{
 			List<string> videos = _playList.ToList();
 			_playList.Clear();
+			float seconds = float.Parse(Device.Setting("videoSeconds", "1"), CultureInfo.InvariantCulture);
 			Debug.Log("[Android] Video player: auto-repeat " + (autoRepeat == 1 ? "on" : "off") + ", baby mode " + (babyMode == 1 ? "on" : "off"));
-			VideoPlayback.Play(videos, startIndex, float.Parse(Device.Setting("videoSeconds", "1"), CultureInfo.InvariantCulture), autoRepeat == 1);
+			if (autoRepeat == 1) {
+				Debug.Log("[Android] Video player starts");
+				NativeScreen player = NativeScreen.Open("VideoPlayer", string.Join("\n", videos), true, () => Debug.Log("[Android] Video player ends"));
+				player.StartCoroutine(PlayOn(videos, Math.Max(0, startIndex), seconds));
+				return;
+			}
+			foreach (string video in videos.Skip(Math.Max(0, startIndex))) {
+				Debug.Log("[Android] Video player plays " + video);
+			}
+			VideoPlayback.Play(seconds * videos.Skip(Math.Max(0, startIndex)).Count());
+		}
+
+		private static IEnumerator PlayOn(List<string> videos, int startIndex, float seconds)
+		{
+			for (int from = startIndex; ; from = 0) {
+				foreach (string video in videos.Skip(from)) {
+					Debug.Log("[Android] Video player plays " + video);
+				}
+				yield return new WaitForSeconds(seconds * videos.Skip(from).Count());
+			}
 		}
 
 		public void setVideoScreenNormal() { Debug.Log("[Android] Video screen normal"); }
