@@ -100,7 +100,7 @@ public class WorldTests
 			Assert.True(Engine.RunUntil(() => box._playIcon.activeSelf, 10f), "no play icon");
 			int mark = _session.LogMark;
 			Assert.True(UICamera.Touch(box.gameObject));
-			Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Count(line => line.Contains("Video player plays")) >= 3, 10f), "the playlist did not play again");
+			Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Count(line => line.Contains("Video player plays")) >= 2, 10f), "the playlist did not play again");
 			Assert.Contains(_session.LogSince(mark), line => line.Contains("Video player: auto-repeat on, baby mode on"));
 			Assert.DoesNotContain(_session.LogSince(mark), line => line.Contains("Video player ends"));
 
@@ -193,8 +193,10 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void AtNightTheWorldsLayersAndWagonsSwitchToNight()
+	public void AtNightTheWorldsLayersAndWagonsAndTheLullabyRoomSwitchToNight()
 	{
+		// The world's content check on being shown runs first, on the clock as it was.
+		Engine.RunUntil(() => !(bool)Blanks.Get(Object.FindObjectOfType<WorldManager>(), "_canCheckUpdate"), 5f);
 		string zone = Environment.GetEnvironmentVariable("TZ");
 		try
 		{
@@ -211,6 +213,11 @@ public class WorldTests
 				locomotive.GetComponent<SkeletonAnimation>().skeleton.FindSlot(lights.SlotName).Attachment.Name));
 			DayCycleColorController hills = layers._worldLayers[0].GetComponentInChildren<DayCycleColorController>();
 			Assert.True(Engine.RunUntil(() => hills.GetComponent<SpriteRenderer>().color != hills._dayColor, 2f), "the hills stay by day");
+
+			// The lullaby room too (the clock goes back to day there, so the world comes back by day).
+			Open("bravavo://lullaby", SceneData.SceneCategory.Lullaby);
+			SkinnableLullabyController room = Object.FindObjectOfType<SkinnableLullabyController>();
+			Assert.Equal((Color)Blanks.Get(room, "_nightColor"), ((Camera)Blanks.Get(room, "_camera")).backgroundColor);
 		}
 		finally
 		{

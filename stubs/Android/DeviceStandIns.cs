@@ -216,7 +216,11 @@ namespace AndroidDevice
 			Debug.Log("[Android] Video player: auto-repeat " + (autoRepeat == 1 ? "on" : "off") + ", baby mode " + (babyMode == 1 ? "on" : "off"));
 			if (autoRepeat == 1) {
 				Debug.Log("[Android] Video player starts");
-				NativeScreen player = NativeScreen.Open("VideoPlayer", string.Join("\n", videos), true, () => Debug.Log("[Android] Video player ends"));
+				NativeScreen player = null;
+				player = NativeScreen.Open("VideoPlayer", string.Join("\n", videos), true, () => {
+					player.StopAllCoroutines();
+					Debug.Log("[Android] Video player ends");
+				});
 				player.StartCoroutine(PlayOn(videos, Math.Max(0, startIndex), seconds));
 				return;
 			}
