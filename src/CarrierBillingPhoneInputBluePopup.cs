@@ -82,6 +82,11 @@ public class CarrierBillingPhoneInputBluePopup : CarrierBillingPhoneInputPopup
 		}
 
 		_phoneInput.value = phone;
+
+		if (submitImmediately)
+		{
+			Submit();
+		}
 	}
 	
 	/// <summary>

@@ -102,17 +102,17 @@ public class CarrierIAB
 
     public static void SubscribeInOneClick(string sku)
     {
-       
+        _plugin.Call("subscribeInOneClick", sku);
     }
 
     public static void SendSMS(string sku)
     {
-
+        _plugin.Call("sendSMS", sku);
     }
 
     public static void Cancel()
     {
-
+        _plugin.Call("cancel");
     }
 
     public static void CheckPendingSubscription()

@@ -447,7 +447,7 @@ public class ScenarioManager : MonoBehaviour {
 					}
 				}
 				if (scenarioEvent.Action is ShowPlatformSubscriptionPopupAction) {
-					var action = scenarioEvent.Action as ShowWhiteGoogleAndPartnerPopupAction;
+					var action = scenarioEvent.Action as ShowPlatformSubscriptionPopupAction;
 					AnalyticsManager.Instance.SubscriptionTrigger = "url_scheme";
 					if (action != null && action.ExecuteCarrierAction()) {
 						return;

@@ -1,4 +1,4 @@
-// Stand-in for the Android device's Java plugins (crash reports, attribution, indexing, share, referral, carrier billing, screenshots, app launcher, Flurry): reports go to the log, no messaging apps, no referral server, billing never charges
+// Stand-in for the Android device's Java plugins (crash reports, attribution, indexing, share, referral, screenshots, app launcher, Flurry): reports go to the log, no messaging apps, no referral server
 using AndroidDevice.Support;
 using UnityEngine;
 
@@ -49,19 +49,6 @@ namespace AndroidDevice
 		public static void loadRewards(string objectName, string success, string error) { Device.Send(objectName, error, NoServer); }
 		public static int getCredits() { return 0; }
 		public static void redeemRewards(int credits) { Debug.Log("[Branch] redeem " + credits + ": " + NoServer); }
-	}
-
-	internal static class FortumoPluginUnityInterface
-	{
-		public static string getSkus() { return string.Empty; }
-		public static bool isSupported(string sku) { return false; }
-		public static void subscribe(string objectName, string success, string error, string sku) { Device.Send(objectName, error, "Fortumo unavailable: " + sku + " not charged"); }
-	}
-
-	internal static class BokuPluginUnityInterface
-	{
-		public static string getSkus() { return string.Empty; }
-		public static void subscribe(string objectName, string success, string error, string sku) { Device.Send(objectName, error, "Boku unavailable: " + sku + " not charged"); }
 	}
 
 	internal static class ScreenshotPluginUnityInterface

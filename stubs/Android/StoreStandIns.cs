@@ -1,4 +1,4 @@
-// Stand-in for the Android device/Java plugin classes of stores and accounts: subscription, Google, carrier and direct billing, purchase plugins, free time, web view, partner, account, user; not subscribed, no account, never charges
+// Stand-in for the Android device/Java plugin classes of stores and accounts: subscription, Google and direct billing, free time, web view, account, user; not subscribed, no account, never charges
 using System;
 using AndroidDevice.Support;
 using UnityEngine;
@@ -45,64 +45,6 @@ namespace AndroidDevice
 		public void purchaseProduct(string sku, string developerPayload) { Device.Send(Receiver, "purchaseFailed", "Billing unavailable: " + sku + " not charged"); }
 	}
 
-	/// <summary>
-	/// Carrier billing: no carrier, no pin code sent, subscribe and restore fail.
-	/// </summary>
-	internal class CarrierIABPlugin
-	{
-		private const string Receiver = "CarrierIABManager";
-		private const string NoCarrier = "Carrier billing unavailable";
-		private static readonly CarrierIABPlugin _instance = new CarrierIABPlugin();
-
-		public static CarrierIABPlugin instance() { return _instance; }
-
-		public void subscribe(string phoneNumber, string sku, string carrierId) { Device.Send(Receiver, "SubscribeFailed", NoCarrier); }
-		public void subscribeSubmitPinCode(string pinCode) { Device.Send(Receiver, "SubscribeFailed", NoCarrier); }
-		public void restore(string phoneNumber, string sku, string carrierId) { Device.Send(Receiver, "RestoreFailed", NoCarrier); }
-		public void restoreByPhone(string phoneNumber) { Device.Send(Receiver, "RestoreFailed", NoCarrier); }
-		public void restoreByPhoneAndCarrierId(string phoneNumber, long carrierId) { Device.Send(Receiver, "RestoreFailed", NoCarrier); }
-		public void restoreSubmitPinCode(string pinCode) { Device.Send(Receiver, "RestoreFailed", NoCarrier); }
-		public void requestPinCode(long phoneNumber, string sku) { Device.Send(Receiver, "SendPincodeError", string.Empty); }
-		public string getPhoneNumber() { return string.Empty; }
-		public string getCarrierId() { return string.Empty; }
-		public string getCarrierName() { return string.Empty; }
-		public void checkPendingSubscription() { }
-		public void setPendingSubscriptionWaitTimeMs(int milliseconds) { }
-	}
-
-	internal class KiwiPurchasePlugin
-	{
-		private const string Receiver = "KiwiPurchaseManager";
-		private const string NoCarrier = "Carrier billing unavailable";
-		private static readonly KiwiPurchasePlugin _instance = new KiwiPurchasePlugin();
-
-		public static KiwiPurchasePlugin instance() { return _instance; }
-
-		public void subscribeWithAuthentication(string sku, string carrierId, string msisdn, string pinCodeTimeout) { Device.Send(Receiver, "SubscriptionError", NoCarrier); }
-		public void subscribeWithPincode(string pinCode) { Device.Send(Receiver, "SubscriptionError", NoCarrier); }
-		public void subscribeBySmt(string sku, string carrierId) { Device.Send(Receiver, "SubscriptionError", NoCarrier); }
-		public void cancelSubscription() { Device.Send(Receiver, "SubscriptionCancelError", "No subscription"); }
-		public void cancelSubscriptionBySmt(string sku, string carrierId) { Device.Send(Receiver, "SubscriptionCancelError", "No subscription"); }
-		public void retrieveSmtPhoneNumber(string carrierId) { Device.Send(Receiver, "RetrieveSMTPhoneNumberError", string.Empty); }
-		public void retrieveCarrierId(string phoneNumber) { Device.Send(Receiver, "RetrieveCarrierIdError", NoCarrier); }
-		public void validatePartnerSubscription(string sku, string msisdn, long carrierId) { Device.Send(Receiver, "ValidatePartnerSubscriptionError", NoCarrier); }
-	}
-
-	internal class KiwiPurchaseCybenoArPlugin
-	{
-		private const string Receiver = "KiwiPurchaseCybenoArManager";
-		private static readonly KiwiPurchaseCybenoArPlugin _instance = new KiwiPurchaseCybenoArPlugin();
-
-		public static KiwiPurchaseCybenoArPlugin instance() { return _instance; }
-
-		public void subscribeWithAuthentication(string sku, string msisdn, string pinCodeTimeout) { Device.Send(Receiver, "SubscriptionError", "Carrier billing unavailable"); }
-		public void subscribeWithPincode(string pinCode) { Device.Send(Receiver, "SubscriptionError", "Carrier billing unavailable"); }
-		public void cancelSubscription() { Device.Send(Receiver, "CancellationError", "No subscription"); }
-		public bool isCancellable() { return false; }
-		public void checkPendingCancellation() { }
-		public void checkPendingSubscription() { }
-	}
-
 	internal static class DirectIABPluginUnityInterface
 	{
 		public static void startVindiIABFlow(string objectName, string success, string error, string sku, string price, string productName, string period, string email)
@@ -147,25 +89,6 @@ namespace AndroidDevice
 			Debug.Log("[Android] Web view unavailable, closed: " + url);
 			Device.Send("WebViewPlugin", "OnClosePressed", string.Empty);
 		}
-	}
-
-	/// <summary>
-	/// Keeps the partner the game sets (none at first); nothing waits for validation.
-	/// </summary>
-	internal static class PartnerPluginInterface
-	{
-		private static string _sku = string.Empty;
-		private static string _msisdn = string.Empty;
-
-		public static bool isPendingValidation() { return false; }
-
-		public static void setPartner(string sku, string msisdn)
-		{
-			_sku = sku ?? string.Empty;
-			_msisdn = msisdn ?? string.Empty;
-		}
-
-		public static string getPartnerInfoJson() { return Device.Json("partner_sku", _sku, "partner_msisdn", _msisdn, "partner_carrier", string.Empty); }
 	}
 
 	/// <summary>

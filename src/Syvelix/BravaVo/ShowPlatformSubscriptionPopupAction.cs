@@ -32,6 +32,11 @@ namespace Syvelix.BravaVo
             }
         }
 
+        public bool ExecuteCarrierAction()
+        {
+            return _helper.ExecuteCarrierAction();
+        }
+
         public void ButtonPressed(string stringIndex)
         {
             _helper.ButtonPressed(stringIndex);
