@@ -9,7 +9,8 @@ using Object = UnityEngine.Object;
 
 /// The data assets of assets/: one JSON object per asset, keyed by the serialized field names.
 /// Enums are written by name; a TextAsset field names a file beside the JSON (its text is the
-/// asset); any other asset field (an AudioClip...) names a blank asset of that name.
+/// asset; "{{base}}" in it is the content server's base URL, as in the files the server sends);
+/// any other asset field (an AudioClip...) names a blank asset of that name.
 public static class AssetLoader
 {
 	public static string Folder = Path.Combine(AppContext.BaseDirectory, "assets");
@@ -62,7 +63,7 @@ public static class AssetLoader
 		}
 		if (typeof(TextAsset).IsAssignableFrom(t))
 		{
-			TextAsset text = new TextAsset(File.ReadAllText(Path.Combine(Folder, v.GetString())));
+			TextAsset text = new TextAsset(File.ReadAllText(Path.Combine(Folder, v.GetString())).Replace(ContentServer.BaseToken, Bootstrap.ContentUrl));
 			text.name = Path.GetFileNameWithoutExtension(v.GetString());
 			return text;
 		}

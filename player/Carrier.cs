@@ -11,9 +11,8 @@ public static partial class Scenes
 
 	static partial void CarrierSetups()
 	{
-		AddParts("ASubscriptionCarrierPopup._items: 4",
-			"RestoreSubscriptionPopupOrangePartners._subscriptionItemPrefab: prefab SubscriptionItemController");
-		// An item's size is its collider's.
+		AddParts("ASubscriptionCarrierPopup._items: 4");
+		// An item's size is its box collider's.
 		Blanks.Setups["SubscriptionItemController"] = c => { if (c.GetComponent<BoxCollider>() == null) c.gameObject.AddComponent<BoxCollider>(); };
 		// The hub's items are the carriers, Carrier1 to Carrier4.
 		Blanks.Setups["SubscriptionPopupBlueCarrierHub"] = c => {
@@ -73,7 +72,6 @@ public static partial class Scenes
 			Blanks.Set(c, "_isRestore", true);
 			Blanks.Set(c, "_phoneLength", 10);
 			Blanks.Set(c, "_title", "Telcel");
-			c.gameObject.AddComponent<BoxCollider>();
 		};
 		// The partners: the Brazilian carriers.
 		Blanks.Setups["PartnerManager"] = c => Blanks.Set(c, "_partners", BrazilCarriers.Select(carrier => new PartnerManager.PartnerData {

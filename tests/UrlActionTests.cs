@@ -86,10 +86,11 @@ public class UrlActionTests
 	}
 
 	[Fact]
-	public void PartnerLinkWelcomesThePartnersUser()
+	public void PartnerLinkWelcomesThePartnersUserWhoseValidationIsRefused()
 	{
-		Assert.True(_session.Url("bravavo://partner/partner_sku/x/5511999999999", () => Shown<PartnerWelcomePopup>() != null),
+		Assert.True(_session.Url("bravavo://partner/com.syvelix.bravavo.sbs.oi.1/x/5511999999999", () => Shown<PartnerRestoreErrorPopup>() != null),
 			"no partner welcome shown");
+		Assert.False(SubscriptionManager.Instance.Subscribed);
 	}
 
 	[Fact]
