@@ -113,6 +113,16 @@ public class CarrierSession : IDisposable
 		foreach (char digit in digits) Tap(keyboard.transform.Find("Key" + digit));
 	}
 
+	/// The settings screen's row of that type (through the gate), shown.
+	public T SettingsRow<T>() where T : SettingsItem
+	{
+		Url("bravavo://settings");
+		AnswerParentalGate();
+		T row = WaitFor<SettingsScreen>().GetComponentInChildren<T>();
+		Assert.True(row != null && row.gameObject.activeInHierarchy, typeof(T).Name + " not shown");
+		return row;
+	}
+
 	/// The partner button of the White paywall the subscription link shows (its locked-video event).
 	public void OpenPartnerPaywall()
 	{
@@ -401,16 +411,12 @@ public class LatamHubCarrierTests
 	}
 
 	[Fact]
-	public void RestoreAsksForThePhoneAndThePinAndIsRefused()
+	public void SettingsRestoreBySmsAsksForThePhoneAndThePinAndIsRefused()
 	{
-		Assert.True(LocationProvider.Instance.IsNorthLatam());
-		_session.Url("bravavo://subscription");
-		SubscriptionPopupWhiteGoogleAndPartner paywall = CarrierSession.WaitFor<SubscriptionPopupWhiteGoogleAndPartner>();
-		Engine.RunFrames(30);
-		CarrierSession.Tap(paywall._clickHere);
-
 		int mark = _session.LogMark;
+		CarrierSession.Tap(_session.SettingsRow<ListItemRestoreSms>()._button);
 		CarrierBillingPhoneInputBluePopup phone = CarrierSession.WaitFor<CarrierBillingPhoneInputBluePopup>();
+		Assert.True(Engine.RunUntil(() => CarrierSession.Shown<SettingsScreen>() == null, 5f), "the settings stay open");
 		_session.Type(phone._phoneInput, "3001234567");
 		CarrierSession.Tap(phone._submitButton);
 		CarrierBillingPinInputBluePopup pin = CarrierSession.WaitFor<CarrierBillingPinInputBluePopup>();
@@ -419,6 +425,31 @@ public class LatamHubCarrierTests
 		CarrierSession.Tap(pin._submitButton);
 		Assert.True(Engine.RunUntil(() => pin._errorMessage.text == LocationProvider.Instance.GetString("CarrierSubscriptionFailed"), 5f), "the restore was not refused");
 		_session.CloseTo(pin._closeButton);
+	}
+
+	[Fact]
+	public void CancelRowAsksTheCarrierAndShowsItsRefusal()
+	{
+		// The test's own call: a carrier subscriber.
+		SubscriptionManager.Instance.SetSubscribed(SubscriptionType.Carrier, "com.syvelix.bravavo.sbs.claro.co.1");
+		try
+		{
+			ListItemSubscriptionPanel row = _session.SettingsRow<ListItemSubscriptionPanel>();
+			CarrierSession.AssertShows(row._title, "SettingsMenuItemCancelSubscription");
+			CarrierSession.Tap(row._button);
+			CarrierSession.Tap(CarrierSession.WaitFor<AlertPopup>()._rightButton);
+			AlertPopupOneButton refusal = CarrierSession.WaitFor<AlertPopupOneButton>();
+			CarrierSession.AssertShows(refusal._title, "AlertPopupOneButtonSubscriptionErrorTitle");
+			Assert.True(Engine.RunUntil(() => CarrierSession.Shown<LoadingPopup>() == null, 5f), "the loading popup stays");
+			Assert.True(SubscriptionManager.Instance.Subscribed);
+			CarrierSession.Tap(refusal._button);
+		}
+		finally
+		{
+			SubscriptionManager.Instance.SetUnsubscribed();
+			PlayerPrefs.DeleteKey("EverSubscribedKey");
+		}
+		_session.CloseTo(null);
 	}
 	[Fact]
 	public void CarrierLinkStartsThePlatformPaywallsCarrierButton()
