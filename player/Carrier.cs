@@ -11,13 +11,13 @@ public static partial class Scenes
 
 	static partial void CarrierSetups()
 	{
-		AddParts("ASubscriptionCarrierPopup._items: 4");
 		// An item's size is its box collider's.
 		Blanks.Setups["SubscriptionItemController"] = c => { if (c.GetComponent<BoxCollider>() == null) c.gameObject.AddComponent<BoxCollider>(); };
-		// The hub's items are the carriers, Carrier1 to Carrier4.
+		// The hub's four carrier items, Carrier1 to Carrier4.
 		Blanks.Setups["SubscriptionPopupBlueCarrierHub"] = c => {
-			SubscriptionItemController[] items = ((SubscriptionPopupBlueCarrierHub)c)._items;
+			SubscriptionItemController[] items = (SubscriptionItemController[])Blanks.Many(typeof(SubscriptionItemController), 4, "Carrier", c.gameObject);
 			for (int i = 0; i < items.Length; i++) items[i].name = "Carrier" + (i + 1);
+			((SubscriptionPopupBlueCarrierHub)c)._items = items;
 		};
 		// The blue phone popup: the area code's field in its anchor, both in the input anchor.
 		Blanks.Setups["CarrierBillingPhoneInputBluePopup"] = c => {
