@@ -10,10 +10,12 @@ public static partial class Scenes
 {
 	static partial void ParentAreaSetups()
 	{
+		// An alert sizes its background sprite; a legal text scrolls its pages in its panel.
 		AddParts("AlertPopup._backgroundTransform: UISprite", "LegalTextPopup._scrollableText: UIPanel UIScrollView");
 
-		// The parent menu slides between its two positions (mirrored to the left edge by its Awake)
-		// and holds its four buttons, each showing one sprite pair per state.
+		// The parent menu slides between its two positions (mirrored to the left edge by its Awake;
+		// a drag past the threshold opens it) and holds its four buttons, each with its collider and
+		// one sprite pair per state (the volume button two: sound on and muted).
 		Blanks.Setups["ParentMenu"] = c => {
 			ParentMenu menu = (ParentMenu)c;
 			menu.retractedPositionX = 7f;
