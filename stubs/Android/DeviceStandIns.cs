@@ -60,18 +60,24 @@ namespace AndroidDevice.Support
 	}
 
 	/// <summary>
-	/// The native video player's activity in front of Unity: Unity pauses on the next frame and
-	/// resumes when playback ends.
+	/// A native activity in front of Unity (the video player, the learn-to-draw lesson, the store's
+	/// purchase dialog, the account flow): Unity pauses on the next frame and resumes when the
+	/// activity ends; then the activity's answer, if it has one, is sent.
 	/// </summary>
 	internal class VideoPlayback : MonoBehaviour
 	{
 		private float _seconds;
+		private string _activity;
+		private Action _ended;
 
-		public static void Play(float seconds)
+		public static void Play(float seconds, string activity = "Video player", Action ended = null)
 		{
 			GameObject go = new GameObject("VideoPlayerActivity");
 			DontDestroyOnLoad(go);
-			go.AddComponent<VideoPlayback>()._seconds = seconds;
+			VideoPlayback playback = go.AddComponent<VideoPlayback>();
+			playback._seconds = seconds;
+			playback._activity = activity;
+			playback._ended = ended;
 		}
 
 		private IEnumerator Start()
@@ -80,12 +86,15 @@ namespace AndroidDevice.Support
 			Pause(true);
 			yield return new WaitForSeconds(_seconds);
 			Pause(false);
+			if (_ended != null) {
+				_ended();
+			}
 			Destroy(gameObject);
 		}
 
-		private static void Pause(bool paused)
+		private void Pause(bool paused)
 		{
-			Debug.Log("[Android] Video player " + (paused ? "starts" : "ends"));
+			Debug.Log("[Android] " + _activity + (paused ? " starts" : " ends"));
 			Engine.SendToAll("OnApplicationPause", paused);
 		}
 	}
@@ -179,7 +188,14 @@ namespace AndroidDevice
 			NativeScreen.Open("SecretScreen", info, true, null);
 		}
 
-		public void startLearnToDrawActivity(string json) { Debug.Log("[Android] Learn to draw activity: " + json); }
+		/// <summary>
+		/// The lesson's activity covers Unity for "learnToDrawSeconds" (default 1), then Unity resumes.
+		/// </summary>
+		public void startLearnToDrawActivity(string json)
+		{
+			Debug.Log("[Android] Learn to draw activity: " + json);
+			VideoPlayback.Play(float.Parse(Device.Setting("learnToDrawSeconds", "1"), CultureInfo.InvariantCulture), "Learn to draw activity");
+		}
 
 		public void addVideoToPlayList(string groupId, string groupName, string videoId, string videoName, string url, string path, bool hasSubtitle, bool isStream, bool isNewVideo, string videoType, string videoSource)
 		{
