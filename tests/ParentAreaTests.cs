@@ -293,7 +293,7 @@ public class ParentAreaTests : IDisposable
 	[Fact]
 	public void SponsoredWebOfferConfirmedBehindTheGateOpensItsFormUntilBack()
 	{
-		// Where a scenario opens the offer: its action runs with the scenario's context.
+		// Where a scenario opens the offer (ZA's open event): its action runs with the scenario's context.
 		ShowOfferPopupAction offer = new ShowOfferPopupAction(new Dictionary<string, object> {
 			{ "offer_index_url", "https://offers.example/index.html" }, { "offer_form_url", "https://offers.example/form.html" }, { "sponsor_name", "Tests" } });
 		Assert.True(offer.Execute());
@@ -316,6 +316,7 @@ public class ParentAreaTests : IDisposable
 	[Fact]
 	public void WebSubscriptionOfferAnswersTheChosenOfferWithItsPurchaseBehindTheGate()
 	{
+		// Where a scenario opens the Web paywall (ZA's locked video): its action runs with the scenario's context.
 		ShowWebSubscriptionPopupAction offers = new ShowWebSubscriptionPopupAction(new Dictionary<string, object> {
 			{ "popup_web_remote_url", "https://offers.example/subscription.html" }, { "popup_button_1_sku", "monthly" } });
 		Assert.True(offers.Execute());
