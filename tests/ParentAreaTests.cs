@@ -291,7 +291,7 @@ public class ParentAreaTests : IDisposable
 	}
 
 	[Fact]
-	public void SponsoredWebOfferConfirmedBehindTheGateOpensItsFormUntilBack()
+	public void SponsoredWebOfferConfirmedBehindTheGateGrantsADayOnItsFormsSuccessAndIsNotShownAgain()
 	{
 		// Where a scenario opens the offer (ZA's open event): its action runs with the scenario's context.
 		ShowOfferPopupAction offer = new ShowOfferPopupAction(new Dictionary<string, object> {
@@ -305,12 +305,21 @@ public class ParentAreaTests : IDisposable
 		Assert.DoesNotContain("WebView  ", Game.Dump());
 		AnswerGate();
 		Assert.True(Engine.RunUntil(() => Game.Dump().Contains("WebView  \"https://offers.example/form.html\""), 3f), "no form page");
-
-		Run("back");
-		Engine.RunFrames(3);
-		Assert.DoesNotContain("WebView  ", Game.Dump());
-		Assert.Equal("no web page open", Run("page OnSponsoredOfferSuccess"));
-		Assert.False(SubscriptionManager.Instance.Subscribed);
+		try
+		{
+			Assert.Equal("", Run("page OnSponsoredOfferSuccess"));
+			Assert.True(Engine.RunUntil(() => SubscriptionManager.Instance.Subscribed, 2f), "no free day");
+			Assert.Equal(1, SubscriptionManager.FreeDaysLeft());
+			Assert.DoesNotContain("WebView  ", Game.Dump());
+			Assert.False(offer.Execute());
+			Assert.Equal("no web page open", Run("page OnSponsoredOfferSuccess"));
+		}
+		finally
+		{
+			SubscriptionManager.Instance.SetUnsubscribed();
+			PlayerPrefs.DeleteKey("free_days_expiration_date");
+			PlayerPrefs.DeleteKey("WasAlreadySignedForTests");
+		}
 	}
 
 	[Fact]
