@@ -89,6 +89,29 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void DownloadThatFailsReturnsTheBoxToItsAddIcon()
+	{
+		VideoManager.Instance.ChangeStreamMode(false);
+		try
+		{
+			VideoBoxController box = OpenFirstVideo("lupi_list");
+			Assert.True(Engine.RunUntil(() => box._addIcon.activeSelf, 10f), "no add icon");
+			_session.Server.Answering = false;
+			Assert.True(UICamera.Touch(box.gameObject));
+			Assert.True(Engine.RunUntil(() => box._downloadingIcon.activeSelf, 5f), "no progress icon");
+
+			Assert.True(Engine.RunUntil(() => box._addIcon.activeSelf, 10f), "the box stays downloading");
+			VideoListData.VideoData video = WagonVideosManager.CurrentCharacter.VideoList.Videos[box.VideoIndex];
+			Assert.False(File.Exists(VideoManager.GetVideoPath("lupi_list", video.Id, false)));
+		}
+		finally
+		{
+			_session.Server.Answering = true;
+			VideoManager.Instance.ChangeStreamMode(true);
+		}
+	}
+
+	[Fact]
 	public void AutoRepeatPlaysThePlaylistOnUntilBack()
 	{
 		// What the settings' auto-repeat and baby mode rows store.
@@ -226,14 +249,20 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void InBrazilTheVideoWagonsElvivoButtonOpensItsPopup()
+	public void InBrazilTheVideoWagonsElvivoButtonOpensItsPopupElsewhereItStaysHidden()
 	{
 		string country = LocationProvider.Instance.CurrentContentLocation.LocationCode;
-		LocationProvider.Instance.SetContentLocation("BR");
 		try
 		{
+			// Where the loader's location lookup would put the user.
+			LocationProvider.Instance.SetContentLocation("US");
 			OpenFirstVideo("lupi_list");
 			GameObject button = Object.FindObjectOfType<WagonVideosManager>()._specialOfferButton;
+			Assert.False(button.activeSelf);
+			_session.EnsureWorld();
+
+			LocationProvider.Instance.SetContentLocation("BR");
+			OpenFirstVideo("lupi_list");
 			Assert.True(button.activeInHierarchy, "no Elvivo button");
 			Assert.True(UICamera.Touch(button));
 			Assert.True(Engine.RunUntil(() => Shown<ElvivoPopup>() != null, 5f), "no Elvivo popup");
@@ -262,13 +291,6 @@ public class WorldTests
 		Engine.RunFrames(3);
 		Assert.Contains(_session.LogSince(mark), line => line.Contains("Application.OpenURL: " + Blanks.Get(banner, "url")));
 		_session.AssertNoExceptionSince(mark);
-	}
-
-	[Fact]
-	public void ElvivoButtonStaysHiddenOutsideBrazil()
-	{
-		OpenFirstVideo("lupi_list");
-		Assert.False(Object.FindObjectOfType<WagonVideosManager>()._specialOfferButton.activeSelf);
 	}
 
 	/// Opens the list's video wagon by its character link; returns the box of its first free video.
