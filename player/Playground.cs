@@ -69,8 +69,8 @@ public static partial class Scenes
 			toy._shadow.GetComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 1f);
 		};
 		Blanks.Setups["Shadow"] = c => Blanks.Add(Blanks.Child(c.gameObject, "sprite"), "UISprite");
-		// Toys wait on a row of ten spots low on the screen; one, two or three shadows show above.
 		Blanks.Setups["ShadowsGameController"] = c => SceneCamera(c);
+		// Toys wait on a row of ten spots low on the screen; one, two or three shadows show above.
 		Blanks.Setups["ShadowsGameLevelController"] = c => {
 			ShadowsGameLevelController level = (ShadowsGameLevelController)c;
 			for (int i = 0; i < level._toyPositions.Length; i++) level._toyPositions[i].localPosition = new Vector3(-1.5f + i / 3f, -0.6f, 0f);
@@ -370,7 +370,7 @@ public static partial class Scenes
 		camera.orthographicSize = 1f;
 	}
 
-	/// Clips of that length on the object's Animation, by name.
+	/// Clips of that length on the object's Animation, by name; the first is the one Play() plays.
 	static void Clips(Component c, float length, params string[] names)
 	{
 		Animation animation = c.GetComponent<Animation>();
