@@ -12,7 +12,7 @@ public class WorldManager : MonoBehaviour
 {
 	private static List<CircleController> _worldCircleListeners = new List<CircleController>();
 	private static bool _introExecuted;
-	private static bool _openHandled;
+	private static ScenarioManager _openHandledBy;
 	private static WorldManager _instance;
 
 	/// <summary>
@@ -81,9 +81,10 @@ public class WorldManager : MonoBehaviour
 	{
 		_introExecuted = true;
 		WorldCameraController.Instance.EnableHud();
-		if (!_openHandled)
+		// The scenario manager lives as long as the launch: the first intro end it sees handles the open.
+		if (_openHandledBy != ScenarioManager.Instance)
 		{
-			_openHandled = true;
+			_openHandledBy = ScenarioManager.Instance;
 			ScenarioManager.Instance.HandleOnOpen();
 		}
 	}

@@ -33,6 +33,8 @@ public class GameSession : IDisposable
 	{
 		string contentUrl = Server.Start();
 		Server.Answering = false;
+		// A launch of its own, also after another one in this process: the scenes' state (the intro seen) starts empty.
+		((Dictionary<string, object>)typeof(Syvelix.BravaVo.SceneStateUtils).GetField("sceneSate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 		Bootstrap.Start(_dataPath, contentUrl);
 		Application.logMessageReceived += (text, stack, type) => {
 			string at = type == LogType.Exception ? " " + (stack ?? "").Trim().Split('\n')[0] : "";

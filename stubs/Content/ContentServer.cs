@@ -32,12 +32,17 @@ public class ContentServer
 	/// "http://127.0.0.1:PORT/" while running, else null.
 	public string BaseUrl { get; private set; }
 
+	/// The port of the last server started: a later one listens there again when it is free, as a host
+	/// keeps its address, so what a game of this process cached from it still names a host.
+	static int _port;
+
 	/// Starts listening on a free port and returns the base URL (with its trailing slash).
 	public string Start()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		TcpListener probe = new TcpListener(IPAddress.Loopback, _port);
+		try { probe.Start(); }
+		catch (SocketException) { (probe = new TcpListener(IPAddress.Loopback, 0)).Start(); }
+		int port = _port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
 
 		BaseUrl = "http://127.0.0.1:" + port + "/";
