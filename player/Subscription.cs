@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 
 /// The account and subscription area's scene parts: the paywall popups' texts, showcases and the
-/// buttons their prefabs wire to a method, and the labels of the account, referral and promo code inputs.
+/// buttons their prefabs wire to a method, and the referral popup's labels.
 public static partial class Scenes
 {
 	static partial void SubscriptionSetups()
@@ -14,14 +14,9 @@ public static partial class Scenes
 			"WindowsManager._churnPopupPrefab: ChurnPopup ChurnPopupLocalization",
 			"PlatformSubscriptionPopup._carrierPopup: Animator CarrierPopupLocalization CarrierPopup",
 			"ChurnPopup._carrierPopup: Animator CarrierPopupLocalization CarrierPopup",
+			"SubscriptionPopupOrangeGoogleAndPartner._subscriptionItemPrefab: BoxCollider SubscriptionItemController",
 			"WindowsManager._referralFreeDaysPopupPrefab: ReferralFreeDaysPopup ReferralFreeDaysLabels",
 			"WindowsManager._orlandoPromotionSubscriptionPopupPrefab: Animation OrlandoPromotionSubscriptionPopup");
-
-		// An input shows its text (or its default text) on its label.
-		Blanks.Setups["ListItemPromocode"] = c => Label(((ListItemPromocode)c)._codeInput);
-		Blanks.Setups["ReferralFreeDaysPopup"] = c => Label(((ReferralFreeDaysPopup)c)._nameInputField);
-		Blanks.Setups["SignInBluePopup"] = c => Label(((SignInBluePopup)c)._emailInput, ((SignInBluePopup)c)._passwordInput);
-		Blanks.Setups["CreateAccountBluePopup"] = c => Label(((CreateAccountBluePopup)c)._emailInput, ((CreateAccountBluePopup)c)._passwordInput);
 
 		// The detailed subscription popup: the apps its two menus show in turn (four, each with its
 		// Animator), its buttons, and one button for each app to choose.
@@ -45,11 +40,6 @@ public static partial class Scenes
 				c.GetComponent<Animation>().AddClip(new AnimationClip { name = clip }, clip);
 		};
 		Blanks.Setups["OrlandoPromotionPopup"] = c => Buttons(c, "OnMainButtonClicked", "OnFooterButtonClicked");
-	}
-
-	static void Label(params UIInput[] inputs)
-	{
-		foreach (UIInput input in inputs) input.label = Blanks.Child(input.gameObject, "label").AddComponent<UILabel>();
 	}
 
 	/// A button for each handler, named after it (OnCloseClicked: Close, OnGooglePlayButtonClicked: GooglePlayButton).

@@ -47,30 +47,26 @@ namespace AndroidDevice
 		public void init(bool enableLogging) { Device.Send(Receiver, "billingSupported", string.Empty); }
 		public bool areSubscriptionsSupported() { return true; }
 		public void queryInventory() { Device.Send(Receiver, "queryInventorySucceeded", "{\"purchases\":[]}"); }
-		public void purchaseProduct(string sku, string developerPayload) { NativeScreen.Show("store purchase " + sku, Receiver, "purchaseFailed", "Billing unavailable: " + sku + " not charged"); }
+		public void purchaseProduct(string sku, string developerPayload) { NativeScreen.Show("store purchase " + sku, () => Device.Send(Receiver, "purchaseFailed", "Billing unavailable: " + sku + " not charged")); }
 	}
 
 	/// <summary>
 	/// A native screen in front of Unity (the store's purchase dialog, the account flow): Unity
-	/// pauses on the next frame and resumes when the screen closes a second later; then the
-	/// screen's answer, if it has one, reaches its receiver.
+	/// pauses on the next frame and resumes when the screen closes a second later; then what the
+	/// user did there takes effect.
 	/// </summary>
 	internal class NativeScreen : MonoBehaviour
 	{
 		private string _name;
-		private string _receiver;
-		private string _method;
-		private string _answer;
+		private Action _onClose;
 
-		public static void Show(string name, string receiver, string method, string answer)
+		public static void Show(string name, Action onClose)
 		{
 			GameObject go = new GameObject("NativeScreen");
 			DontDestroyOnLoad(go);
 			NativeScreen screen = go.AddComponent<NativeScreen>();
 			screen._name = name;
-			screen._receiver = receiver;
-			screen._method = method;
-			screen._answer = answer;
+			screen._onClose = onClose;
 		}
 
 		private IEnumerator Start()
@@ -81,8 +77,8 @@ namespace AndroidDevice
 			yield return new WaitForSeconds(1f);
 			Debug.Log("[Android] " + _name + " closes");
 			Engine.SendToAll("OnApplicationPause", false);
-			if (_method != null) {
-				Device.Send(_receiver, _method, _answer);
+			if (_onClose != null) {
+				_onClose();
 			}
 			Destroy(gameObject);
 		}
@@ -222,6 +218,7 @@ namespace AndroidDevice
 	{
 		private const string Receiver = "LoginManager";
 		private const string InvalidCredential = "SERVER_ERROR_INVALID_CREDENTIAL";
+		private const string DeviceEmail = "parent@example.com";
 		private static readonly AccountPlugin _instance = new AccountPlugin();
 
 		public static AccountPlugin instance() { return _instance; }
@@ -239,7 +236,23 @@ namespace AndroidDevice
 
 		private static void Save(Store store) { File.WriteAllText(FilePath, JsonSerializer.Serialize(store)); }
 
-		public void startAccountFlow() { NativeScreen.Show("account flow", Receiver, "OnAccountFlowFinishedSuccessfuly", string.Empty); }
+		// The user goes through the flow's screens and ends signed in: with the device's e-mail,
+		// signed up there, when no account was signed in.
+		public void startAccountFlow()
+		{
+			NativeScreen.Show("account flow", () => {
+				Store store = Load();
+				if (string.IsNullOrEmpty(store.Token)) {
+					if (!store.Accounts.ContainsKey(DeviceEmail)) {
+						store.Accounts[DeviceEmail] = Guid.NewGuid().ToString("N").Substring(0, 8);
+					}
+					store.Email = DeviceEmail;
+					store.Token = Guid.NewGuid().ToString("N");
+					Save(store);
+				}
+				Device.Send(Receiver, "OnAccountFlowFinishedSuccessfuly", string.Empty);
+			});
+		}
 		public void startAccountFlow(string theme) { startAccountFlow(); }
 		public void startAccountFlowFromSettings() { startAccountFlow(); }
 		public void startAccountFlowFromSettings(string theme) { startAccountFlow(); }
@@ -310,7 +323,7 @@ namespace AndroidDevice
 		}
 
 		public void showFeedbackSharedLoginScreen() { }
-		public void showTrialSubscriptionScreen() { NativeScreen.Show("trial subscription screen", null, null, null); }
+		public void showTrialSubscriptionScreen() { NativeScreen.Show("trial subscription screen", null); }
 		public void showOiPromotionDialog(string msisdn) { }
 		public void setCountry(string country) { }
 		public void setLanguage(string language) { }

@@ -1,0 +1,253 @@
+using System;
+using System.Linq;
+using Syvelix.BravaVo;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// Issue 11: each market's paywall from its location's scenario, the start's subscription check, the
+/// store's refusal, and the open, trial, churn and restore offers the scenarios set.
+[Collection("Game")]
+public class SubscriptionTests : IDisposable
+{
+	readonly GameSession _session;
+	readonly string _location;
+
+	public SubscriptionTests(GameSession session)
+	{
+		_session = session;
+		session.EnsureWorld();
+		_location = LocationProvider.Instance.LocationCode;
+	}
+
+	public void Dispose()
+	{
+		_session.EnsureWorld();
+		InLocation(_location);
+	}
+
+	[Fact]
+	public void StartsSubscriptionCheckHearsTheStoreAndTheServiceAndLocksTheLockedVideos()
+	{
+		Assert.Contains(_session.LogSince(0), line => line.Contains("[SubscriptionCheck] google: False kiwi: False"));
+		InLocation("US");
+		Assert.True(_session.Url("bravavo://character/lupi_list", () => GameSession.SceneShown(SceneData.SceneCategory.VideoWagon)));
+		if (Engine.RunUntil(() => Shown<VideoWagonTutorialPopup>() != null, 2f)) _session.Game.RunCommand("back");
+		Assert.True(Engine.RunUntil(() => WindowsManager.Instance.GetStackSize() == 0, 5f));
+
+		VideoBoxController locked = Object.FindObjectsOfType<VideoBoxController>().First(box => box._lockIcon.activeInHierarchy);
+		Assert.False(SubscriptionManager.Instance.Subscribed);
+		Assert.Equal("", _session.Game.RunCommand("click " + locked.name));
+		Assert.True(Engine.RunUntil(() => Shown<SubscriptionPopupWhite>() != null, 5f), "no paywall");
+		SubscriptionPopupWhite popup = Shown<SubscriptionPopupWhite>();
+		Assert.Equal("Watch all the videos\nOnline and offline\nCancel at any time", popup._layoutComponents.Text01.text);
+		BuyThroughTheGate(popup, "singleButton", "com.syvelix.bravavo.1");
+		Assert.True(locked._lockIcon.activeInHierarchy);
+	}
+
+	[Theory]
+	[InlineData("DE", "SubscriptionPopupPurple", "tripleButton02", "com.syvelix.bravavo.year.1")]
+	[InlineData("JP", "SubscriptionPopupOrange", "dualButton01", "com.syvelix.bravavo.3")]
+	[InlineData("CN", "SubscriptionPopupOrangeGooglePlay", "singleButton", "com.syvelix.bravavo.4")]
+	[InlineData("KR", "SubscriptionWhiteGoogleAndPartner", "dualButton02", "com.syvelix.bravavo.year.3")]
+	[InlineData("IT", "SubscriptionPopupOrangeGoogleAndPartner", "singleButton", "com.syvelix.bravavo.6")]
+	[InlineData("RU", "PlatformSubscriptionPopup", "Subscription", "com.syvelix.bravavo.7")]
+	[InlineData("TH", "OrlandoPromotionSubscriptionPopup", "GooglePlayButton", "com.syvelix.bravavo.9")]
+	public void EachMarketsPaywallTakesAPriceThroughTheGateToTheStoreWhichRefuses(string location, string popupName, string button, string sku)
+	{
+		InLocation(location);
+		int mark = _session.LogMark;
+		ScenarioManager.Instance.HandleOnClickLockedVideo("lupi_list");
+
+		Assert.True(Engine.RunUntil(() => Shown<AbstractPopup>(popupName) != null, 5f), "no " + popupName);
+		AbstractPopup popup = Shown<AbstractPopup>(popupName);
+		BuyThroughTheGate(popup, button, sku);
+		_session.AssertNoExceptionSince(mark);
+	}
+
+	[Fact]
+	public void AStorePurchaseInTheInventorySubscribesAndAnEmptyInventoryEndsIt()
+	{
+		int mark = _session.LogMark;
+		try
+		{
+			Engine.SendMessageNextFrame("GoogleIABManager", "queryInventorySucceeded", "{\"purchases\":[{\"productId\":\"com.syvelix.bravavo.2\"}]}");
+			Assert.True(Engine.RunUntil(() => SubscriptionManager.Instance.Subscribed, 5f));
+			Assert.Equal(SubscriptionType.GooglePlay, SubscriptionManager.Instance.CurrentSubscriptionType);
+			Assert.Contains(_session.LogSince(mark), line => line.Contains("[SubscriptionCheck] google: True"));
+
+			Engine.SendMessageNextFrame("GoogleIABManager", "queryInventorySucceeded", "{\"purchases\":[]}");
+			Assert.True(Engine.RunUntil(() => !SubscriptionManager.Instance.Subscribed, 5f));
+			Assert.Equal(SubscriptionType.None, SubscriptionManager.Instance.CurrentSubscriptionType);
+		}
+		finally
+		{
+			PlayerPrefs.DeleteKey("EverSubscribedKey");
+		}
+	}
+
+	[Fact]
+	public void FirstOpenGivesTheTrialAndOnceItEndedAnOpenOffersTheChurnPopupWhoseRestoreFindsNothing()
+	{
+		InLocation("NL");
+		try
+		{
+			Open();
+			Assert.True(SubscriptionManager.Instance.Subscribed, "no trial on the first open");
+			Assert.Equal(SubscriptionType.FreeDays, SubscriptionManager.Instance.CurrentSubscriptionType);
+			Assert.Equal(7, SubscriptionManager.FreeDaysLeft());
+			Assert.Equal(0, WindowsManager.Instance.GetStackSize());
+
+			// A week later the trial has ended and the start's check finds no subscription.
+			PlayerPrefs.SetString("free_days_expiration_date", DateTime.Now.AddDays(-1).ToString());
+			SubscriptionManager.Instance.SetUnsubscribed();
+			Assert.True(SubscriptionManager.Instance.SubscriptionExpired);
+			Open();
+			Assert.True(Engine.RunUntil(() => Shown<ChurnPopup>() != null, 5f), "no churn offer");
+			ChurnPopup churn = Shown<ChurnPopup>();
+			Assert.True(Engine.RunUntil(() => TakesInput(churn), 5f));
+
+			Assert.Equal("", _session.Game.RunCommand("click " + churn._clickHere.name));
+			Assert.True(Engine.RunUntil(() => Shown<MessagePopup>() != null, 5f), "no restore answer");
+			Assert.Contains(Labels(Shown<MessagePopup>()), text => text == LocationProvider.Instance.GetString("KiwiRestoreInvalidTitle"));
+			Assert.False(SubscriptionManager.Instance.Subscribed);
+		}
+		finally
+		{
+			PlayerPrefs.DeleteKey("free_days_expiration_date");
+			PlayerPrefs.DeleteKey("EverSubscribedKey");
+		}
+	}
+
+	[Fact]
+	public void ExpiredUsersLockedVideoShowsTheChurnPopupWhichCloses()
+	{
+		InLocation("NL");
+		SubscriptionManager.Instance.AddFreeDays(1);
+		try
+		{
+			SubscriptionManager.Instance.SetUnsubscribed();
+			ScenarioManager.Instance.HandleOnClickLockedVideo("lupi_list");
+			Assert.True(Engine.RunUntil(() => Shown<ChurnPopup>() != null, 5f), "no churn popup");
+			Assert.True(Engine.RunUntil(() => TakesInput(Shown<ChurnPopup>()), 5f));
+			Assert.Equal("", _session.Game.RunCommand("click ChurnPopup/Close"));
+			Assert.True(Engine.RunUntil(() => Shown<ChurnPopup>() == null, 5f), "the churn popup stays");
+		}
+		finally
+		{
+			PlayerPrefs.DeleteKey("free_days_expiration_date");
+			PlayerPrefs.DeleteKey("EverSubscribedKey");
+		}
+	}
+
+	[Fact]
+	public void OpenOfferShowsNotOnTheFirstOpenAndAtMostOnceInThreeHours()
+	{
+		InLocation("TH");
+		Open();
+		Assert.Equal(0, WindowsManager.Instance.GetStackSize());
+
+		ThreeHoursLater();
+		Open();
+		Assert.True(Engine.RunUntil(() => Shown<OrlandoPromotionSubscriptionPopup>() != null, 5f), "no promotion offer");
+		Assert.Equal("", _session.Game.RunCommand("click OrlandoPromotionSubscriptionPopup/Close"));
+		Assert.True(Engine.RunUntil(() => WindowsManager.Instance.GetStackSize() == 0, 5f), "the offer stays");
+
+		Open();
+		Engine.RunFrames(5);
+		Assert.Equal(0, WindowsManager.Instance.GetStackSize());
+	}
+
+	[Fact]
+	public void SponsoredOfferAndWebPaywallOpenTheirPagesInTheWebView()
+	{
+		InLocation("ZA");
+		int mark = _session.LogMark;
+		Open();
+		ThreeHoursLater();
+		Open();
+		Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Any(line => line.Contains("https://offers.example/za/index.html")), 5f), "no offer page");
+		ClosePage();
+
+		ScenarioManager.Instance.HandleOnClickLockedVideo("lupi_list");
+		Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Any(line => line.Contains("https://offers.example/za/subscription.html")), 5f), "no paywall page");
+		ClosePage();
+	}
+
+	/// The scenario a start in that location uses: its embedded one.
+	static void InLocation(string code)
+	{
+		LocationProvider.Instance.SetContentLocation(code);
+		ScenarioManager.Instance._forceEmbeddedScenario = true;
+		ScenarioManager.Instance.ProcessScenario("ok");
+		ScenarioManager.Instance._forceEmbeddedScenario = false;
+	}
+
+	/// The app opens (a partner link of another test may have left its feedback pending).
+	static void Open()
+	{
+		PartnerUtils.PlayerPrefsPendingPartnerFeedback = false;
+		ScenarioManager.Instance.HandleOnOpen();
+	}
+
+	/// The page's close button (the web view tells the game).
+	static void ClosePage()
+	{
+		Engine.SendMessageNextFrame("WebViewPlugin", "OnClosePressed", "");
+		Engine.RunFrames(2);
+	}
+
+	static void ThreeHoursLater()
+	{
+		PlayerPrefs.SetString("LastOpenKey", DateTime.Now.AddHours(-4).ToString());
+	}
+
+	/// Taps the price button once the popup takes taps, answers the gate, and waits for the store's
+	/// refusal and the popup's close.
+	void BuyThroughTheGate(AbstractPopup popup, string button, string sku)
+	{
+		int mark = _session.LogMark;
+		Assert.True(Engine.RunUntil(() => TakesInput(popup), 5f), "the popup takes no taps");
+		if (popup is OrlandoPromotionSubscriptionPopup) Assert.Equal("", _session.Game.RunCommand("click " + popup.name + "/Subscription"));
+		Assert.Equal("", _session.Game.RunCommand("click " + PathOf(popup.transform.GetComponentsInChildren<Transform>().First(t => t.name == button), popup.transform)));
+		AnswerGate();
+		Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Any(line => line.Contains("purchaseFailed: Billing unavailable: " + sku + " not charged")), 10f),
+			"the store was not asked for " + sku);
+		Assert.True(Engine.RunUntil(() => popup == null, 5f), "the paywall stays");
+		Assert.False(SubscriptionManager.Instance.Subscribed);
+	}
+
+	void AnswerGate()
+	{
+		Assert.True(Engine.RunUntil(() => Shown<ParentalGateOrangePopup>() != null && UICamera.InputEnabled, 10f), "no parental gate");
+		foreach (string word in Shown<ParentalGateOrangePopup>()._randomNumbers.text.Split(',').Select(word => word.Trim()))
+		{
+			int number = Enumerable.Range(1, 9).First(n => LocationProvider.Instance.GetString("NumbersParentalGateValue" + n) == word);
+			Assert.Equal("", _session.Game.RunCommand("click Key" + number));
+			Engine.RunFrames(3);
+		}
+	}
+
+	/// An NGUI paywall takes taps once its entry animation has ended.
+	static bool TakesInput(AbstractPopup popup)
+	{
+		return !(popup is SubscriptionPopupNGUI) || (ScreenState)Blanks.Get(popup, "_state") == ScreenState.WaitInput;
+	}
+
+	static string[] Labels(Component popup)
+	{
+		return popup.GetComponentsInChildren<UILabel>().Select(label => label.text).ToArray();
+	}
+
+	/// The popup of that type (and name) open in a window, or null.
+	static T Shown<T>(string name = null) where T : AbstractPopup
+	{
+		return Object.FindObjectsOfType<WindowWrapper>().Select(window => window.Popup).OfType<T>().FirstOrDefault(popup => name == null || popup.name == name);
+	}
+
+	/// The path of t from the popup's object (popup/.../t).
+	static string PathOf(Transform t, Transform popup)
+	{
+		return t == popup ? t.name : PathOf(t.parent, popup) + "/" + t.name;
+	}
+}
