@@ -174,8 +174,70 @@ public class SubscriptionTests : IDisposable
 		ClosePage();
 	}
 
+	[Fact]
+	public void PromoCodeScreenRefusesAWrongFormAndAGiftCardAndUnlocksASpecialCodeWithItsMessage()
+	{
+		WindowsManager.Instance.ShowPromocodeScreen();
+		Assert.True(Engine.RunUntil(() => Shown<PromocodeScreen>() != null, 5f), "no promo code screen");
+		string invalid = LocationProvider.Instance.GetString("PromocodeInvalidCodeTitle");
+		try
+		{
+			foreach (string code in new[] { "12345", "123456789" })
+			{
+				Assert.Equal("", _session.Game.RunCommand("type PromocodeScreen/promocodeItem/codeInput " + code + "\\n"));
+				Assert.Equal("", _session.Game.RunCommand("click PromocodeScreen/redeemCodeItem/button"));
+				Assert.True(Engine.RunUntil(() => Shown<AlertPopupOneButton>() != null, 5f), code + " not refused");
+				Assert.Contains(invalid, Labels(Shown<AlertPopupOneButton>()));
+				Assert.Equal("", _session.Game.RunCommand("click AlertPopupOneButton/button"));
+				Assert.True(Engine.RunUntil(() => Shown<AlertPopupOneButton>() == null, 5f), "the alert stays");
+			}
+
+			Assert.Equal("", _session.Game.RunCommand("type PromocodeScreen/promocodeItem/codeInput triste001\\n"));
+			Assert.Equal("TRI-STE-001", Shown<PromocodeScreen>()._promocodeItem._codeInput.value);
+			Assert.Equal("", _session.Game.RunCommand("click PromocodeScreen/redeemCodeItem/button"));
+			Assert.True(Engine.RunUntil(() => Shown<InformationPopup>() != null, 5f), "no message");
+			Assert.Equal(string.Format(LocationProvider.Instance.GetString("won_free_days_msg"), 30), Shown<InformationPopup>()._text.text);
+			Assert.True(SubscriptionManager.Instance.Subscribed);
+			Assert.True(Engine.RunUntil(() => Shown<PromocodeScreen>() == null, 5f), "the screen stays");
+		}
+		finally
+		{
+			PlayerPrefs.DeleteKey("TRISTE001");
+			PlayerPrefs.DeleteKey("free_days_expiration_date");
+			PlayerPrefs.DeleteKey("EverSubscribedKey");
+			SubscriptionManager.Instance.SetUnsubscribed();
+		}
+	}
+
+	[Fact]
+	public void ReferralPopupRefusesAnEmptyNameAndSharesALinkForATypedOne()
+	{
+		InLocation("RU");
+		Assert.True(ScenarioManager.Instance.ShouldShowReferral());
+		int mark = _session.LogMark;
+		WindowsManager.Instance.ShowReferralFreeDaysPopup();
+		Assert.True(Engine.RunUntil(() => Shown<ReferralFreeDaysPopup>() != null, 5f), "no referral popup");
+		try
+		{
+			Assert.Equal("", _session.Game.RunCommand("click ReferralFreeDaysPopup/smsButton"));
+			Assert.True(Engine.RunUntil(() => Shown<AlertPopupOneButton>() != null, 5f), "an empty name was taken");
+			Assert.Contains(LocationProvider.Instance.GetString("ReferralErrorNameTitle"), Labels(Shown<AlertPopupOneButton>()));
+			Assert.Equal("", _session.Game.RunCommand("click AlertPopupOneButton/button"));
+			Assert.True(Engine.RunUntil(() => Shown<AlertPopupOneButton>() == null, 5f), "the alert stays");
+
+			Assert.Equal("", _session.Game.RunCommand("type ReferralFreeDaysPopup/nameInputField Ana"));
+			Assert.Equal("", _session.Game.RunCommand("click ReferralFreeDaysPopup/smsButton"));
+			Assert.True(Engine.RunUntil(() => Shown<ReferralFreeDaysPopup>()._awardBarAnchor.activeSelf, 5f), "nothing was shared");
+			Assert.Contains(_session.LogSince(mark), line => line.Contains("[Share] ") && line.Contains("https://link.example/referral?name=Ana&channel=SMS"));
+		}
+		finally
+		{
+			PlayerPrefs.DeleteKey("ReferralFreeDaysName");
+		}
+	}
+
 	/// The scenario a start in that location uses: its embedded one.
-	static void InLocation(string code)
+	internal static void InLocation(string code)
 	{
 		LocationProvider.Instance.SetContentLocation(code);
 		ScenarioManager.Instance._forceEmbeddedScenario = true;
@@ -184,7 +246,7 @@ public class SubscriptionTests : IDisposable
 	}
 
 	/// The app opens (a partner link of another test may have left its feedback pending).
-	static void Open()
+	internal static void Open()
 	{
 		PartnerUtils.PlayerPrefsPendingPartnerFeedback = false;
 		ScenarioManager.Instance.HandleOnOpen();
@@ -234,19 +296,19 @@ public class SubscriptionTests : IDisposable
 		return !(popup is SubscriptionPopupNGUI) || (ScreenState)Blanks.Get(popup, "_state") == ScreenState.WaitInput;
 	}
 
-	static string[] Labels(Component popup)
+	internal static string[] Labels(Component popup)
 	{
 		return popup.GetComponentsInChildren<UILabel>().Select(label => label.text).ToArray();
 	}
 
 	/// The popup of that type (and name) open in a window, or null.
-	static T Shown<T>(string name = null) where T : AbstractPopup
+	internal static T Shown<T>(string name = null) where T : AbstractPopup
 	{
 		return Object.FindObjectsOfType<WindowWrapper>().Select(window => window.Popup).OfType<T>().FirstOrDefault(popup => name == null || popup.name == name);
 	}
 
 	/// The path of t from the popup's object (popup/.../t).
-	static string PathOf(Transform t, Transform popup)
+	internal static string PathOf(Transform t, Transform popup)
 	{
 		return t == popup ? t.name : PathOf(t.parent, popup) + "/" + t.name;
 	}
