@@ -70,7 +70,8 @@ public class AccountTests : IDisposable
 		LoginManager.Instance.SignIn("cy@example.com", "secret3");
 		Assert.True(Engine.RunUntil(() => LoginManager.Instance.IsUserLogged(), 5f));
 
-		WindowsManager.Instance.ShowAccountSettingsBluePopup(null, null);
+		OpenSettingsRow(_session, "ListItemAccountSettings");
+		Assert.True(Engine.RunUntil(() => Shown<AccountSettingsBluePopup>() != null, 5f), "no account settings");
 		AccountSettingsBluePopup popup = Shown<AccountSettingsBluePopup>();
 		Assert.Equal("cy@example.com", popup._userEmailLabel.text);
 		Assert.Equal(LocationProvider.Instance.GetString("SettingsMenuItemIsNotSubscribed"), popup._userSubscritionLabel.text);
@@ -105,7 +106,7 @@ public class AccountTests : IDisposable
 			() => _session.LogSince(mark).Any(line => line.Contains("[LoginManager] OnAccountFlowFinishedSuccessfuly")), 10f), "the flow did not end");
 		Assert.True(LoginManager.Instance.HasKiwiAccount());
 		Assert.Equal("parent@example.com", LoginManager.Instance.GetUserEmail());
-		Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Any(line => line.Contains("trial subscription screen closes")), 5f), "no trial screen");
+		Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Any(line => line.Contains("Trial subscription screen ends")), 5f), "no trial screen");
 	}
 
 	void SignUp(string email, string password)

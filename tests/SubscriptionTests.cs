@@ -177,7 +177,7 @@ public class SubscriptionTests : IDisposable
 	[Fact]
 	public void PromoCodeScreenRefusesAWrongFormAndAGiftCardAndUnlocksASpecialCodeWithItsMessage()
 	{
-		WindowsManager.Instance.ShowPromocodeScreen();
+		OpenSettingsRow(_session, "ListItemPromocodeScreen");
 		Assert.True(Engine.RunUntil(() => Shown<PromocodeScreen>() != null, 5f), "no promo code screen");
 		string invalid = LocationProvider.Instance.GetString("PromocodeInvalidCodeTitle");
 		try
@@ -210,12 +210,14 @@ public class SubscriptionTests : IDisposable
 	}
 
 	[Fact]
-	public void ReferralPopupRefusesAnEmptyNameAndSharesALinkForATypedOne()
+	public void ReferralPopupFromTheWebPaywallRefusesAnEmptyNameAndSharesALinkForATypedOne()
 	{
-		InLocation("RU");
-		Assert.True(ScenarioManager.Instance.ShouldShowReferral());
+		InLocation("ZA");
 		int mark = _session.LogMark;
-		WindowsManager.Instance.ShowReferralFreeDaysPopup();
+		ScenarioManager.Instance.HandleOnClickLockedVideo("lupi_list");
+		Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Any(line => line.Contains("https://offers.example/za/subscription.html")), 5f), "no paywall page");
+		// The page's second offer: invite friends.
+		Assert.Equal("", _session.Game.RunCommand("page OnOfferPressedByIndex 1"));
 		Assert.True(Engine.RunUntil(() => Shown<ReferralFreeDaysPopup>() != null, 5f), "no referral popup");
 		try
 		{
@@ -252,10 +254,10 @@ public class SubscriptionTests : IDisposable
 		ScenarioManager.Instance.HandleOnOpen();
 	}
 
-	/// The page's close button (the web view tells the game).
-	static void ClosePage()
+	/// Android's back key closes the page.
+	void ClosePage()
 	{
-		Engine.SendMessageNextFrame("WebViewPlugin", "OnClosePressed", "");
+		Assert.Equal("", _session.Game.RunCommand("back"));
 		Engine.RunFrames(2);
 	}
 
@@ -272,20 +274,29 @@ public class SubscriptionTests : IDisposable
 		Assert.True(Engine.RunUntil(() => TakesInput(popup), 5f), "the popup takes no taps");
 		if (popup is OrlandoPromotionSubscriptionPopup) Assert.Equal("", _session.Game.RunCommand("click " + popup.name + "/Subscription"));
 		Assert.Equal("", _session.Game.RunCommand("click " + PathOf(popup.transform.GetComponentsInChildren<Transform>().First(t => t.name == button), popup.transform)));
-		AnswerGate();
+		AnswerGate(_session.Game);
 		Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Any(line => line.Contains("purchaseFailed: Billing unavailable: " + sku + " not charged")), 10f),
 			"the store was not asked for " + sku);
 		Assert.True(Engine.RunUntil(() => popup == null, 5f), "the paywall stays");
 		Assert.False(SubscriptionManager.Instance.Subscribed);
 	}
 
-	void AnswerGate()
+	/// The settings through their link and the gate, then a tap on the row.
+	internal static void OpenSettingsRow(GameSession session, string row)
+	{
+		Assert.True(session.Url("bravavo://settings", () => Shown<ParentalGateOrangePopup>() != null), "no parental gate");
+		AnswerGate(session.Game);
+		Assert.True(Engine.RunUntil(() => Shown<SettingsScreen>() != null && Game.Find(row + "/button") != null, 10f), "no " + row);
+		Assert.Equal("", session.Game.RunCommand("click " + row + "/button"));
+	}
+
+	internal static void AnswerGate(Game game)
 	{
 		Assert.True(Engine.RunUntil(() => Shown<ParentalGateOrangePopup>() != null && UICamera.InputEnabled, 10f), "no parental gate");
 		foreach (string word in Shown<ParentalGateOrangePopup>()._randomNumbers.text.Split(',').Select(word => word.Trim()))
 		{
 			int number = Enumerable.Range(1, 9).First(n => LocationProvider.Instance.GetString("NumbersParentalGateValue" + n) == word);
-			Assert.Equal("", _session.Game.RunCommand("click Key" + number));
+			Assert.Equal("", game.RunCommand("click Key" + number));
 			Engine.RunFrames(3);
 		}
 	}

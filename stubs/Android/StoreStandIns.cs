@@ -1,6 +1,5 @@
 // Stand-in for the Android device/Java plugin classes of stores and accounts: subscription, Google, carrier and direct billing, purchase plugins, free time, web view, partner, account, user; not subscribed, accounts kept in the data folder, never charges
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -47,41 +46,7 @@ namespace AndroidDevice
 		public void init(bool enableLogging) { Device.Send(Receiver, "billingSupported", string.Empty); }
 		public bool areSubscriptionsSupported() { return true; }
 		public void queryInventory() { Device.Send(Receiver, "queryInventorySucceeded", "{\"purchases\":[]}"); }
-		public void purchaseProduct(string sku, string developerPayload) { NativeScreen.Show("store purchase " + sku, () => Device.Send(Receiver, "purchaseFailed", "Billing unavailable: " + sku + " not charged")); }
-	}
-
-	/// <summary>
-	/// A native screen in front of Unity (the store's purchase dialog, the account flow): Unity
-	/// pauses on the next frame and resumes when the screen closes a second later; then what the
-	/// user did there takes effect.
-	/// </summary>
-	internal class NativeScreen : MonoBehaviour
-	{
-		private string _name;
-		private Action _onClose;
-
-		public static void Show(string name, Action onClose)
-		{
-			GameObject go = new GameObject("NativeScreen");
-			DontDestroyOnLoad(go);
-			NativeScreen screen = go.AddComponent<NativeScreen>();
-			screen._name = name;
-			screen._onClose = onClose;
-		}
-
-		private IEnumerator Start()
-		{
-			yield return null;
-			Debug.Log("[Android] " + _name + " opens");
-			Engine.SendToAll("OnApplicationPause", true);
-			yield return new WaitForSeconds(1f);
-			Debug.Log("[Android] " + _name + " closes");
-			Engine.SendToAll("OnApplicationPause", false);
-			if (_onClose != null) {
-				_onClose();
-			}
-			Destroy(gameObject);
-		}
+		public void purchaseProduct(string sku, string developerPayload) { VideoPlayback.Play(1f, "Store purchase " + sku, () => Device.Send(Receiver, "purchaseFailed", "Billing unavailable: " + sku + " not charged")); }
 	}
 
 	/// <summary>
@@ -168,23 +133,44 @@ namespace AndroidDevice
 	}
 
 	/// <summary>
-	/// There is no web view: each popup closes at once (WebViewPlugin.OnClosePressed).
+	/// The web view: a page stays open in front of the game until the user closes it (back:
+	/// OnClosePressed) or the page answers the game (Answer).
 	/// </summary>
-	internal class WebViewPlugin
+	public class WebViewPlugin
 	{
 		private static readonly WebViewPlugin _instance = new WebViewPlugin();
+		private static NativeScreen _page;
 
 		public static WebViewPlugin instance() { return _instance; }
 
-		public void showSponsoredOfferPopup(string url) { Close(url); }
-		public void showSubscriptionPopup(string remoteUrl, string localUrl) { Close(remoteUrl); }
-		public void showStandardPopup(string url) { Close(url); }
-		public void showBlogPopup(string url) { Close(url); }
+		public void showSponsoredOfferPopup(string url) { Show(url); }
+		public void showSubscriptionPopup(string remoteUrl, string localUrl) { Show(remoteUrl); }
+		public void showStandardPopup(string url) { Show(url); }
+		public void showBlogPopup(string url) { Show(url); }
 
-		private static void Close(string url)
+		private static void Show(string url)
 		{
-			Debug.Log("[Android] Web view unavailable, closed: " + url);
-			Device.Send("WebViewPlugin", "OnClosePressed", string.Empty);
+			Debug.Log("[Android] Web view shows " + url);
+			_page = NativeScreen.Open("WebView", url, false, () => {
+				_page = null;
+				Device.Send("WebViewPlugin", "OnClosePressed", string.Empty);
+			});
+		}
+
+		/// <summary>
+		/// The open page answers the game as its script does through the Java bridge (UnitySendMessage
+		/// to WebViewPlugin: an offer chosen, the offer's success, the first offer confirmed), and
+		/// closes. Returns what the player prints.
+		/// </summary>
+		public static string Answer(string method, string text)
+		{
+			if (_page == null) {
+				return "no web page open";
+			}
+			_page.Close();
+			_page = null;
+			Device.Send("WebViewPlugin", method, text);
+			return string.Empty;
 		}
 	}
 
@@ -240,7 +226,7 @@ namespace AndroidDevice
 		// signed up there, when no account was signed in.
 		public void startAccountFlow()
 		{
-			NativeScreen.Show("account flow", () => {
+			VideoPlayback.Play(1f, "Account flow", () => {
 				Store store = Load();
 				if (string.IsNullOrEmpty(store.Token)) {
 					if (!store.Accounts.ContainsKey(DeviceEmail)) {
@@ -323,7 +309,7 @@ namespace AndroidDevice
 		}
 
 		public void showFeedbackSharedLoginScreen() { }
-		public void showTrialSubscriptionScreen() { NativeScreen.Show("trial subscription screen", null); }
+		public void showTrialSubscriptionScreen() { VideoPlayback.Play(1f, "Trial subscription screen"); }
 		public void showOiPromotionDialog(string msisdn) { }
 		public void setCountry(string country) { }
 		public void setLanguage(string language) { }
