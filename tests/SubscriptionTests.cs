@@ -120,7 +120,7 @@ public class SubscriptionTests : IDisposable
 	}
 
 	[Fact]
-	public void ExpiredUsersLockedVideoShowsTheChurnPopupWhichCloses()
+	public void ExpiredUsersLockedVideoShowsTheChurnPopupWhosePriceReachesTheStore()
 	{
 		InLocation("NL");
 		SubscriptionManager.Instance.AddFreeDays(1);
@@ -129,9 +129,7 @@ public class SubscriptionTests : IDisposable
 			SubscriptionManager.Instance.SetUnsubscribed();
 			ScenarioManager.Instance.HandleOnClickLockedVideo("lupi_list");
 			Assert.True(Engine.RunUntil(() => Shown<ChurnPopup>() != null, 5f), "no churn popup");
-			Assert.True(Engine.RunUntil(() => TakesInput(Shown<ChurnPopup>()), 5f));
-			Assert.Equal("", _session.Game.RunCommand("click ChurnPopup/Close"));
-			Assert.True(Engine.RunUntil(() => Shown<ChurnPopup>() == null, 5f), "the churn popup stays");
+			BuyThroughTheGate(Shown<ChurnPopup>(), "Subscription", "com.syvelix.bravavo.8");
 		}
 		finally
 		{
