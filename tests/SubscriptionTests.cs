@@ -32,11 +32,14 @@ public class SubscriptionTests : IDisposable
 		Assert.Contains(_session.LogSince(0), line => line.Contains("[SubscriptionCheck] google: False kiwi: False"));
 		InLocation("US");
 		Assert.True(_session.Url("bravavo://character/lupi_list", () => GameSession.SceneShown(SceneData.SceneCategory.VideoWagon)));
-		if (Engine.RunUntil(() => Shown<VideoWagonTutorialPopup>() != null, 2f)) _session.Game.RunCommand("back");
-		Assert.True(Engine.RunUntil(() => WindowsManager.Instance.GetStackSize() == 0, 5f));
+		// The wagon's first-time tutorial, if it shows, is put away (it closes when its narration
+		// ends, and there is none when the sound is off).
+		if (Engine.RunUntil(() => Shown<VideoWagonTutorialPopup>() != null, 2f)) WindowsManager.Instance.CloseAllPopups(false);
+		Assert.True(Engine.RunUntil(() => WindowsManager.Instance.GetStackSize() == 0, 5f), "the tutorial stays");
 
 		VideoBoxController locked = Object.FindObjectsOfType<VideoBoxController>().First(box => box._lockIcon.activeInHierarchy);
 		Assert.False(SubscriptionManager.Instance.Subscribed);
+		Assert.True(Engine.RunUntil(() => UICamera.InputEnabled, 5f), "touches stay off");
 		Assert.Equal("", _session.Game.RunCommand("click " + locked.name));
 		Assert.True(Engine.RunUntil(() => Shown<SubscriptionPopupWhite>() != null, 5f), "no paywall");
 		SubscriptionPopupWhite popup = Shown<SubscriptionPopupWhite>();
