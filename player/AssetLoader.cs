@@ -10,8 +10,9 @@ using Object = UnityEngine.Object;
 
 /// The data assets of assets/: one JSON object per asset, keyed by the serialized field names.
 /// Enums are written by name; a TextAsset field names a file beside the JSON (its text is the
-/// asset, where $(Type.NAME) stands for that constant of the game's code); any other asset field
-/// (an AudioClip...) names a blank asset of that name.
+/// asset; "{{base}}" in it is the content server's base URL, as in the files the server sends, and
+/// $(Type.NAME) that constant of the game's code); any other asset field (an AudioClip...) names a
+/// blank asset of that name.
 public static class AssetLoader
 {
 	public static string Folder = Path.Combine(AppContext.BaseDirectory, "assets");
@@ -65,8 +66,8 @@ public static class AssetLoader
 		if (typeof(TextAsset).IsAssignableFrom(t))
 		{
 			// A constant of the game's code that the text names as $(Type.NAME) is read from the code.
-			TextAsset text = new TextAsset(Regex.Replace(File.ReadAllText(Path.Combine(Folder, v.GetString())), @"\$\(([\w.]+)\.(\w+)\)",
-				m => (string)Blanks.GameType(m.Groups[1].Value).GetField(m.Groups[2].Value, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null)));
+			TextAsset text = new TextAsset(Regex.Replace(File.ReadAllText(Path.Combine(Folder, v.GetString())).Replace(ContentServer.BaseToken, Bootstrap.ContentUrl),
+				@"\$\(([\w.]+)\.(\w+)\)", m => (string)Blanks.GameType(m.Groups[1].Value).GetField(m.Groups[2].Value, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null)));
 			text.name = Path.GetFileNameWithoutExtension(v.GetString());
 			return text;
 		}
