@@ -39,7 +39,12 @@ public static partial class Scenes
 			foreach (string clip in new[] { "BillingSelectionEnable", "BillingSelectionDisable" })
 				c.GetComponent<Animation>().AddClip(new AnimationClip { name = clip }, clip);
 		};
-		Blanks.Setups["OrlandoPromotionPopup"] = c => Buttons(c, "OnMainButtonClicked", "OnFooterButtonClicked");
+		// Its main button opens the promotion's site (the settings row's link) and its footer the rules.
+		Blanks.Setups["OrlandoPromotionPopup"] = c => {
+			Buttons(c, "OnMainButtonClicked", "OnFooterButtonClicked");
+			Blanks.Set(c, "_hotSiteUrl", "https://promotion.example");
+			Blanks.Set(c, "_rulesUrl", "https://promotion.example/rules");
+		};
 	}
 
 	/// A button for each handler, named after it (OnCloseClicked: Close, OnGooglePlayButtonClicked: GooglePlayButton).

@@ -160,6 +160,37 @@ public class SubscriptionTests : IDisposable
 	}
 
 	[Fact]
+	public void SubscribersOpenShowsThePromotionsAccountPopupWhoseButtonOpensTheSiteAndTheAccountFlowThenTheSitePopup()
+	{
+		InLocation("TH");
+		SubscriptionManager.Instance.AddFreeDays(1);
+		int mark = _session.LogMark;
+		try
+		{
+			Open();
+			ThreeHoursLater();
+			Open();
+			Assert.True(Engine.RunUntil(() => Shown<OrlandoPromotionPopup>() != null, 5f), "no promotion popup");
+			Assert.Equal("", _session.Game.RunCommand("click " + Shown<OrlandoPromotionPopup>().name + "/MainButton"));
+			AnswerGate(_session.Game);
+			Assert.True(Engine.RunUntil(() => _session.LogSince(mark).Any(line => line.Contains("[LoginManager] OnAccountFlowFinishedSuccessfuly")), 5f), "no account flow");
+			Assert.Contains(_session.LogSince(mark), line => line.Contains("Application.OpenURL: https://promotion.example"));
+			// Signed in now, the subscriber is shown the promotion's site popup.
+			Assert.True(Engine.RunUntil(() => Shown<OrlandoPromotionPopup>("OrlandoPromotionHotsitePopup") != null, 5f), "no site popup");
+		}
+		finally
+		{
+			PlayerPrefs.DeleteKey("OrlandoPromotionOpenDate");
+			PlayerPrefs.DeleteKey("OrlandoPromotionNumberOfShown");
+			PlayerPrefs.DeleteKey("AlreadyClickedOrlandoPromotion");
+			PlayerPrefs.DeleteKey("free_days_expiration_date");
+			PlayerPrefs.DeleteKey("EverSubscribedKey");
+			SubscriptionManager.Instance.SetUnsubscribed();
+			LoginManager.Instance.SignOut();
+		}
+	}
+
+	[Fact]
 	public void SponsoredOfferAndWebPaywallOpenTheirPagesInTheWebView()
 	{
 		InLocation("ZA");
