@@ -100,6 +100,10 @@ public class SubscriptionTests : IDisposable
 			Assert.Equal(SubscriptionType.FreeDays, SubscriptionManager.Instance.CurrentSubscriptionType);
 			Assert.Equal(7, SubscriptionManager.FreeDaysLeft());
 			Assert.Equal(0, WindowsManager.Instance.GetStackSize());
+			// Back from a video the store is asked again; its empty inventory leaves the trial on.
+			Engine.SendMessageNextFrame("GoogleIABManager", "queryInventorySucceeded", "{\"purchases\":[]}");
+			Engine.RunFrames(3);
+			Assert.True(SubscriptionManager.Instance.Subscribed, "the trial ended with the store's answer");
 
 			// A week later the trial has ended and the start's check finds no subscription.
 			PlayerPrefs.SetString("free_days_expiration_date", DateTime.Now.AddDays(-1).ToString());

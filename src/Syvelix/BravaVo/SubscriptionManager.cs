@@ -186,7 +186,8 @@ public class SubscriptionManager : MonoBehaviour
         bool hasSubscription = purchases.Count > 0;
         if (hasSubscription) {
             SetSubscribed(SubscriptionType.GooglePlay, purchases[0].productId);
-        } else {
+        } else if (!IsWithinFreeDays()) {
+            // Free days are not the store's to end (Awake does not ask the store during them).
             SetUnsubscribed(SubscriptionType.GooglePlay, null);
         }
         SetGoogleSubscription(hasSubscription);
