@@ -127,6 +127,7 @@ namespace AndroidDevice
 	{
 		private const string Receiver = "LoginManager";
 		private const string InvalidCredential = "SERVER_ERROR_INVALID_CREDENTIAL";
+		private const string DeviceEmail = "parent@example.com";
 		private static readonly AccountPlugin _instance = new AccountPlugin();
 
 		public static AccountPlugin instance() { return _instance; }
@@ -144,7 +145,23 @@ namespace AndroidDevice
 
 		private static void Save(Store store) { File.WriteAllText(FilePath, JsonSerializer.Serialize(store)); }
 
-		public void startAccountFlow() { VideoPlayback.Play(1f, "Account flow", () => Device.Send(Receiver, "OnAccountFlowFinishedSuccessfuly", string.Empty)); }
+		// The user goes through the flow's screens and ends signed in: with the device's e-mail,
+		// signed up there, when no account was signed in.
+		public void startAccountFlow()
+		{
+			VideoPlayback.Play(1f, "Account flow", () => {
+				Store store = Load();
+				if (string.IsNullOrEmpty(store.Token)) {
+					if (!store.Accounts.ContainsKey(DeviceEmail)) {
+						store.Accounts[DeviceEmail] = Guid.NewGuid().ToString("N").Substring(0, 8);
+					}
+					store.Email = DeviceEmail;
+					store.Token = Guid.NewGuid().ToString("N");
+					Save(store);
+				}
+				Device.Send(Receiver, "OnAccountFlowFinishedSuccessfuly", string.Empty);
+			});
+		}
 		public void startAccountFlow(string theme) { startAccountFlow(); }
 		public void startAccountFlowFromSettings() { startAccountFlow(); }
 		public void startAccountFlowFromSettings(string theme) { startAccountFlow(); }
