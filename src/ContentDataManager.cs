@@ -91,9 +91,9 @@ public class ContentDataManager {
 			loadStrategy = new VideoGroupLoadStrategy(_controller);
 			_isContentTreeFinished = false;
 			yield return _controller.StartCoroutine(loadStrategy.Execute(this));
-			
-			_isContentTreeFinished = true;
 		}
+		// With nothing new, the tree loaded before stands.
+		_isContentTreeFinished = true;
 	}
 	#endregion
 	

@@ -56,6 +56,16 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void ContentCheckThatFindsNothingNewKeepsTheContentTreeLoaded()
+	{
+		Assert.True(MainContentController.Instance.IsVideoGroupLoaded());
+		// The world's content check: the main JSON served is the one loaded.
+		WindowsManager.Instance.ShowLoadNewDataScreen();
+		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<LoadNewDataScreen>() == null, 10f), "the content check stays on screen");
+		Assert.True(MainContentController.Instance.IsVideoGroupLoaded());
+	}
+
+	[Fact]
 	public void DownloadModeDownloadsAFreeVideoPlaysItFromTheFileAndEraseAllRemovesIt()
 	{
 		// What the parent menu's download button calls.
