@@ -208,7 +208,7 @@ public static partial class Scenes
 				Blanks.Add(go, "UIWidget");
 				Component c = go.AddComponent(Blanks.GameType(button));
 				if (c is RandomTvButton) ((RandomTvButton)c)._anchor = anchor.GetComponent<UIAnchor>();
-				if (c is GoPremiumButton) Blanks.Set(c, "_modifiers", Blanks.Many(typeof(GoPremiumButtonModifierData), 1, "modifier", go));
+				if (c is GoPremiumButton) Blanks.Set(c, "_modifiers", Blanks.Many(typeof(GoPremiumButtonModifierData), 2, "modifier", go));
 				Blanks.Fill(c);
 			}
 

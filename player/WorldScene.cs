@@ -22,8 +22,12 @@ public static partial class Scenes
 			wagon._specialOfferButton.tag = "NotDisable";
 			wagon._bannerLocation.transform.SetParent(Blanks.Child(c.gameObject, "bannerFrame").transform);
 		};
+		// The button's variants: the default one and Brazil's Elvivo offer, with its own icon.
+		AddParts("GoPremiumButtonModifierData._newIcon: prefab UIAnchor");
 		Blanks.Setups["GoPremiumButton"] = c => {
-			foreach (GoPremiumButtonModifierData modifier in (GoPremiumButtonModifierData[])Blanks.Get(c, "_modifiers"))
+			GoPremiumButtonModifierData[] modifiers = (GoPremiumButtonModifierData[])Blanks.Get(c, "_modifiers");
+			Blanks.Set(modifiers[1], "_type", GoPremiumButtonModifierData.ModifierType.Elvivo);
+			foreach (GoPremiumButtonModifierData modifier in modifiers)
 			{
 				Blanks.Set(modifier, "_titleKey", "GoPremiumButtonTitleKey");
 				Blanks.Set(modifier, "_messageKey", "GoPremiumButtonMessageKey");

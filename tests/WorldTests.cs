@@ -287,6 +287,34 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void InBrazilASubscribersGoPremiumButtonTakesTheElvivoOfferUntilItIsSeen()
+	{
+		string country = LocationProvider.Instance.CurrentContentLocation.LocationCode;
+		int mark = _session.LogMark;
+		try
+		{
+			LocationProvider.Instance.SetContentLocation("BR");
+			SubscriptionManager.Instance.SetSubscribed(SubscriptionType.GooglePlay, "test");
+			Engine.RunFrames(3);
+			Assert.True(GoPremiumButton.Instance.gameObject.activeInHierarchy, "the Elvivo offer is hidden");
+			_session.AssertNoExceptionSince(mark);
+
+			PlayerPrefs.SetString("ShouldShowElvivoPopup", "false");
+			SubscriptionManager.Instance.SetSubscribed(SubscriptionType.GooglePlay, "test");
+			Engine.RunFrames(3);
+			Assert.False(GoPremiumButton.Instance.gameObject.activeInHierarchy);
+		}
+		finally
+		{
+			PlayerPrefs.DeleteKey("ShouldShowElvivoPopup");
+			SubscriptionManager.Instance.SetUnsubscribed();
+			PlayerPrefs.DeleteKey("EverSubscribedKey");
+			LocationProvider.Instance.SetContentLocation(country);
+			Engine.RunFrames(3);
+		}
+	}
+
+	[Fact]
 	public void ElvivoSegmentsWagonOpensItsListWithTheBanner()
 	{
 		int mark = _session.LogMark;
