@@ -65,7 +65,7 @@ public static partial class Scenes
 			popup.COUNTRY_CODE = 55;
 			popup._itemsData = BrazilCarriers.Select(carrier => new SubscriptionItem {
 				Name = carrier[0], CarrierId = int.Parse(carrier[1]), Sku = "com.syvelix.bravavo.sbs." + carrier[0].ToLowerInvariant() + ".1",
-				ImageUrl = _host + "bravavo_unity/content/images/carrier.png" }).ToArray();
+				ImageUrl = _host + "bravavo_unity/content/images/carrier_" + carrier[0].ToLowerInvariant() + "_br.png" }).ToArray();
 		};
 		// Mexico's restore item: Telcel, ten-digit numbers without an area code.
 		Blanks.Setups["RestoreItemSymetixController"] = c => {

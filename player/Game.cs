@@ -64,6 +64,8 @@ public class Game
 			case "dump":
 				return Dump();
 			case "quit":
+				// The app quits as on the device: its objects hear of it and the settings are written.
+				Engine.QuitApplication();
 				Quit = true;
 				return string.Empty;
 			default:

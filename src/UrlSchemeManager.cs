@@ -72,8 +72,8 @@ public class UrlSchemeManager : MonoBehaviour {
 		_isRunning = true;
 		while (_pendingUrls.Count > 0) {
 			// Links are built only once the app has started, when the content they name is known,
-			// and never while a scene loads, since a scene asked for then would not load.
-			while (!HasAppStarted() || SceneManager.IsLoading) {
+			// and never while a scene loads or fades, since a scene asked for then would not load.
+			while (!HasAppStarted() || SceneManager.IsLoading || SceneManager.Instance.IsFading) {
 				yield return null;
 			}
 

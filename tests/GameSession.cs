@@ -33,9 +33,7 @@ public class GameSession : IDisposable
 	{
 		string contentUrl = Server.Start();
 		Server.Answering = false;
-		// A launch of its own, also after another one in this process: the scenes' state (the intro seen) starts empty.
-		((Dictionary<string, object>)typeof(Syvelix.BravaVo.SceneStateUtils).GetField("sceneSate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
-		Bootstrap.Start(_dataPath, contentUrl);
+		Launch(_dataPath, contentUrl);
 		Application.logMessageReceived += (text, stack, type) => {
 			string at = type == LogType.Exception ? " " + (stack ?? "").Trim().Split('\n')[0] : "";
 			lock (_log) _log.Add(type + ": " + text + at);
@@ -52,6 +50,16 @@ public class GameSession : IDisposable
 		Server.Answering = true;
 		WorldStarted = Engine.RunUntil(Game.WorldActive, 60f);
 		if (WorldStarted) IntroCameraY = WorldCameraController.Instance.transform.position.y;
+	}
+
+	/// A launch of its own, also after another one in this process: what a new process starts without (the scenes'
+	/// state, such as the intro seen, the partner check done and a scene load that the last launch left running) is cleared, then the game starts.
+	public static void Launch(string dataPath, string contentUrl)
+	{
+		((Dictionary<string, object>)typeof(Syvelix.BravaVo.SceneStateUtils).GetField("sceneSate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+		typeof(PartnerManager).GetField("_initialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		typeof(SceneManager).GetField("_loadSceneSemaphore", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
+		Bootstrap.Start(dataPath, contentUrl);
 	}
 
 	public int LogMark { get { lock (_log) return _log.Count; } }

@@ -397,3 +397,30 @@ public class ParentAreaTests : IDisposable
 		}
 	}
 }
+
+/// Issue 16: the language chosen in the settings is the next launch's language: the player's quit writes it.
+public class LanguageKeptTests : IDisposable
+{
+	readonly ContentServer _server = new ContentServer();
+	readonly string _dataPath = Path.Combine(Path.GetTempPath(), "bravavo-language-" + Guid.NewGuid().ToString("N"));
+
+	[Fact]
+	public void ALanguageChosenBeforeQuitIsTheNextLaunchsLanguage()
+	{
+		string url = _server.Start();
+		GameSession.Launch(_dataPath, url);
+		Assert.True(Engine.RunUntil(Game.WorldActive, 60f), "no World scene");
+		LocationProvider.Instance.ChangeLanguage(Language.German.ToString());
+		Assert.Equal("", new Game().RunCommand("quit"));
+
+		GameSession.Launch(_dataPath, url);
+		Assert.True(Engine.RunUntil(Game.WorldActive, 60f), "no World scene on the next launch");
+		Assert.Equal(Language.German.ToString(), LocationProvider.Instance.CurrentLanguage);
+	}
+
+	public void Dispose()
+	{
+		_server.Stop();
+		try { Directory.Delete(_dataPath, true); } catch (Exception) { }
+	}
+}

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -115,5 +117,29 @@ public class UrlActionTests
 	{
 		Assert.True(_session.Url("bravavo://signin", () => WindowsManager.Instance.GetStackSize() > 0), "no window opened");
 		Assert.NotNull(Shown<SignInBluePopup>());
+	}
+}
+
+/// Issue 16: a link that comes with the launch (before the world is up) opens its screen once the world is up.
+public class LaunchLinkTests : IDisposable
+{
+	readonly ContentServer _server = new ContentServer();
+	readonly string _dataPath = Path.Combine(Path.GetTempPath(), "bravavo-launch-" + Guid.NewGuid().ToString("N"));
+
+	[Fact]
+	public void ALinkGivenAtLaunchOpensItsScreenOnceTheWorldIsUp()
+	{
+		GameSession.Launch(_dataPath, _server.Start());
+		Assert.Equal("", new Game().RunCommand("url bravavo://character/abc_list"));
+
+		Assert.True(Engine.RunUntil(() => GameSession.SceneShown(SceneData.SceneCategory.VideoWagon), 60f),
+			"current scene: " + SceneManager.Instance.CurrentScene);
+		Assert.Equal("abc_list", WagonVideosManager.CurrentCharacter.Id);
+	}
+
+	public void Dispose()
+	{
+		_server.Stop();
+		try { Directory.Delete(_dataPath, true); } catch (Exception) { }
 	}
 }

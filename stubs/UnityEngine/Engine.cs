@@ -76,6 +76,13 @@ namespace UnityEngine
 				if (!mb._destroyed && mb._go._live) Messages.Send(mb, message, value);
 		}
 
+		/// What the player does as the app quits: OnApplicationQuit to every behaviour, then PlayerPrefs written to disk.
+		public static void QuitApplication()
+		{
+			SendToAll("OnApplicationQuit");
+			PlayerPrefs.Save();
+		}
+
 		/// The key is down (GetKeyDown, GetKey) during the next frame and up (GetKeyUp) in the frame after.
 		public static void PressKey(KeyCode key) { lock (_pressed) _pressed.Add(key); }
 
