@@ -31,7 +31,7 @@ public class CarrierSession : IDisposable
 			_server = new ContentServer();
 			string url = _server.Start();
 			_dataPath = Path.Combine(Path.GetTempPath(), "bravavo-carrier-" + Guid.NewGuid().ToString("N"));
-			Bootstrap.Start(_dataPath, url);
+			GameSession.Launch(_dataPath, url);
 			Application.logMessageReceived += Record;
 			Location = location;
 		}
@@ -148,7 +148,6 @@ public class CarrierSession : IDisposable
 		_dataPath = null;
 		Location = null;
 		new AndroidJavaClass("PartnerPluginInterface").CallStatic("setPartner", "", "");
-		typeof(PartnerManager).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 	}
 
 	public void Dispose()
