@@ -113,7 +113,7 @@ public abstract class AWagonManager : MonoBehaviour, Syvelix.BravaVo.IDayCycleLi
         this.CreateBoxes();
         this.UpdateBadges();
         base.StartCoroutine(this.CreateVideoThumbs());
-        // Added on each activation; only OnDestroy in the subclass removes it.
+        // Added on each activation; CleanupWagon removes it on deactivation.
         this._backButton.TouchNotification += new Action(this.GoBack);
     }
 
@@ -133,6 +133,7 @@ public abstract class AWagonManager : MonoBehaviour, Syvelix.BravaVo.IDayCycleLi
         UnityEngine.Object.Destroy(this._cleanupParent.gameObject);
         this._cleanupParent.GetComponent<UIGrid>().Reposition();
         this._itemsCount = 0;
+        this._backButton.TouchNotification -= new Action(this.GoBack);
     }
 
     protected IEnumerator CreateBackground(float totalItemsLength, float headPlusTailLength)
