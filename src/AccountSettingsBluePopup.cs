@@ -72,9 +72,9 @@ public class AccountSettingsBluePopup : AbstractPopup
 	
 	public void LateUpdate()
 	{
-		// Escape handling only runs while the close button component is enabled, so a pending
+		// Escape handling only runs while the close button is shown, so a pending
 		// request is not dismissed by the back key.
-		if(_closeButton.enabled)
+		if(_closeButton.gameObject.activeSelf)
 		{
 			UpdateEscapeButton(null);
 		}
@@ -170,6 +170,12 @@ public class AccountSettingsBluePopup : AbstractPopup
 	{
 		LoginManager.Instance.OnSignOutSuccessEvent -= OnSignOutSuccess;
 		LoginManager.Instance.OnSignOutErrorEvent -= OnSignOutError;
+	}
+	
+	private void OnDestroy()
+	{
+		UnregisterSignOutEvents();
+		UnregisterFetchAccountSubscriptionsEvents();
 	}
 	
 	/// <summary>
