@@ -38,12 +38,11 @@ public class AutoResizeButton : MonoBehaviour
 	private void Resize()
 	{
 		float textScale = _text.width * _text.transform.localScale.x + _marginSize;
-		float centerScale = _center.width * _center.transform.localScale.x;
 		float centerHeight = _center.height * _center.transform.localScale.y;
 		
 		_center.width = (int)textScale;
 		
-		_width = centerScale;
+		_width = _center.width * _center.transform.localScale.x;
 		_collider.size = new Vector3(_center.width, centerHeight, 0.01f);
 	}
 	
