@@ -255,8 +255,8 @@ public class CarrierBillingRestorePhoneInputOrangePopup : CarrierBillingPhoneInp
 			// Using a small size ddd
 			dddReady = dddReady || (ddd.Length == 0 && ((ddd.Length + phone.Length) <= phoneLength));
 
-			// Ready if the size is partial for the phone
-			bool phoneReady = phone.Length <= phoneLength;
+			// Ready if the size is complete for the phone
+			bool phoneReady = phone.Length >= phoneLength;
 
 			isValidMsisdn = dddReady && phoneReady;
 		}
