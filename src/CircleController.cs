@@ -147,8 +147,10 @@ public class CircleController : MonoBehaviour
 
         _accumulatedAngle = _currentAngle;
 
-        // Centres the arc on the top of the circle, e.g. arc 90 gives 90 - 45 = 45 degrees. Uses
-        // the _arcAngle field rather than the arcAngle parameter, and divides as integers.
+        _arcAngle = arcAngle;
+
+        // Centres the arc on the top of the circle, e.g. arc 90 gives 90 - 45 = 45 degrees. The
+        // _arcAngle field takes the arcAngle parameter first, and divides as integers.
         _offsetInRadias = Mathf.PI / 2.0f - Mathf.Deg2Rad * (_arcAngle / 2) ;
 
         _offsetInDegrees = Mathf.Rad2Deg * _offsetInRadias;
