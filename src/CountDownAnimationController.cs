@@ -53,6 +53,7 @@ public class CountDownAnimationController : MonoBehaviour {
 	/// </summary>
 	public void Reset()
 	{
+		_carouselController.CountDownOnGoing = false;
         _inputBlocker.ForceSetActive(false);
 		_number1Alpha.enabled = false;
 		_number1Alpha.ResetToBeginning();
