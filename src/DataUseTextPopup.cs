@@ -32,7 +32,7 @@ public class DataUseTextPopup : AbstractPopup
         _dataUseLocation = location;
         _text.text = LocationProvider.Instance.GetString(MessageKey);
         _backButtonController.SetAlpha(1);
-        _backButtonController.SetTouchNotification(Close);
+        _backButtonController.SetTouchNotification(Disagree);
 
         // When opened from the agree flow there is no back button, and escape is turned off below,
         // so the user must answer.
@@ -54,7 +54,7 @@ public class DataUseTextPopup : AbstractPopup
     {
         if (_dataUseLocation != DataUseHelper.DataUseLocation.SettingsFromAgree)
         {
-            UpdateEscapeButton();
+            UpdateEscapeButton(Disagree);
         }
     }
 
