@@ -101,6 +101,7 @@ public class FadeController : MonoBehaviour
 			if (_useTransition)
 				_transitionController.Texture.gameObject.SetActive(false);
             _transitionTexture = _fadeTexture;
+            _transitionTexture.gameObject.SetActive(true);
             yield return StartCoroutine(FadeOut(color, _fadeTime));
         }
 	}
