@@ -77,7 +77,7 @@ public class FileHelper
 	{
 		Crc32 crc = new Crc32 ();
 		if (File.Exists (filePath)) {
-			using (FileStream fs = new FileStream (filePath, FileMode.Open)) {
+			using (FileStream fs = new FileStream (filePath, FileMode.Open, FileAccess.Read)) {
 				byte[] buffer = new byte[4096];
 				int read;
 				while ((read = fs.Read (buffer, 0, buffer.Length)) > 0) {
