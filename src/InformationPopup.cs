@@ -129,9 +129,12 @@ public class InformationPopup : AbstractPopup
         }
 
         //Resize colider
-        BoxCollider b = _clickable.GetComponent<BoxCollider>();
-        // The tap area matches the resized background.
-        b.size = _background.localSize;
+        if (_clickable != null)
+        {
+            BoxCollider b = _clickable.GetComponent<BoxCollider>();
+            // The tap area matches the resized background.
+            b.size = _background.localSize;
+        }
     }
     
     public override IEnumerator Init()
