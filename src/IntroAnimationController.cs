@@ -42,6 +42,7 @@ public class IntroAnimationController : MonoBehaviour
 
 	private int _animationsStarted;
 	private int _animationsFinished;
+	private bool _allLayersStarted;
 
 	private void Start ()
 	{
@@ -113,14 +114,20 @@ public class IntroAnimationController : MonoBehaviour
 				PlayClip(anim, _introAnimations);
 			}
 		}
+
+		_allLayersStarted = true;
+		if(_animationsFinished == _animationsStarted)
+		{
+			AnimationFinished();
+		}
 	}
 
 	public void RegisterAnimationFinished()
 	{
 		_animationsFinished++;
-		// If a clip finishes before later layers have started, the counts can match early and end
-		// the intro before everything has played.
-		if(_animationsFinished == _animationsStarted)
+		// The intro only ends once every layer has started, so clips finishing before later
+		// layers start cannot end it early.
+		if(_allLayersStarted && _animationsFinished == _animationsStarted)
 		{
 			AnimationFinished();
 		}
