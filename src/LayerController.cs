@@ -162,7 +162,7 @@ public class LayerController : MonoBehaviour
         {
             // DragDistance builds up during the touch and becomes the release speed in
             // StopMovement.
-            circleController.DragDistance += offset * circleController.Speed;
+            circleController.DragDistance += offset * circleController._angularSpeed;
             circleController.Rotate(offset);
 
             // Even with a manual spin, we want to keep performing inertia and speed, which will allow for a nice drag on "touchend"
