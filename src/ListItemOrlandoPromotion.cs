@@ -34,7 +34,7 @@ public class ListItemOrlandoPromotion : SettingsItem
 
     public override bool ShouldAppear()
     {
-        if (ScenarioManager.Instance.IsOrlandoPromotion())
+        if (ScenarioManager.Instance != null && ScenarioManager.Instance.IsOrlandoPromotion())
         {
             return true;
         }
