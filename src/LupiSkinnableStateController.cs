@@ -86,6 +86,8 @@ public class LupiSkinnableStateController : InteractableItem
 
     private SkeletonAnimation _skeletonAnimation;
     private string _transitionAnimation;
+    // Queued animations on track 0 that have not started yet.
+    private int _queuedAnimations;
 
     /// <summary>
     /// Initializes this instance.
@@ -102,6 +104,11 @@ public class LupiSkinnableStateController : InteractableItem
 
     void AnimationEnded (Spine.AnimationState state, int trackIndex, int loopCount)
     {
+        if (_queuedAnimations > 0) {
+            _queuedAnimations--;
+            return;
+        }
+
         LupiState currentLupiState = GetLupiState(_currentState);
         var currentAnimationName = _skeletonAnimation.state.GetCurrent(0).Animation.Name;
 
@@ -115,6 +122,7 @@ public class LupiSkinnableStateController : InteractableItem
         if (randomIdleAnimation.Equals(currentLupiState.GetMainIdleAnimation()) && currentLupiState.TimesToRepeatMainIdleAnimation > 0) {
             for(int i = 0; i < currentLupiState.TimesToRepeatMainIdleAnimation; i++) {
                 _skeletonAnimation.state.AddAnimation(0, randomIdleAnimation, false, 0f);
+                _queuedAnimations++;
             }
         }
     }
@@ -147,6 +155,7 @@ public class LupiSkinnableStateController : InteractableItem
         _currentState = nextState;
         currentLupiState = GetLupiState(_currentState);
         _skeletonAnimation.state.AddAnimation(0, currentLupiState.GetMainIdleAnimation(), false, 0f);
+        _queuedAnimations = 1;
     }
 
     private LupiState GetLupiState(string stateName)
