@@ -112,8 +112,8 @@ public class MagicPianoGameController : MiniGameBase, ISceneLifeCycleListener
 
 	public void InitializeGame ()
 	{
-		// Handlers are added on every activation, so reusing the scene adds another subscription
-		// each time.
+		// Handlers are removed before being added, so reusing the scene keeps one subscription.
+		this._carouselController.PerformModeChange -= PerformModeChange;
 		this._carouselController.PerformModeChange += PerformModeChange;
 		this._currentGame = this._pianoGame;
 
@@ -124,6 +124,7 @@ public class MagicPianoGameController : MiniGameBase, ISceneLifeCycleListener
 
 	private void SetupButtons()
 	{	
+		this._backButton.TouchNotification -= GoToPlaygroundHandler;
 		this._backButton.TouchNotification += GoToPlaygroundHandler;
 
 		this._animalsGame.ButtonClicked = this.NotifyPianoInteraction;
