@@ -14,9 +14,9 @@ public class MaterialDebugger {
             }
         }
 
-		// The count covers every texture found, including those the loop below does not print.
+		// The count covers every texture found, each of which the loop below prints.
 		Debug.Log("Textures: " + list.Count);
-        for (int i = 0; i < list.Count; i += 2)
+        for (int i = 0; i < list.Count; i++)
             Debug.Log(list[i + 0]);
     }
 }
