@@ -54,7 +54,11 @@ public class MemoryGameLevelController : MonoBehaviour {
 		}
 		else
 		{
-			_numberOfPlayableCards = numberOfPlayableCards;
+			_numberOfPlayableCards = 4;
+			while (_numberOfPlayableCards < 20 && NextLevel() <= numberOfPlayableCards)
+			{
+				_numberOfPlayableCards = NextLevel();
+			}
 		}
 
 		_decLevelButton = _decLevelButton.GetComponent<MemoryGameLevelButton>();
