@@ -92,8 +92,8 @@ public class MountainsController : MonoBehaviour, IDayCycleListener
 	}
 
 	/// <summary>
-	/// Night only replaces the base sprites and day only replaces the night sprites, so a day
-	/// sprite never turns to night again and a mountain never returns to its base sprite.
+	/// Night replaces the base or day sprites and day only replaces the night sprites, so a
+	/// mountain never returns to its base sprite.
 	/// </summary>
 	private void UpdateTimeState(bool isNight)
 	{
@@ -103,15 +103,15 @@ public class MountainsController : MonoBehaviour, IDayCycleListener
 
             if (isNight)
             {
-                if (sprite.sprite == this.Mountain01)
+                if (sprite.sprite == this.Mountain01 || sprite.sprite == this.Mountain01Day)
                 {
                     sprite.sprite = this.Mountain01Night;
                 }
-                else if (sprite.sprite == this.Mountain02)
+                else if (sprite.sprite == this.Mountain02 || sprite.sprite == this.Mountain02Day)
                 {
                     sprite.sprite = this.Mountain02Night;
                 }
-                else if (sprite.sprite == this.Mountain03)
+                else if (sprite.sprite == this.Mountain03 || sprite.sprite == this.Mountain03Day)
                 {
                     sprite.sprite = this.Mountain03Night;
                 }
