@@ -8,7 +8,7 @@ using Syvelix.BravaVo;
 public class ParachuteController : MonoBehaviour
 {
     private const string StartedStateKey = "intro_started";
-    private const float GradientSpeed = 0.01f;
+    private const float GradientSpeed = 1f;
     private const float CameraSpeed = 0.375f;
     private const float CameraInitialPositionInY = 2;
     private const float CameraFinalPositionInY = 0;
@@ -101,15 +101,15 @@ public class ParachuteController : MonoBehaviour
 
     private bool AnimatingGradient()
     {
-        // Subtracting Time.time (seconds since start), not deltaTime, makes the fade speed up the
-        // longer the app has been running.
-        _gradientAlpha -= Time.time * GradientSpeed;
+        // Subtracting Time.deltaTime (frame time) keeps the fade rate independent of how long the
+        // app has been running.
+        _gradientAlpha -= Time.deltaTime * GradientSpeed;
         if(_gradientAlpha < 0)
         {
             _gradientAlpha = 0;
             _background.GetComponent<Renderer>().enabled = false;
         }
-        _background.GetComponent<Renderer>().material.color = new Color(0.35f, 0.86f, 0.9f, _gradientAlpha - Time.time * GradientSpeed);
+        _background.GetComponent<Renderer>().material.color = new Color(0.35f, 0.86f, 0.9f, _gradientAlpha);
         return !_background.GetComponent<Renderer>().enabled;
     }
 
