@@ -130,9 +130,11 @@ public class PeriscopeController : MonoBehaviour, IDayCycleListener
 		_seaFront.state.AddAnimation(0, "idle", false, 0f);
 		_seaFront.state.AddAnimation(0, "closure", false, 0f);
 
-		// Handlers are added on every entry and never removed, so a later entry runs
-		// AnimationEnded more than once per end.
+		// Handlers are removed before being added on every entry, so AnimationEnded runs
+		// once per end.
+		_seaBack.state.End -= AnimationEnded;
 		_seaBack.state.End += AnimationEnded;
+		_seaFront.state.End -= AnimationEnded;
 		_seaFront.state.End += AnimationEnded;
 
 		_dismissPanel.gameObject.SetActive(true);
