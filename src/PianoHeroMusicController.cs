@@ -88,6 +88,8 @@ public class PianoHeroMusicController : MonoBehaviour {
         {
             foreach(FallingNote note in _fallingNotes)
             {
+                PauseSong -= note.GamePaused;
+                UnpauseSong -= note.GameResumed;
                 Destroy(note.gameObject);
             }
             _fallingNotes.Clear();
