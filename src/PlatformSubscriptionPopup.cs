@@ -174,8 +174,12 @@ public class PlatformSubscriptionPopup : SubscriptionPopup
     /// </summary>
     public IEnumerator AutoSelectApp()
     {
-        // If no app is selected this is -1, and the first step passes -1 to both menus.
+        // If no app is selected this is -1, and the cycle starts from the first app instead.
         var id = _rightMenu.GetSelectedAppId();
+        if (id < 0)
+        {
+            id = 0;
+        }
         for (;;)
         {
             yield return new WaitForSeconds(secondsTransition);
