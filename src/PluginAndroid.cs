@@ -15,8 +15,9 @@ public class PluginAndroid
 	protected void CallAsyncStaticMethod(string methodName, Action<string> successAction, Action<string> errorAction, params object[] args) {
 
 		// The callback object's name is the camel-cased method name plus this instance's hash in
-		// hex, e.g. "GetFoo#1A2B". The native side sends its reply to the object by this name.
-		string sname = methodName.FirstLetterToUpper() + "#" + GetHashCode().ToString("X4");
+		// hex and a per-call unique id, e.g. "GetFoo#1A2B#<id>". The native side sends its reply to
+		// the object by this name.
+		string sname = methodName.FirstLetterToUpper() + "#" + GetHashCode().ToString("X4") + "#" + Guid.NewGuid().ToString("N");
 
 		// A new listener object is made per call, so replies to calls in flight at the same time
 		// do not overwrite each other's actions.
