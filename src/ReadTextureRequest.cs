@@ -36,7 +36,7 @@ public class ReadTextureRequest : AssetRequest
 
     private IEnumerator ReadTexture(string localFilePath)
     {
-        // A missing file fires no callback and never sets a final state, including OnFinished.
+        // A missing file sets the Failed state and fires OnFailure, then OnFinished.
         if (File.Exists(localFilePath))
         {
             using (WWW www = new WWW("file://" + localFilePath))
@@ -80,6 +80,13 @@ public class ReadTextureRequest : AssetRequest
                 // Fires after either success or failure, always after the state is final.
                 OnFinished.Fire(this);
             }
+        }
+        else
+        {
+            Debug.Log(Tag + "Error: Could not load " + localFilePath + ". File not found.");
+            CurrentState = AssetRequest.State.Failed;
+            OnFailure.Fire();
+            OnFinished.Fire(this);
         }
     }
 
