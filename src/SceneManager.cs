@@ -498,8 +498,8 @@ public class SceneManager : MonoBehaviour {
 	}
 	
 	IEnumerator WaitForBundleLoad (SceneData.SceneCategory scene) {
-		// Loops while the category is not Loader; returns at once only for Loader.
-		while (scene != SceneData.SceneCategory.Loader) {
+		// Loops until the scene is ready; returns at once for Loader.
+		while (!IsSceneReady(scene)) {
 			yield return new WaitForSeconds(0.01f);
 		}
 	}
