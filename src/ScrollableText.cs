@@ -50,7 +50,7 @@ public class ScrollableText : MonoBehaviour
                 pageGo.transform.SetParentAndCopyTransform(_anchor);
                 pageGo.transform.localPosition = initialPosition;
                 // Each page is placed right under the one before it by its scaled height.
-                float pageSize = page.height * page.transform.localScale.y * page.localSize.y;
+                float pageSize = page.height * page.transform.localScale.y;
                 initialPosition -= new Vector3(0, pageSize, 0);
             }
 
@@ -75,7 +75,10 @@ public class ScrollableText : MonoBehaviour
     // Verificar se a página atual saiu da tela ou se uma página vizinha entrou na tela
     void VerifyPageChange()
     {
-        // Runs every frame and expects at least one page; with none the index access fails.
+        // Runs every frame; with no pages there is nothing to check.
+        if (_pageList.Count == 0)
+            return;
+
         if (!_panel.IsVisible(_pageList[_currentPage]))
         {
             if (_currentPage > 0 && _panel.IsVisible(_pageList[_currentPage - 1]))
