@@ -49,9 +49,11 @@ public class SkinnableLocomotiveController : MonoBehaviour
 	/// </summary>
 	private static SkinnableLocomotiveController _instance;
 	/// <summary>
-	/// Never cleared here, so once set every later enable rebuilds the train.
+	/// Cleared when the pending rebuild runs on the next enable.
 	/// </summary>
 	private static bool isResetLocomotivePending = false;
+
+	private bool _isStarted;
 
 	protected List<GameObject> _locomotiveItems = new List<GameObject>();
 	protected List<CircleController> _wagonCicleControllers = new List<CircleController>();
@@ -72,6 +74,7 @@ public class SkinnableLocomotiveController : MonoBehaviour
 
 	void Start()
 	{
+		_isStarted = true;
 		SetupWagons();
 	}
 
@@ -90,7 +93,10 @@ public class SkinnableLocomotiveController : MonoBehaviour
 	private void OnEnable()
 	{
 		if (isResetLocomotivePending)
+		{
+			isResetLocomotivePending = false;
 			ResetLocomotive();
+		}
 	}
 
 	private void OnDestroy()
@@ -235,7 +241,11 @@ public class SkinnableLocomotiveController : MonoBehaviour
 	public static void ResetLocomotive()
 	{
 		if (_instance != null)
+		{
 			_instance.InitTrain();
+			if (_instance._isStarted)
+				_instance.SetupWagons();
+		}
 	}
 
 	private void ClearLocomotive()
