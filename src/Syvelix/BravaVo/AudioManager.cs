@@ -67,13 +67,15 @@ public class AudioManager : MonoBehaviour
     }
 
     private void OnDestroy() {
-        _instance = null;
+        if (_instance == this) {
+            _instance = null;
+        }
     }
 
     private void Update() {
         // Finished sounds are collected first and removed afterwards, because removing from the
         // list while iterating it would throw.
-        foreach (AudioSourceData data in _playingAudioList) {
+        foreach (AudioSourceData data in _playingAudioList.ToArray()) {
             if (!data.IsPlaying()) {
                 data.EndSoundNotification();
                 _stoppedAudioList.Add(data);
@@ -137,13 +139,13 @@ public class AudioManager : MonoBehaviour
     }
 
     public void StopBackgroundWithFade() {
+        // Stops every coroutine on this object, including any running fade in and any effect fade
+        // out, so they cannot fight this fade.
+        StopAllCoroutines();
         StartCoroutine(StopBackgroundWithFade(0f));
     }
 
     private IEnumerator StopBackgroundWithFade(float finalVolume) {
-        // Stops every coroutine on this object, including any running fade in and any effect fade
-        // out, so they cannot fight this fade.
-        StopAllCoroutines();
         yield return StartCoroutine(VolumeFadeOut(finalVolume));
         StopBackground();
     }
