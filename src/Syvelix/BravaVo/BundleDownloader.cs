@@ -418,7 +418,10 @@ namespace Syvelix.BravaVo
 					LogEvent("Asset Deleted", FileHelper.GetFileNameFromURL(filePath), FileHelper.GetFileSizeInBytes(filePath));
 				}
 
-				FileHelper.DeleteFile(filePath);
+				if (!_embeddedBundle)
+				{
+					FileHelper.DeleteFile(filePath);
+				}
 
 				NotifySuccess.Fire();
 			}
