@@ -59,10 +59,10 @@ namespace Syvelix.BravaVo
 				geoIpData.ip = dictionary["ip"] as string;
 
 			if(dictionary.ContainsKey("latitude"))
-				geoIpData.latitude = (double) dictionary["latitude"];
+				geoIpData.latitude = Convert.ToDouble(dictionary["latitude"]);
 
 			if(dictionary.ContainsKey("longitude"))
-				geoIpData.longitude = (double) dictionary["longitude"];
+				geoIpData.longitude = Convert.ToDouble(dictionary["longitude"]);
 
 			if(dictionary.ContainsKey("status_code"))
 				geoIpData.status_code = (int)(Int64) dictionary["status_code"];
