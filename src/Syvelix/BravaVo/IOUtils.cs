@@ -84,9 +84,8 @@ namespace Syvelix.BravaVo {
 				ExtractArchive(zipFilePath, extractionZipDir);
 				return true;
 			} catch (Exception) {
-				// The directory is deleted without the recursive flag, so this only succeeds while
-				// it is still empty.
-				Directory.Delete(extractionZipDir);
+				// The directory is deleted with whatever was extracted into it.
+				Directory.Delete(extractionZipDir, true);
 				// Zipfile is corrupted! Delete it.
 				return false;
 			}
@@ -104,9 +103,9 @@ namespace Syvelix.BravaVo {
 				
 				FileStream fs = File.Create(GetEntryPath(extractionZipDir, entry.Name)); 
 				long size = entry.Size; 
-				// Sized by the entry's declared length; the loop writes whatever each Read returns
-				// until it returns 0.
-				byte[] data = new byte[size]; 
+				// Sized by the entry's declared length, or 16 KB when the length is unknown; the loop
+				// writes whatever each Read returns until it returns 0.
+				byte[] data = new byte[size < 0 ? 16*1024 : size]; 
 				for(;;) { 
 					size = archive.Read(data, 0, data.Length); 
 					if (size > 0) { 
@@ -122,8 +121,8 @@ namespace Syvelix.BravaVo {
 
 		private static string GetEntryPath(string extractionZipDir, string entryName) {
 			// Plain concatenation, so extractionZipDir must already end with a separator, e.g.
-			// "dir\" + "a\b.json" gives "dir\a\b.json".
-			string path = string.Format("{0}{1}", extractionZipDir, entryName.Replace("/", "\\"));
+			// "dir/" + "a/b.json" gives "dir/a/b.json" where the separator is '/'.
+			string path = string.Format("{0}{1}", extractionZipDir, entryName.Replace('/', Path.DirectorySeparatorChar));
 			string basePath = Path.GetFullPath(string.IsNullOrEmpty(extractionZipDir) ? "." : extractionZipDir);
 			string fullPath = Path.GetFullPath(string.IsNullOrEmpty(path) ? "." : path);
 			// Rejects entries such as "../x" whose resolved path leaves the extraction directory;
