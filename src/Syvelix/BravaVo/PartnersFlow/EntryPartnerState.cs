@@ -64,9 +64,10 @@ namespace Syvelix.BravaVo.PartnersFlow
             }
 
             // The CO and 3G path takes priority even when a device number was already validated,
-            // so PhoneStepSkip is ignored there.
+            // so PhoneStepSkip is cleared there.
             if (LocationProvider.Instance.CurrentContentLocation.LocationCode.Equals("CO") && PlatformUtils.IsConnectedVia3G())
             {
+                manager.PhoneStepSkip = false;
                 RetrievePhoneNumberSMT(manager);
             }
             else if (manager.PhoneStepSkip)
