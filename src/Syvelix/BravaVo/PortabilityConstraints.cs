@@ -257,7 +257,7 @@ namespace Syvelix.BravaVo {
 		private static bool isMinimalResolution() {
 			// The bundle suffix comes from the screen-only level, so this check depends only on
 			// the screen and the memory.
-			if(String.IsNullOrEmpty(GetBundleResolutionSuffix()) && SystemInfo.systemMemorySize <= 512){
+			if(GetBundleResolutionSuffix() == _bundleResolutionSuffixes[(int)TextureQuality.Normal] && SystemInfo.systemMemorySize <= 512){
 				return true;
 			}
 			else {
