@@ -392,17 +392,16 @@ namespace Syvelix.BravaVo
 		}
 
 		/// <summary>
-		/// Each present button overwrites the result, so only the last non-null button decides; a
-		/// carrier sku on button 1 is ignored when button 2 exists.
+		/// Returns true when any present button has a carrier sku.
 		/// </summary>
 		public virtual bool HaveCarrierButtonSku()
 		{
 			bool result = false;
 
 			// Throws if a present button has a null sku.
-			if (_button1 != null) result = _button1.Sku.Contains("sbs");
-			if (_button2 != null) result = _button2.Sku.Contains("sbs");
-			if (_button3 != null) result = _button3.Sku.Contains("sbs");
+			if (_button1 != null) result |= _button1.Sku.Contains("sbs");
+			if (_button2 != null) result |= _button2.Sku.Contains("sbs");
+			if (_button3 != null) result |= _button3.Sku.Contains("sbs");
 
 			return result;
 		}
