@@ -22,7 +22,7 @@ namespace Syvelix.BravaVo.SymetixMX
 				null,
 				false,
 				(ddd, phone) => OnPhoneSubmit(manager, phone),
-				() => manager.PhoneInputPopup.Close(),
+				() => { RemovePhoneInputPopupActions(); manager.PhoneInputPopup.Close(); },
 				manager.FlowTemplate,
 				manager.FootNote);
 		}
