@@ -29,11 +29,11 @@ public class TypeSafeEnum
 	
 	public static bool operator ==(TypeSafeEnum a, TypeSafeEnum b)
 	{
-		return a.Value == b.Value;
+		return ReferenceEquals(a, b) || (!ReferenceEquals(a, null) && !ReferenceEquals(b, null) && a.Value == b.Value);
 	}
 	
 	public static bool operator !=(TypeSafeEnum a, TypeSafeEnum b)
 	{
-		return a.Value != b.Value;
+		return !(a == b);
 	}
 }
