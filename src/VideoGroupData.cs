@@ -66,7 +66,7 @@ public class VideoGroupData : JsonData
 
         /// <summary>
         /// Returns the first list holding the episode; lists whose VideoList is not loaded yet
-        /// throw NullReferenceException.
+        /// are skipped.
         /// </summary>
         public VideoListData GetVideoListByEpisodeId (string episodeId)
         {
@@ -76,6 +76,7 @@ public class VideoGroupData : JsonData
                 {
                     foreach (VideoGroupData.ListData list in Lists)
                     {
+                        if (list.VideoList == null) continue;
                         foreach (VideoListData.VideoData videoData in list.VideoList.Videos)
                         {
                             if (videoData.Id == episodeId)
