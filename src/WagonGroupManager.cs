@@ -226,8 +226,12 @@ public class WagonGroupManager : AWagonManager
         }
         string localUrl;
         DirectoriesManager.GetGroupThumbUrls(this._folderName, imageUrl, out localUrl);
+        VideoGroupBoxController box = this._videoGroupBoxController[index];
         AssetRequestManager.Instance.TryLoadOrDownloadImage(localUrl, imageUrl, delegate (Texture2D texture) {
-            this._videoGroupBoxController[index].SetPreview(texture);
+            if (box != null)
+            {
+                box.SetPreview(texture);
+            }
         }, null);
     }
 
