@@ -487,8 +487,10 @@ public class WagonVideosManager : AWagonManager
 
         string localUrl;
         DirectoriesManager.GetCharacterThumbUrls(_folderName, imageUrl, out localUrl);
+        VideoBoxController box = _videoBoxController[index];
         AssetRequestManager.Instance.TryLoadOrDownloadImage(localUrl, imageUrl, (Texture2D texture) => {
-            _videoBoxController[index].SetPreview(_shaderTumb, texture, _tumbsMask);
+            if (box != null)
+                box.SetPreview(_shaderTumb, texture, _tumbsMask);
         });
     }
 
