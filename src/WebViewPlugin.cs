@@ -93,6 +93,11 @@ public class WebViewPlugin : MonoBehaviour
 
 	private static void ShowPopup(string methodName, string url)
 	{
+		if (Application.platform != RuntimePlatform.Android)
+		{
+			return;
+		}
+
 		if (!_isLoaded)
 		{
 			_isLoaded = true;
