@@ -78,11 +78,11 @@ public class CreateAccountBluePopup : AbstractPopup
 	}
 
 	/// <summary>
-	/// The back key is handled only while the close button component is enabled.
+	/// The back key is handled only while the close button is shown.
 	/// </summary>
 	public void LateUpdate()
 	{
-		if (_closeButton.enabled)
+		if (_closeButton.gameObject.activeSelf)
 		{
 			UpdateEscapeButton();
 		}
@@ -185,6 +185,12 @@ public class CreateAccountBluePopup : AbstractPopup
 	{
 		LoginManager.Instance.OnSignInSuccessEvent -= OnSignInSuccess;
 		LoginManager.Instance.OnSignInErrorEvent -= OnSignInError;
+	}
+
+	private void OnDestroy()
+	{
+		UnregisterSignUpEvents();
+		UnregisterSignInEvents();
 	}
 
 	/// <summary>
