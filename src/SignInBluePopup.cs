@@ -79,11 +79,11 @@ public class SignInBluePopup : AbstractPopup
 	}
 
 	/// <summary>
-	/// The back key closes the popup only while the close button is enabled.
+	/// The back key closes the popup only while the close button is shown.
 	/// </summary>
 	public void LateUpdate()
 	{
-		if (_closeButton.enabled)
+		if (_closeButton.gameObject.activeSelf)
 		{
 			UpdateEscapeButton();
 		}
@@ -177,6 +177,11 @@ public class SignInBluePopup : AbstractPopup
 	{
 		LoginManager.Instance.OnSignInSuccessEvent -= OnSignInSuccess;
 		LoginManager.Instance.OnSignInErrorEvent -= OnSignInError;
+	}
+
+	private void OnDestroy()
+	{
+		UnregisterSignInEvents();
 	}
 
 	private IEnumerator WaitAndError(string message)
