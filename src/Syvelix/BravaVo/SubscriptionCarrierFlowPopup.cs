@@ -127,6 +127,7 @@ namespace Syvelix.BravaVo
         {
 			AnalyticsManager.Instance.LogEvent("CF2_PHONE_EXIT");
 
+            RemovePhoneInputPopupActions();
             _carrierBillingPhoneInputPopup.Close();
             finishEvent.Fire();
         }
