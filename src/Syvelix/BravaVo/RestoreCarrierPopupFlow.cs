@@ -178,6 +178,7 @@ namespace Syvelix.BravaVo
 
         private void ClosePhoneInputPopup()
         {
+            RemovePhoneInputPopupActions();
             _carrierBillingPhoneInputPopup.Close();
             finishEvent.Fire();
         }
