@@ -116,9 +116,9 @@ public class DictionaryUtils
         {   
             try
             {
-                // Only a boxed double unboxes. A boxed float, int or long keeps defaultValue, and
-                // text that won't parse gives 0.
-                res = (double)data[key];
+                // A boxed double or long (a whole number in the JSON) is read; a boxed float or int
+                // keeps defaultValue, and text that won't parse gives 0.
+                res = data[key] is long ? (long)data[key] : (double)data[key];
             }
             catch (Exception ex)
             {
