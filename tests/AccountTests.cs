@@ -51,6 +51,10 @@ public class AccountTests : IDisposable
 		SignInBluePopup popup = Shown<SignInBluePopup>();
 
 		Submit("bo@example.com", "wrong22");
+		// The back key waits while the request runs, as the hidden close button does.
+		Assert.Equal("", _session.Game.RunCommand("back"));
+		Engine.RunFrames(5);
+		Assert.Same(popup, Shown<SignInBluePopup>());
 		Assert.True(Engine.RunUntil(() => popup._errorMessage.gameObject.activeInHierarchy, 5f), "the wrong password was taken");
 		Assert.Equal(LocationProvider.Instance.GetString("SignInCredentialNotFound"), popup._errorMessage.text);
 		Submit("", "secret2");

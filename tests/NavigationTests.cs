@@ -36,6 +36,13 @@ public class NavigationTests
 		// The boxes the wagon built, each wired to play its video.
 		var boxes = Object.FindObjectsOfType<VideoBoxController>().Where(box => box.PlayVideo != null);
 		Assert.Equal(Enumerable.Range(0, videos), boxes.Select(box => box.VideoIndex).OrderBy(i => i));
+
+		// Back leaves the list; opened again, the reused wagon's back button goes back once.
+		Assert.True(Engine.RunUntil(() => !SceneManager.Instance.IsFading, 5f));
+		Assert.Equal("", _session.Game.RunCommand("back"));
+		Assert.True(Engine.RunUntil(() => !GameSession.SceneShown(SceneData.SceneCategory.VideoWagon) && !SceneManager.Instance.IsFading, 10f));
+		Assert.True(_session.Url("bravavo://character/lupi_list", () => GameSession.SceneShown(SceneData.SceneCategory.VideoWagon)));
+		Assert.Single(Object.FindObjectOfType<WagonVideosManager>()._backButton.TouchNotification.GetInvocationList());
 		_session.AssertNoExceptionSince(mark);
 	}
 

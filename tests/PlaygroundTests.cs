@@ -309,7 +309,27 @@ public class PlaygroundTests
 		Assert.Equal("", _session.Game.RunCommand("click StarsMode"));
 		Assert.True(Engine.RunUntil(() => game._starsGame.gameObject.activeInHierarchy, 3f));
 		Assert.Single(modes, m => m.gameObject.activeInHierarchy);
-		_session.AssertNoExceptionSince(mark);
+		// One tap on back ends the reused game once.
+		int back = _session.LogMark;
+		BackToPlayground("click backButton", mark);
+		Assert.Single(_session.LogSince(back), line => line.Contains("end timed Abriu Brincadeira: MagicPianoGame"));
+	}
+
+	[Fact]
+	public void PianoLeftDuringASongsCountdownTakesItsModeButtonsOnReturn()
+	{
+		int mark = _session.LogMark;
+		Link("piano", SceneData.SceneCategory.MagicPianoGame);
+		MagicPianoGameController game = Object.FindObjectOfType<MagicPianoGameController>();
+		Assert.Equal("", _session.Game.RunCommand("click SongTwinkle"));
+		Engine.RunFrames(5);
+		BackToPlayground("back", mark);
+
+		Assert.Equal("", _session.Game.RunCommand("click PianoNumbersButton"));
+		Assert.True(Engine.RunUntil(() => GameSession.SceneShown(SceneData.SceneCategory.MagicPianoGame) && !SceneManager.Instance.IsFading && game._numbersGame.gameObject.activeInHierarchy, 10f));
+		Assert.Equal("", _session.Game.RunCommand("click StarsMode"));
+		Assert.True(Engine.RunUntil(() => game._starsGame.gameObject.activeInHierarchy, 3f), "the mode buttons stay blocked");
+		BackToPlayground("click backButton", mark);
 	}
 
 	/// Opens the playground from its wagon, then the game from its button (none: stays in the playground).

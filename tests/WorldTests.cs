@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -233,7 +234,7 @@ public class WorldTests
 		string zone = Environment.GetEnvironmentVariable("TZ");
 		try
 		{
-			SetHostZone(NightZone());
+			SetHostZone(ZoneAt(22));
 			LayerManager layers = Object.FindObjectOfType<LayerManager>();
 			// The wagons and the sky switch at once, the layers after the sky's fade.
 			Assert.True(Engine.RunUntil(() => layers._nightLayers.All(layer => layer.gameObject.activeSelf) && layers._dayLayers.All(layer => !layer.gameObject.activeSelf), 8f),
@@ -251,6 +252,31 @@ public class WorldTests
 			Open("bravavo://lullaby", SceneData.SceneCategory.Lullaby);
 			SkinnableLullabyController room = Object.FindObjectOfType<SkinnableLullabyController>();
 			Assert.Equal((Color)Blanks.Get(room, "_nightColor"), ((Camera)Blanks.Get(room, "_camera")).backgroundColor);
+		}
+		finally
+		{
+			SetHostZone(zone);
+		}
+	}
+
+	[Fact]
+	public void MountainsStandApartOnTheirArcAndTakeTheirNightArtEveryNight()
+	{
+		MountainsController mountains = Object.FindObjectOfType<MountainsController>();
+		List<GameObject> all = (List<GameObject>)Blanks.Get(mountains, "_mountains");
+		// Each starts 22.5 degrees further along its 180-degree arc, so no two stand on one spot.
+		Assert.Equal(all.Count, all.Select(m => m.GetComponent<CircleController>().AngleInDegrees).Distinct().Count());
+
+		Sprite[] night = { mountains.Mountain01Night, mountains.Mountain02Night, mountains.Mountain03Night };
+		string zone = Environment.GetEnvironmentVariable("TZ");
+		try
+		{
+			foreach (int hour in new[] { 22, 10, 22 })
+			{
+				SetHostZone(ZoneAt(hour));
+				Assert.True(Engine.RunUntil(() => all.All(m => night.Contains(m.GetComponent<SpriteRenderer>().sprite) == (hour == 22)), 8f),
+					"the mountains' art at " + DateTime.Now);
+			}
 		}
 		finally
 		{
@@ -350,10 +376,10 @@ public class WorldTests
 		return Object.FindObjectsOfType<WindowWrapper>().Select(window => window.Popup).OfType<T>().FirstOrDefault();
 	}
 
-	/// A zone of the host clock where it is now 22:00 or so (Etc/GMT-N is N hours ahead of UTC).
-	static string NightZone()
+	/// A zone of the host clock where it is now that hour or so (Etc/GMT-N is N hours ahead of UTC).
+	static string ZoneAt(int hour)
 	{
-		int ahead = (22 - DateTime.UtcNow.Hour + 24) % 24;
+		int ahead = (hour - DateTime.UtcNow.Hour + 24) % 24;
 		if (ahead > 14) ahead -= 24;
 		return "Etc/GMT" + (ahead > 0 ? "-" : "+") + Math.Abs(ahead);
 	}
