@@ -5,7 +5,7 @@ using System.Reflection;
 using Syvelix.BravaVo;
 using UnityEngine;
 
-/// The World and its videos (issue 9): the HUD's texts, the day-cycle objects of the world scene,
+/// The World and its videos: the HUD's texts, the day-cycle objects of the world scene,
 /// the companion-app wagons and popups, the lullaby lamp, the Elvivo button and popup, and the
 /// wagon scenes' day and night colours.
 public static partial class Scenes

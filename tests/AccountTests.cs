@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static SubscriptionTests;
 
-/// Issue 11: the account: sign-up and sign-in with typed e-mail and password, their refusals, sign-out,
+/// The account: sign-up and sign-in with typed e-mail and password, their refusals, sign-out,
 /// the account settings, the token sign-in at the next launch and the native account flow.
 [Collection("Game")]
 public class AccountTests : IDisposable

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// Issue 7: the host's input as the game's code reads it (typing, holding, same-named objects) and the
+/// The host's input as the game's code reads it (typing, holding, same-named objects) and the
 /// train laid out from its wagons' skeletons.
 [Collection("Game")]
 public class HostTests

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// Moving from the World to a scene: a tap on a wagon (issue 4) and deep links from the system.
+/// Moving from the World to a scene: a tap on a wagon and deep links from the system.
 [Collection("Game")]
 public class NavigationTests
 {

@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// Issue 10: the parent menu, the settings rows, language, feedback, legal texts, the secret screen
+/// The parent menu, the settings rows, language, feedback, legal texts, the secret screen
 /// and the web view's pages, driven as the player drives them.
 [Collection("Game")]
 public class ParentAreaTests : IDisposable
@@ -339,7 +339,7 @@ public class ParentAreaTests : IDisposable
 
 	string Run(string command) { return _session.Game.RunCommand(command); }
 
-	/// Until the first world view shows the HUD (the world area's issue), the world shows it as after a zoom-out.
+	/// Until the first world view shows the HUD, the world shows it as after a zoom-out.
 	static void ShowHud()
 	{
 		if (!ParentMenu.Instance.gameObject.activeInHierarchy) WorldCameraController.Instance.EnableHud();
@@ -398,7 +398,7 @@ public class ParentAreaTests : IDisposable
 	}
 }
 
-/// Issue 16: the language chosen in the settings is the next launch's language: the player's quit writes it.
+/// The language chosen in the settings is the next launch's language: the player's quit writes it.
 public class LanguageKeptTests : IDisposable
 {
 	readonly ContentServer _server = new ContentServer();

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// Issue 8: the playground and its mini-games, each played from its playground button to its end;
+/// The playground and its mini-games, each played from its playground button to its end;
 /// the resource downloads they wait for.
 [Collection("Game")]
 public class PlaygroundTests

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// Issue 3: the game starts through its loader and shows the World with the served content.
+/// The game starts through its loader and shows the World with the served content.
 [Collection("Game")]
 public class StartTests
 {

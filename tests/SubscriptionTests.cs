@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// Issue 11: each market's paywall from its location's scenario, the start's subscription check, the
+/// Each market's paywall from its location's scenario, the start's subscription check, the
 /// store's refusal, and the open, trial, churn and restore offers the scenarios set.
 [Collection("Game")]
 public class SubscriptionTests : IDisposable

@@ -120,7 +120,7 @@ public class UrlActionTests
 	}
 }
 
-/// Issue 16: a link that comes with the launch (before the world is up) opens its screen once the world is up.
+/// A link that comes with the launch (before the world is up) opens its screen once the world is up.
 public class LaunchLinkTests : IDisposable
 {
 	readonly ContentServer _server = new ContentServer();

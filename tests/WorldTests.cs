@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// Issue 9: the world's start, videos and downloads, chests, lullaby, companion apps, day and night, Elvivo.
+/// The world's start, videos and downloads, chests, lullaby, companion apps, day and night, Elvivo.
 [Collection("Game")]
 public class WorldTests
 {
