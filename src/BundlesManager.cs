@@ -465,9 +465,9 @@ public class BundlesManager : MonoBehaviour {
 		var coloringBookResourceInformation = bundlesProperties.Bundles["coloringbookgameresource"];
 
 		string compressionSuffix = "_a8";
-		string etcSuffix = compressionSuffix + Syvelix.BravaVo.PortabilityConstraints.GetBundleResolutionSuffix();
+		string bundleSuffix = compressionSuffix + Syvelix.BravaVo.PortabilityConstraints.GetBundleResolutionSuffix();
 
-		var coloringBookResourceBundleName = Product + ColoringBookResourceBundleName + etcSuffix +
+		var coloringBookResourceBundleName = Product + ColoringBookResourceBundleName + bundleSuffix +
 		                                     BundleExtension;
 
 		var coloringBookResourceBundleURL = mainUrl + coloringBookResourceInformation.path +
@@ -481,8 +481,8 @@ public class BundlesManager : MonoBehaviour {
 	void SetupPuzzlesResourceBundles(string mainUrl, BundlesProperties bundlesProperties)
 	{
 		var puzzlesResourceInformation = bundlesProperties.Bundles["puzzlesgameresource"];
-		var etcSuffix = Syvelix.BravaVo.PortabilityConstraints.GetTextureCompressionSuffix() + Syvelix.BravaVo.PortabilityConstraints.GetBundleResolutionSuffix();
-		var puzzlesResourceBundleName = Product + PuzzlesResourceBundleName + etcSuffix +
+		var bundleSuffix = Syvelix.BravaVo.PortabilityConstraints.GetTextureCompressionSuffix() + Syvelix.BravaVo.PortabilityConstraints.GetBundleResolutionSuffix();
+		var puzzlesResourceBundleName = Product + PuzzlesResourceBundleName + bundleSuffix +
 		                                     BundleExtension;
 
 		var puzzlesResourceBundleURL = mainUrl + puzzlesResourceInformation.path +

@@ -18,10 +18,9 @@ public class DownloadingResourcesFeedback
 		return LocationProvider.Instance.GetString(DOWNLOAD_ONLY_ONCE_KEY);
 	}
 
-	public static bool ShouldShowDownloadOnlyOnceMessage()
+	public static bool IsDownloadOnlyOnceMessageDone()
 	{
-		// Returns true once the message has been marked done; the name means the message is
-		// already handled.
+		// Returns true once the message has been marked done.
 		return (PlayerPrefs.GetInt(WORLD_DOWNLOAD_ONLY_ONCE_KEY, 0) == 1);
 	}
 
@@ -34,7 +33,7 @@ public class DownloadingResourcesFeedback
 	public static void ShowDownloadOnlyOnceMessage(Action onFinished)
     {
         // The popup shows only while the flag is unset; in both cases onFinished runs after.
-        if (!ShouldShowDownloadOnlyOnceMessage())
+        if (!IsDownloadOnlyOnceMessageDone())
         {
             WindowsManager.Instance.ShowDownloadResourcesPopup(GetDownloadOnlyOnceText(), onFinished);
         }

@@ -17,10 +17,9 @@ public class ListItemBabyMode : SettingsItem, ILanguageChangeListener {
 			LocationProvider.Instance.RegisterLanguageChangeListener(this);
 		}
 		
-		// Same 0 and 1 encoding as auto_repeat. The method name ToggleAutoRepeat is reused here
-		// but writes baby_mode.
+		// Same 0 and 1 encoding as auto_repeat.
 		_toggleButton.CurrentState = PlayerPrefs.GetInt("baby_mode", 0) == 1 ? true : false;
-		_toggleButton._touchNotification = ToggleAutoRepeat;
+		_toggleButton._touchNotification = ToggleBabyMode;
 	}
 	
 	void OnDestroy() {
@@ -33,7 +32,7 @@ public class ListItemBabyMode : SettingsItem, ILanguageChangeListener {
 		_title.text = LocationProvider.Instance.GetString("SettingsMenuItemBabyMode");
 	}
 	
-	private void ToggleAutoRepeat() {
+	private void ToggleBabyMode() {
 		LogFeatureHit(name, ContextState.Settings);
 		if (AudioManager.Instance != null) {
 			AudioManager.Instance.Play("Select", false);

@@ -22,7 +22,7 @@ public class ListItemInternetStream : SettingsItem, ILanguageChangeListener {
 		// elsewhere.
 		UpdateButtonStatus();
 
-		_toggleButton._touchNotification = ToggleAutoRepeat;
+		_toggleButton._touchNotification = ToggleStreamMode;
 	}
 	
 	void OnDestroy() {
@@ -39,7 +39,7 @@ public class ListItemInternetStream : SettingsItem, ILanguageChangeListener {
 		_title.text = LocationProvider.Instance.GetString("SettingsMenuItemInternetStream");
 	}
 	
-	private void ToggleAutoRepeat() {
+	private void ToggleStreamMode() {
 		LogFeatureHit(name, ContextState.Settings);
 		if (AudioManager.Instance != null) {
 			AudioManager.Instance.Play("Select", false);

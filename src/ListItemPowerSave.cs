@@ -31,7 +31,7 @@ public class ListItemPowerSave : SettingsItem, ILanguageChangeListener
 		// The toggle shows "on" only when the current target rate equals the minimum exactly; any
 		// other rate reads as off.
 		_toggleButton.CurrentState = (Application.targetFrameRate == _minFrameRate);
-		_toggleButton._touchNotification = ToggleAutoRepeat;
+		_toggleButton._touchNotification = TogglePowerSave;
 	}
 
 	private void OnDestroy ()
@@ -48,7 +48,7 @@ public class ListItemPowerSave : SettingsItem, ILanguageChangeListener
 		_title.text	= LocationProvider.Instance.GetString("SettingsMenuItemPowerSave");
 	}
 
-	private  void ToggleAutoRepeat ()
+	private  void TogglePowerSave ()
 	{
 		// Inverted state: off stores the maximum, on stores the minimum, and the stored value is
 		// read back as the active rate.

@@ -26,7 +26,7 @@ public class ListItemPushNotification : SettingsItem, ILanguageChangeListener
 			LocationProvider.Instance.RegisterLanguageChangeListener(this);
 		}
 		_toggleButton.CurrentState = PushNotificationManager.Instance.IsEnabled();
-		_toggleButton._touchNotification = ToggleAutoRepeat;
+		_toggleButton._touchNotification = TogglePushNotifications;
 	}
 
 	private void OnDestroy ()
@@ -43,7 +43,7 @@ public class ListItemPushNotification : SettingsItem, ILanguageChangeListener
 		_title.text	= LocationProvider.Instance.GetString("SettingsMenuItemNotificationSettingsKey");
 	}
 
-	private void ToggleAutoRepeat ()
+	private void TogglePushNotifications ()
 	{
         // Flips the manager's state rather than applying the toggle's value, so the two can drift
         // apart if they ever disagree.

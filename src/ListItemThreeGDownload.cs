@@ -26,7 +26,7 @@ public class ListItemThreeGDownload : SettingsItem, ILanguageChangeListener
 			LocationProvider.Instance.RegisterLanguageChangeListener(this);
 		}
 		_toggleButton.CurrentState = VideoManager.Instance.Download3G;
-		_toggleButton._touchNotification = ToggleAutoRepeat;
+		_toggleButton._touchNotification = ToggleDownload3G;
 	}
 
 	private void OnDestroy ()
@@ -43,7 +43,7 @@ public class ListItemThreeGDownload : SettingsItem, ILanguageChangeListener
 		_title.text	= LocationProvider.Instance.GetString("SettingsMenuItemThreeGDownload");
 	}
 
-	private void ToggleAutoRepeat ()
+	private void ToggleDownload3G ()
 	{
 		LogFeatureHit(name, FeatureBase.ContextState.Settings);
 		if(AudioManager.Instance != null)

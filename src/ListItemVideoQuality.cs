@@ -24,9 +24,9 @@ public class ListItemVideoQuality : SettingsItem, ILanguageChangeListener
 		}
 
 		// Reads the stored preference so the toggle opens in the state last saved by
-		// ToggleAutoRepeat.
+		// ToggleHighQualityVideos.
 		_toggleButton.CurrentState = PortabilityConstraints.UseHighResolutionVideos();
-		_toggleButton._touchNotification = ToggleAutoRepeat;
+		_toggleButton._touchNotification = ToggleHighQualityVideos;
 	}
 
 	private void OnDestroy()
@@ -42,7 +42,7 @@ public class ListItemVideoQuality : SettingsItem, ILanguageChangeListener
 		_title.text = LocationProvider.Instance.GetString("SettingsMenuItemHighQualityVideo");
 	}
 
-	private void ToggleAutoRepeat()
+	private void ToggleHighQualityVideos()
 	{
 		LogFeatureHit(name, FeatureBase.ContextState.Settings);
 

@@ -91,10 +91,10 @@ public class LoaderManager : MonoBehaviour
             int randomIndex = UnityEngine.Random.Range(_initialIndex, _loadingMessagesIndex.Length);
 
             int nextMessageIndex = _loadingMessagesIndex[randomIndex];
-            int actualMessageIndex = _loadingMessagesIndex[_initialIndex];
+            int currentMessageIndex = _loadingMessagesIndex[_initialIndex];
 
             _loadingMessagesIndex[_initialIndex] = nextMessageIndex;
-            _loadingMessagesIndex[randomIndex] = actualMessageIndex;
+            _loadingMessagesIndex[randomIndex] = currentMessageIndex;
 
             _initialIndex = (_initialIndex + 1) % _loadingMessagesIndex.Length;
 
@@ -153,7 +153,7 @@ public class LoaderManager : MonoBehaviour
         yield return StartCoroutine(_loadingController.StartSponsorLogoSequence());
         // The spinner is shown only on runs where the download-only-once flag has not been set
         // yet.
-        if (!_secondaryMessagesManager.ShouldShowDownloadOnlyOnceMessage())
+        if (!_secondaryMessagesManager.IsDownloadOnlyOnceMessageDone())
         {
             _spinner.SetActive(true);
         }

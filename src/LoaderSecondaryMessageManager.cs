@@ -82,13 +82,13 @@ public class LoaderSecondaryMessageManager : MonoBehaviour {
     }
 
     public void ShowDownloadOnlyOnceMessage() {
-        if ( !ShouldShowDownloadOnlyOnceMessage()) {
+        if ( !IsDownloadOnlyOnceMessageDone()) {
             _extraMessageLabel.gameObject.SetActive(true);
             _extraMessageLabel.text = DownloadingResourcesFeedback.GetDownloadOnlyOnceText();
         }
     }
 
-    public bool ShouldShowDownloadOnlyOnceMessage() {
+    public bool IsDownloadOnlyOnceMessageDone() {
         // True only after MarkDownloadOnlyOnceAsDone. The extra message is shown while this is
         // false.
         return PlayerPrefs.GetInt(LOADER_DOWNLOAD_ONLY_ONCE_KEY,0) == 1 ? true : false;

@@ -69,8 +69,8 @@ public class MountainsController : MonoBehaviour, IDayCycleListener
 
 			SpriteRenderer sprite = mountain.GetComponent<SpriteRenderer>();
 			// Cycles the three shapes in order 03, 02, 01, 03, 02, 01 across the six mountains.
-			int rand = i % 3;
-			switch(rand)
+			int spriteIndex = i % 3;
+			switch(spriteIndex)
 			{
 				case 0: sprite.sprite = this.Mountain03; break;
 				case 1: sprite.sprite = this.Mountain02; break;

@@ -47,16 +47,16 @@ public class PuzzlePiece : MonoBehaviour
 	{
 		// A match means the target point lies inside the piece's own collider. The z value is
 		// taken from the piece, so only x and y distance counts.
-		var collider = _collider.bounds;
-		return collider.Contains(new Vector3(_correctPosition.x, _correctPosition.y, transform.position.z));
+		var bounds = _collider.bounds;
+		return bounds.Contains(new Vector3(_correctPosition.x, _correctPosition.y, transform.position.z));
 	}
 
 	public bool PieceInsideBoard()
 	{
-		var boardCollider = _boardCollider.bounds;
+		var boardBounds = _boardCollider.bounds;
 		var position = transform.position;
 
-		return boardCollider.Contains(new Vector3(position.x, transform.position.y, transform.position.z));
+		return boardBounds.Contains(new Vector3(position.x, transform.position.y, transform.position.z));
 	}
 
 	public IEnumerator StartPopAnimation()

@@ -519,18 +519,18 @@ public class ScenarioManager : MonoBehaviour {
 			return false;
 
 		// Logic validation
-		bool hasValue = false;
+		bool canShow = false;
 		// Subscribed users get no subscription offers on open, while other action types still
 		// pass.
 		if (SubscriptionManager.Instance.Subscribed &&
 		    (scenarioEvent.Action.Type == ScenarioAction.ActionType.ShowNativeSubscription || 
 		     scenarioEvent.Action.Type == ScenarioAction.ActionType.ShowSubscriptionPopup)) {
-			hasValue = false;
+			canShow = false;
 		} else {
-			hasValue = true;
+			canShow = true;
 		}
 
-		return hasValue;
+		return canShow;
 	}
 
 	bool CanShowOnOpen(List<ScenarioEvent> scenarioEventList) {
@@ -672,8 +672,8 @@ public class ScenarioManager : MonoBehaviour {
 		string waitingTitleKey = SubscriptionControllerBravaVo.WAITING_TITLE_KEY;
 		string waitingMessageKey = SubscriptionControllerBravaVo.WAITING_MESSAGE_KEY;
 
-		string cellphoneList = PlayerPrefs.GetString(dddJsonKey, string.Empty);
-		List<string> dccList = Json.Deserialize (cellphoneList) as List<string>;
+		string dddNineDigitsJson = PlayerPrefs.GetString(dddJsonKey, string.Empty);
+		List<string> dddNineDigits = Json.Deserialize (dddNineDigitsJson) as List<string>;
 		string sku = PlayerPrefs.GetString(carrierSkuKey, string.Empty);
 		string title = PlayerPrefs.GetString(waitingTitleKey, string.Empty);
 		string message = PlayerPrefs.GetString(waitingMessageKey, string.Empty);
@@ -683,14 +683,14 @@ public class ScenarioManager : MonoBehaviour {
 		// the popup decision.
 		if (subscribe) {
 			SubscriptionControllerBravaVo subscriptionController = new SubscriptionControllerBravaVo();
-			subscriptionController.SetupCarrierBilling (sku, dccList, title, 
+			subscriptionController.SetupCarrierBilling (sku, dddNineDigits, title, 
 				message, false, null, null, template);
 			subscriptionController.Execute();
 		}
 		else {
 			// The retry is offered only when the phone list is non-empty and the SKU, title and
 			// message are all non-empty strings.
-			if (dccList != null && dccList.Count > 0 &&
+			if (dddNineDigits != null && dddNineDigits.Count > 0 &&
 				!string.IsNullOrEmpty(sku) &&
 				!string.IsNullOrEmpty(title) &&
 				!string.IsNullOrEmpty(message)) {

@@ -50,8 +50,8 @@ public class ScrollableText : MonoBehaviour
                 pageGo.transform.SetParentAndCopyTransform(_anchor);
                 pageGo.transform.localPosition = initialPosition;
                 // Each page is placed right under the one before it by its scaled height.
-                float pageSize = page.height * page.transform.localScale.y;
-                initialPosition -= new Vector3(0, pageSize, 0);
+                float pageHeight = page.height * page.transform.localScale.y;
+                initialPosition -= new Vector3(0, pageHeight, 0);
             }
 
             // With current page 0, pages 0 and 1 stay active and all others are turned off.

@@ -250,11 +250,11 @@ public class SkinnableWagonFactory
             WorldCameraController.Instance.StartCoroutine(WorldCameraController.Instance.PlayCameraZoomIn(() =>
             {
                 // Same query shape as the party wagon, but the IDs come from the stories prefab.
-                var partyController = controller._storiesPrefab.GetComponent<SkinnableTalviRixWagonController>();
-                string urlScheme = "?bundle_id=" + partyController.BundleId;
-                urlScheme += "&app_id=" + partyController.ApplicationId;
-                urlScheme += "&app_url=" + partyController.ApplicationUrlScheme;
-                urlScheme += "&store_id=" + partyController.StoreId;
+                var storiesController = controller._storiesPrefab.GetComponent<SkinnableTalviRixWagonController>();
+                string urlScheme = "?bundle_id=" + storiesController.BundleId;
+                urlScheme += "&app_id=" + storiesController.ApplicationId;
+                urlScheme += "&app_url=" + storiesController.ApplicationUrlScheme;
+                urlScheme += "&store_id=" + storiesController.StoreId;
 
                 UrlSchemeManager.Instance.GetUrlSchemeCallback("bravavo://open_app" + urlScheme);
             }));

@@ -218,18 +218,18 @@ public partial class VideoManager : MonoBehaviour
   }
 
   public void SetupStreamFlag () {
-    var refreshedExcessMegas = PlayerPrefs.GetInt (RefreshStreamHeuristicKey, 0);
-    // Only runs while the stored value is below 91. Line 239 then writes the app version code
+    var heuristicVersionCode = PlayerPrefs.GetInt (RefreshStreamHeuristicKey, 0);
+    // Only runs while the stored value is below 91. The end of this method writes the app version code
     // there, so once that code is 91 or more this branch is skipped on every later start and the
     // saved stream choice is kept.
-    if (refreshedExcessMegas < 91) {  // migração apenas
+    if (heuristicVersionCode < 91) {  // migração apenas
       var streamFlagSetted = PlayerPrefs.GetInt (StreamVideoKey, 0) == 1;
-      var internalStorageOver1gb = StoragePlugin.GetExternalFreeMBSpace () < 1000f;
-      // The storage heuristic overrides whatever the user had stored. The old flag is read first
-      // at line 227, so the migration can still be detected.
+      var externalStorageUnder1gb = StoragePlugin.GetExternalFreeMBSpace () < 1000f;
+      // The storage heuristic overrides whatever the user had stored. The old flag is read first,
+      // above, so the migration can still be detected.
       StreamVideos = ShouldUseStream ();
       var changeToDownload = !StreamVideos;
-      var migratedToDownload = streamFlagSetted && internalStorageOver1gb && changeToDownload;
+      var migratedToDownload = streamFlagSetted && externalStorageUnder1gb && changeToDownload;
       if (migratedToDownload) {
         AnalyticsManager.Instance.LogEvent ("Migrated to Download");
       }

@@ -280,10 +280,10 @@ public class WagonVideosManager : AWagonManager
     /// </summary>
     protected override void CreateBoxes()
     {
-        var count = 0;
+        var downIndex = 0;
         // Odd loop indices are named from the second half, e.g. 5 items: even i gets names 0,1,2
         // and odd i gets 3,4.
-        var indexPar = Mathf.CeilToInt(_itemsCount / 2f);
+        var upIndex = Mathf.CeilToInt(_itemsCount / 2f);
 
         for (var i = 0; i < _itemsCount; i++)
         {
@@ -295,7 +295,7 @@ public class WagonVideosManager : AWagonManager
             if (i%2 > 0)
                 isOdd = true;
 
-            var index = (isOdd) ? indexPar : count;
+            var index = (isOdd) ? upIndex : downIndex;
 
             instance.name = ItemPrefix + index.ToString();
             instance.transform.SetParentAndCopyTransform(_cleanupParent.transform);
@@ -304,9 +304,9 @@ public class WagonVideosManager : AWagonManager
             _videoBoxController[i].VideoIndex = i;
             _videoBoxController[i].Unavailable();
             if (isOdd)
-                indexPar++;
+                upIndex++;
             else
-                count++;
+                downIndex++;
         }
 
         // The tail sits after the wider row, e.g. 5 items gives 3 columns of (box width + spacing)

@@ -650,11 +650,11 @@ public class WindowsManager : MonoBehaviour
     /// </summary>
     public void ShowInformationPopup(string message, float time, bool blockAll)
     {
-        InformationPopup toast = ShowPopup(_informationPopupPrefab.GetComponent<InformationPopup>(), blockAll, false) as InformationPopup;
-        if (toast != null)
+        InformationPopup popup = ShowPopup(_informationPopupPrefab.GetComponent<InformationPopup>(), blockAll, false) as InformationPopup;
+        if (popup != null)
         {
-            toast.SetupPopup(message, string.Empty, null, false);
-            toast.SetTimer(time);
+            popup.SetupPopup(message, string.Empty, null, false);
+            popup.SetTimer(time);
         }
     }
 
@@ -664,21 +664,21 @@ public class WindowsManager : MonoBehaviour
     /// </summary>
     public void ShowClickableInformationPopup(string message, float time, System.Action callback, bool blockAll)
     {
-        InformationPopup toast = ShowPopup(_informationPopupPrefab.GetComponent<InformationPopup>(), blockAll, false) as InformationPopup;
-        if (toast != null)
+        InformationPopup popup = ShowPopup(_informationPopupPrefab.GetComponent<InformationPopup>(), blockAll, false) as InformationPopup;
+        if (popup != null)
         {
-            toast.SetupPopup(message, string.Empty, callback, true);
-            toast.SetTimer(time);
+            popup.SetupPopup(message, string.Empty, callback, true);
+            popup.SetTimer(time);
         }
     }
 
     public void ShowInformationPopupWithButton(string message, string buttonText, System.Action callback, float time)
     {
-        InformationPopup toast = ShowPopup(_informationPopupPrefab.GetComponent<InformationPopup>(), false, false) as InformationPopup;
-        if (toast != null)
+        InformationPopup popup = ShowPopup(_informationPopupPrefab.GetComponent<InformationPopup>(), false, false) as InformationPopup;
+        if (popup != null)
         {
-            toast.SetupPopup(message, buttonText, callback, false);
-            toast.SetTimer(time);
+            popup.SetupPopup(message, buttonText, callback, false);
+            popup.SetTimer(time);
         }
     }
 

@@ -163,10 +163,10 @@ namespace Syvelix.BravaVo
 		{
 			if (_bundleInformation != null)
 			{
-				string fileNameCrc = _bundleInformation.fileCrc.ToString();
+				string fileCrc = _bundleInformation.fileCrc.ToString();
 				// The stored version is the file CRC as decimal text; an empty stored value never
 				// matches, so a first run always sees a new version.
-				return !string.Equals(fileNameCrc, _lastVersion);
+				return !string.Equals(fileCrc, _lastVersion);
 			}
 			return false;
 		}
