@@ -252,10 +252,10 @@ public class AnalyticsManager : MonoBehaviour
         // The native install date is in milliseconds since the Unix epoch.
         DateTime d = new DateTime(1970, 1, 1);
 
-        float fbd = 0;
-		fbd = (float) this._analyticsManagerClass.CallStatic<float>("getInstallDate");
+        float installDateMs = 0;
+		installDateMs = (float) this._analyticsManagerClass.CallStatic<float>("getInstallDate");
 
-        d = d.AddMilliseconds(fbd);
+        d = d.AddMilliseconds(installDateMs);
         this._installDate = d;
         Debug.Log("[AnalyticsManager] Install date is: " + this._installDate.ToString());
 

@@ -368,13 +368,13 @@ public class BookController : MonoBehaviour {
 		// unity for some reason doesn't run an Update on the page you instantiate, so I made this coroutine, I suppose it has to due with how refreshing the parenting and position work on children of uipanels :\
 		StartCoroutine( PositionPageOnCenter( newPage ) );
 
-		DrawPageLoader histCmp = newPage.GetComponent< DrawPageLoader >();				
-		histCmp.MyItem = item;
+		DrawPageLoader pageLoader = newPage.GetComponent< DrawPageLoader >();				
+		pageLoader.MyItem = item;
 
 		// Pages are pooled inactive until LoadCurrentPage shows them.
 		newPage.gameObject.ForceSetActive( false );
 		
-		return histCmp;
+		return pageLoader;
 	}
 	
 	private void MakeRandomDrawList()

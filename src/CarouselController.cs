@@ -197,11 +197,11 @@ public class CarouselController : MonoBehaviour
 			clickPos.z = 0;
 			Vector3 carouselPos = this.transform.position;
 			carouselPos.z = 0;
-			Vector3 mag = clickPos - carouselPos;
+			Vector3 offset = clickPos - carouselPos;
 
 			// Only presses within 0.8 world units of the carousel centre start a drag; any other
 			// press becomes a plain Dragging state.
-			if(mag.magnitude < 0.8f)
+			if(offset.magnitude < 0.8f)
 			{
 				// Stops a running snap rotation so the drag takes over the angle.
 				this.StopAllCoroutines();
@@ -289,11 +289,11 @@ public class CarouselController : MonoBehaviour
 			this._carouselRotationInitialized = false;
 
 			Vector3 releasePos = this._camera.ScreenToWorldPoint(Input.mousePosition);
-			var mag = this._clickPosition - releasePos;
+			var offset = this._clickPosition - releasePos;
 
 			// A tap that moves less than 0.05 units does not snap, so taps on buttons are left to
 			// CarouselButton.
-			if(mag.magnitude >= 0.05f)
+			if(offset.magnitude >= 0.05f)
 			{
 				this.FixCarouselPosition();
 			}

@@ -18,15 +18,15 @@ public class LanguageButton : MonoBehaviour
 	{
 		_language = language;
 		
-		string locationName = Language.LocalizedLanguage(language);
+		string languageName = Language.LocalizedLanguage(language);
 		// Arabic names are reshaped unless the UI is already in Arabic, where the label is
 		// presumably shaped already.
 		if(language == Language.Arabic && LocationProvider.Instance.CurrentLanguage != Language.Arabic.ToString())
 		{
-			locationName = LocationProvider.Instance.FixArabicString(locationName);
+			languageName = LocationProvider.Instance.FixArabicString(languageName);
 		}
 		
-		_titleLabel.text = locationName;
+		_titleLabel.text = languageName;
 		
 		// Button
 		_button = _button.GetComponent<SettingsScreenListButton>();

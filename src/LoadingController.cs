@@ -57,9 +57,9 @@ public class LoadingController : MonoBehaviour {
     /// device location code is "ZA".
     /// </summary>
     private void HidePartnerLogo(PartnerManager.Partner partner) {
-        var _partner = PartnerManager.Instance.GetPartner();
+        var currentPartner = PartnerManager.Instance.GetPartner();
         var plugin = LocationResolverPluginFactory.Create();
-        if (_partner == PartnerManager.Partner.Media24 || plugin.RetrieveDeviceLocationCode().Equals("ZA")) {
+        if (currentPartner == PartnerManager.Partner.Media24 || plugin.RetrieveDeviceLocationCode().Equals("ZA")) {
             GameObject partnerGo = GameObject.FindGameObjectWithTag(PartnerLogo.Tag);
             if (partnerGo != null) {
                 PartnerLogo logo = partnerGo.GetComponent<PartnerLogo>();

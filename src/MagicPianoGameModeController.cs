@@ -21,10 +21,10 @@ public class MagicPianoGameModeController : MonoBehaviour {
         }
 
         if (_resize) {
-            Vector3 camClicked = _camera.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0));
+            Vector3 screenRightEdge = _camera.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0));
 
             float scaleX = _root.transform.localScale.x;
-            float rightDistance = 2 * camClicked.x / scaleX;
+            float rightDistance = 2 * screenRightEdge.x / scaleX;
 
             float numberOfButtons = _buttons.Length;
             float spaceBetweenButtons = 3.0f;

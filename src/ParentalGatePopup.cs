@@ -9,7 +9,7 @@ public abstract class ParentalGatePopup : AbstractPopup
 	public const int maxNumber = 9;
 	public const string one = "uno";
 	public const string two = "dos";
-	public const string tree = "tres";
+	public const string three = "tres";
 	public const string four = "cuatro";
 	public const string five = "cinco";
 	public const string six = "seis";
@@ -39,7 +39,7 @@ public abstract class ParentalGatePopup : AbstractPopup
 		case 2:
 			return two;
 		case 3:
-			return tree;
+			return three;
 		case 4:
 			return four;
 		case 5:

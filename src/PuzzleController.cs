@@ -20,10 +20,10 @@ public class PuzzleController : MonoBehaviour
 		// Shuffles which spawn slot each piece gets: a Fisher-Yates pass that swaps index i with a
 		// random index in [i, n), so every piece lands on a distinct slot. Needs at least as many
 		// spawn positions as pieces.
-		int[] aux = new int[_pieces.Length];
-		for (int i = 0; i < aux.Length; ++i)
+		int[] slotOrder = new int[_pieces.Length];
+		for (int i = 0; i < slotOrder.Length; ++i)
 		{
-			aux [i] = i;
+			slotOrder [i] = i;
 		}
 
 		for (int i = 0; i < _pieces.Length; ++i)
@@ -31,11 +31,11 @@ public class PuzzleController : MonoBehaviour
 			// The int overload of Random.Range excludes the max, so idx stays within the array.
 			int idx = Random.Range(i, _pieces.Length);
 
-			int tmp = aux[i];
-			aux[i] = aux[idx];
-			aux[idx] = tmp;
+			int tmp = slotOrder[i];
+			slotOrder[i] = slotOrder[idx];
+			slotOrder[idx] = tmp;
 
-			_pieces[i].transform.localPosition = _spawnPositions[aux[i]].localPosition;
+			_pieces[i].transform.localPosition = _spawnPositions[slotOrder[i]].localPosition;
 			_pieces[i].NotifyMatch = PieceMatched;
 		}
 
@@ -62,18 +62,18 @@ public class PuzzleController : MonoBehaviour
 			float right = sprite.transform.position.x + width/2;
 			// Adds a margin of a tenth of the sprite width. A 0.4-wide sprite whose left edge is
 			// at -1.6 with minX -1.5 moves right by 0.1 + 0.04.
-			float aux = width/10;
+			float margin = width/10;
 
 			var translatePosition = sprite.transform.position;
 
 			if(left < minX)
 			{
-				translatePosition.x += minX - left + aux;
+				translatePosition.x += minX - left + margin;
 				_pieces[i].transform.position = translatePosition;
 			}
 			else if(right > maxX)
 			{
-				translatePosition.x += maxX - right - aux;
+				translatePosition.x += maxX - right - margin;
 				_pieces[i].transform.position = translatePosition;
 			}
 		}

@@ -20,32 +20,32 @@ public class ReferralFreeDaysLabels : MonoBehaviour
 	
 	void Start ()
 	{
-		LocationProvider loator = LocationProvider.Instance;
+		LocationProvider locationProvider = LocationProvider.Instance;
 		
-		_title.text = loator.GetString("ReferralDescriptionFirst");
-		_messageBody.text = loator.GetString("ReferralDescriptionSecond");
-		_lupiMessage1.text = loator.GetString("ReferralGetFreeDaysLineOne");
-		_lupiMessage2.text = loator.GetString("ReferralGetFreeDaysLineTwo");
-		_lupiMessage3.text = loator.GetString("ReferralGetFreeDaysLineThree");
-		_helpLink.text = loator.GetString("ReferralDescriptionLnk");
+		_title.text = locationProvider.GetString("ReferralDescriptionFirst");
+		_messageBody.text = locationProvider.GetString("ReferralDescriptionSecond");
+		_lupiMessage1.text = locationProvider.GetString("ReferralGetFreeDaysLineOne");
+		_lupiMessage2.text = locationProvider.GetString("ReferralGetFreeDaysLineTwo");
+		_lupiMessage3.text = locationProvider.GetString("ReferralGetFreeDaysLineThree");
+		_helpLink.text = locationProvider.GetString("ReferralDescriptionLnk");
 	}
 	
 	public void SetupInputComponents()
 	{
-		LocationProvider loator = LocationProvider.Instance;
+		LocationProvider locationProvider = LocationProvider.Instance;
 		
-		_messageInputStep1.text = loator.GetString("ReferralInputNamePlaceholder");
-		_messageInputStep2.text = loator.GetString("ReferralFirstShare");
+		_messageInputStep1.text = locationProvider.GetString("ReferralInputNamePlaceholder");
+		_messageInputStep2.text = locationProvider.GetString("ReferralFirstShare");
 	}
 	
 	public void SetupAwardComponents()
 	{
 		var popup = GetComponent<ReferralFreeDaysPopup>();
 		
-		LocationProvider loator = LocationProvider.Instance;
+		LocationProvider locationProvider = LocationProvider.Instance;
 		
 		// The format string receives the days won and the maximum reward days as {0} and {1}.
-		_messageAwardDays.text = string.Format(loator.GetString("ReferralDaysCountDescription"), popup.GetDaysWon(), ReferralManager.Instance.MaxRewardDays);
-		_messageShare.text = loator.GetString("ReferralShareMore");
+		_messageAwardDays.text = string.Format(locationProvider.GetString("ReferralDaysCountDescription"), popup.GetDaysWon(), ReferralManager.Instance.MaxRewardDays);
+		_messageShare.text = locationProvider.GetString("ReferralShareMore");
 	}
 }

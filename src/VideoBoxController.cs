@@ -286,13 +286,13 @@ public class VideoBoxController : MonoBehaviour
     /// </summary>
     public void UpdateState(string collectionId, VideoListData.VideoData video)
     {
-        bool flag = VideoManager.Instance.IsVideoAvailable(video);
+        bool isAvailable = VideoManager.Instance.IsVideoAvailable(video);
         VideoManager.VideoState videoStateById = VideoManager.Instance.GetVideoStateById(collectionId, video.Id);
         VideoManager.VideoState videoState = videoStateById;
         switch (videoState)
         {
             case VideoManager.VideoState.Downloaded:
-                if (flag)
+                if (isAvailable)
                 {
                     this.ReadyToPlay(false, true);
                 }
@@ -309,7 +309,7 @@ public class VideoBoxController : MonoBehaviour
                     break;
                 }
             default:
-                if (!flag)
+                if (!isAvailable)
                 {
                     this.Locked();
                 }

@@ -135,13 +135,13 @@ public class WagonGroupManager : AWagonManager
         this._videoGroupBoxController[index] = lastBox.GetComponent<VideoGroupBoxController>();
         this._videoGroupBoxController[index].EnterGroup += new Action<int>(this.EnterGroup);
         this._videoGroupBoxController[index].VideoIndex = this._itemsCount - 1;
-        UIGrid component = this._cleanupParent.GetComponent<UIGrid>();
+        UIGrid grid = this._cleanupParent.GetComponent<UIGrid>();
         // Half of stackedCount, rounded up, per row; e.g. 5 stacked boxes gives rows of 3.
-        component.maxPerLine = (stackedCount % 2) <= 0 ? (stackedCount / 2) : ((stackedCount / 2) + 1);
+        grid.maxPerLine = (stackedCount % 2) <= 0 ? (stackedCount / 2) : ((stackedCount / 2) + 1);
         // Cell size comes from box 0, so this needs at least one item.
-        component.cellWidth = this._videoGroupBoxController[0].Thumb.GetComponent<UISprite>().width + this._distanceBetweenVideoBoxes;
-        component.cellHeight = this._videoGroupBoxController[0].Thumb.GetComponent<UISprite>().height - 5;
-        base.StartCoroutine(this.RepositionGrid(component));
+        grid.cellWidth = this._videoGroupBoxController[0].Thumb.GetComponent<UISprite>().width + this._distanceBetweenVideoBoxes;
+        grid.cellHeight = this._videoGroupBoxController[0].Thumb.GetComponent<UISprite>().height - 5;
+        base.StartCoroutine(this.RepositionGrid(grid));
     }
 
     protected override IEnumerator RepositionGrid(UIGrid grid)

@@ -945,12 +945,12 @@ public class WindowsManager : MonoBehaviour
 
     public void ShowFeedBackHelpSupportSelectionScreen()
     {
-        OpinionHelpSupportPopup _opinionHelpSupportPopup = ShowPopup(_opinionHelpSupportSelectionScreen.GetComponent<OpinionHelpSupportPopup>(), true, false) as OpinionHelpSupportPopup;
+        OpinionHelpSupportPopup opinionHelpSupportPopup = ShowPopup(_opinionHelpSupportSelectionScreen.GetComponent<OpinionHelpSupportPopup>(), true, false) as OpinionHelpSupportPopup;
 
-        if (_opinionHelpSupportPopup != null)
+        if (opinionHelpSupportPopup != null)
         {
-            _opinionHelpSupportPopup.SetupPopup(null);
-            _opinionHelpSupportPopup.ChangeState(OpinionHelpSupportPopup.ScreenState.FadeIn);
+            opinionHelpSupportPopup.SetupPopup(null);
+            opinionHelpSupportPopup.ChangeState(OpinionHelpSupportPopup.ScreenState.FadeIn);
         }
     }
 
@@ -1465,7 +1465,7 @@ public class WindowsManager : MonoBehaviour
             string contentLocation = LocationProvider.Instance.CurrentContentLocation.LocationCode;
             string currentScenario = ScenarioManager.Instance.GetCurrentScenarioId().ToString();
             string subscriptionType = SubscriptionManager.Instance.CurrentSubscriptionType.ToString();
-            string currentPhysicalAddress = ScenarioManager.Instance.GetCurrentScenarioFilePath();
+            string currentScenarioFilePath = ScenarioManager.Instance.GetCurrentScenarioFilePath();
             string freeDaysExpirationDate = SubscriptionManager.GetFreeDaysExpirationDate().ToString();
 
             String sdcardMounted = "Internal";
@@ -1480,7 +1480,7 @@ public class WindowsManager : MonoBehaviour
             // Set before the native call so returning from the screen does not go back to the
             // world.
             SceneManager.Instance.DontReturnToWorld = true;
-            activity.Call("openSecretScreen", contentLocation, currentScenario, subscriptionType, currentPhysicalAddress, freeDaysExpirationDate, sdcardMounted, SubscriptionManager.Instance.IsNonSubscriberSimulationEnabled());
+            activity.Call("openSecretScreen", contentLocation, currentScenario, subscriptionType, currentScenarioFilePath, freeDaysExpirationDate, sdcardMounted, SubscriptionManager.Instance.IsNonSubscriberSimulationEnabled());
         }
     }
 

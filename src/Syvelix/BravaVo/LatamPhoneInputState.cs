@@ -105,20 +105,20 @@ public class LatamPhoneInputState : IPartnerSubscriptionState<LatamSubscriptionF
 		// For example, ["A","B","C"] gives " A, B y C.". Text in square brackets is removed from
 		// each name.
 		for (int i = 0; i < supportedCarriers.Count; i++) {
-			var s = string.Empty;
+			var separator = string.Empty;
 			
 			if(i == supportedCarriers.Count - 1){
-				s = ".";
+				separator = ".";
 			}else if(i == supportedCarriers.Count - 2){
-				s = " y ";
+				separator = " y ";
 			}else{
-				s = ", ";
+				separator = ", ";
 			}
 			
 			var carrier = supportedCarriers[i];
 			var rx = new Regex(@"\[.*?\]");
 			var correctCarrierName = rx.Replace(carrier, string.Empty);
-			supportedCarrierList = supportedCarrierList + correctCarrierName + s;
+			supportedCarrierList = supportedCarrierList + correctCarrierName + separator;
 		}
 		return supportedCarrierList;
 	}

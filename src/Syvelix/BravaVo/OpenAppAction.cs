@@ -82,9 +82,9 @@ namespace Syvelix.BravaVo
         {
             if (CanExecute())
             {
-                bool partyInstalled = TalviRix.TalviRixMenu.IsAppInstalled(_app[_bundleIdKey]);
+                bool appInstalled = TalviRix.TalviRixMenu.IsAppInstalled(_app[_bundleIdKey]);
 
-                if (!partyInstalled)
+                if (!appInstalled)
                 {
                     switch (_app[_applicationId])
                     {

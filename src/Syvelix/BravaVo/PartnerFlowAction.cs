@@ -16,10 +16,10 @@ namespace Syvelix.BravaVo
                     sku = sku.Replace("/", string.Empty);
                 }
 
-                string masterId = _parameters[3] as string;
+                string msisdn = _parameters[3] as string;
 
-				PartnerManager.Instance.SetPartnerInfo(sku, masterId);
-				UnityEngine.Debug.Log("[PartnerFlowAction] SKU: " + sku + " Msisdn: " + masterId);
+				PartnerManager.Instance.SetPartnerInfo(sku, msisdn);
+				UnityEngine.Debug.Log("[PartnerFlowAction] SKU: " + sku + " Msisdn: " + msisdn);
 			} 
 			catch (System.Exception e)
 			{

@@ -240,8 +240,8 @@ namespace Syvelix.BravaVo
 			if(applicationParameters != null && applicationParameters.allowed_videos_ids != null) {
 				string ids = applicationParameters.allowed_videos_ids;
 				string[] idList = ids.Split(new string[] { "," }, StringSplitOptions.None);
-				foreach(string i in idList) {
-					videos.Add(i.Trim());
+				foreach(string id in idList) {
+					videos.Add(id.Trim());
 				}
 			}
 			return videos;

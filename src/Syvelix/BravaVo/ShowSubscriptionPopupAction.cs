@@ -409,11 +409,11 @@ namespace Syvelix.BravaVo
 		public class Button
 		{
 
-			public Button(string text, string price, string slicedPrice, string sku)
+			public Button(string text, string price, string slashedPrice, string sku)
 			{
 				_text = text;
 				_price = price;
-				_slashedPrice = slicedPrice;
+				_slashedPrice = slashedPrice;
 				_sku = sku;
 			}
 

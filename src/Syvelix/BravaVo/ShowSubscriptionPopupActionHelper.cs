@@ -156,9 +156,9 @@ namespace Syvelix.BravaVo
                 // first, so a name containing "none" returns None.
                 foreach (var item in items)
                 {
-                    var xp = (Carrier)item;
-                    if (actionItem.Name.ToLower().Contains(xp.ToString().ToLower()))
-                        return xp;
+                    var carrier = (Carrier)item;
+                    if (actionItem.Name.ToLower().Contains(carrier.ToString().ToLower()))
+                        return carrier;
                 }
             }
 
