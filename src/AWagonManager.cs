@@ -150,7 +150,7 @@ public abstract class AWagonManager : MonoBehaviour, Syvelix.BravaVo.IDayCycleLi
         float centerLength = Mathf.Max(totalItemsLength, emptySpace);
         // At least one tile; e.g. centerLength 1500 with a 512 tile gives ceil(2.93) = 3 tiles, a
         // width of 1536.
-        float numberOfTiles = Math.Max(1f, (float) Mathf.Ceil(centerLength / this._originalCenterSize));
+        float numberOfTiles = Math.Max(1f, Mathf.Ceil(centerLength / this._originalCenterSize));
         this._centerBackgroundSprite.width = ((int) this._originalCenterSize) * ((int) numberOfTiles);
         // Waits a frame so the new width is applied before the scroll view recalculates its
         // bounds.

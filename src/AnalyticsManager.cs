@@ -253,7 +253,7 @@ public class AnalyticsManager : MonoBehaviour
         DateTime d = new DateTime(1970, 1, 1);
 
         float installDateMs = 0;
-		installDateMs = (float) this._analyticsManagerClass.CallStatic<float>("getInstallDate");
+		installDateMs = this._analyticsManagerClass.CallStatic<float>("getInstallDate");
 
         d = d.AddMilliseconds(installDateMs);
         this._installDate = d;

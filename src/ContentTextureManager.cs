@@ -88,10 +88,9 @@ public class ContentTextureManager : MonoBehaviour
 		dictionary.Add(LocationGroup.LatinAmerica.ToString(), ContentLATAMSceneName);
 		dictionary.Add(LocationGroup.Japan.ToString(), ContentJPSceneName);
 		dictionary.Add(LocationGroup.China.ToString(), ContentCNSceneName);
-		Dictionary<string, string> dictionary2 = dictionary;
-		if (dictionary2.ContainsKey(locationGroup))
+		if (dictionary.ContainsKey(locationGroup))
 		{
-			return dictionary2[locationGroup];
+			return dictionary[locationGroup];
 		}
 
 		return ContentUSSceneName;

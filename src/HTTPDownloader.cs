@@ -71,9 +71,8 @@ public class HTTPDownloader
     {
         get
         {
-            object @lock = _lock;
             State downloadState;
-            lock (@lock)
+            lock (_lock)
             {
                 downloadState = _downloadState;
             }
@@ -81,8 +80,7 @@ public class HTTPDownloader
         }
         set
         {
-            object @lock = _lock;
-            lock (@lock)
+            lock (_lock)
             {
                 _downloadState = value;
             }
@@ -93,9 +91,8 @@ public class HTTPDownloader
     {
         get
         {
-            object @lock = _lock;
             HttpStatusCode httpStatusCode;
-            lock (@lock)
+            lock (_lock)
             {
                 httpStatusCode = _httpStatusCode;
             }
@@ -103,8 +100,7 @@ public class HTTPDownloader
         }
         set
         {
-            object @lock = _lock;
-            lock (@lock)
+            lock (_lock)
             {
                 _httpStatusCode = value;
             }
@@ -115,9 +111,8 @@ public class HTTPDownloader
     {
         get
         {
-            object @lock = _lock;
             float progress;
-            lock (@lock)
+            lock (_lock)
             {
                 progress = _progress;
             }
@@ -125,8 +120,7 @@ public class HTTPDownloader
         }
         set
         {
-            object @lock = _lock;
-            lock (@lock)
+            lock (_lock)
             {
                 _progress = value;
             }
@@ -137,9 +131,8 @@ public class HTTPDownloader
     {
         get
         {
-            object @lock = _lock;
             int bytesRead;
-            lock (@lock)
+            lock (_lock)
             {
                 bytesRead = _bytesRead;
             }
@@ -147,8 +140,7 @@ public class HTTPDownloader
         }
         set
         {
-            object @lock = _lock;
-            lock (@lock)
+            lock (_lock)
             {
                 _bytesRead = value;
             }
@@ -159,9 +151,8 @@ public class HTTPDownloader
     {
         get
         {
-            object @lock = _lock;
             int totalBytes;
-            lock (@lock)
+            lock (_lock)
             {
                 totalBytes = _totalBytes;
             }
@@ -169,8 +160,7 @@ public class HTTPDownloader
         }
         set
         {
-            object @lock = _lock;
-            lock (@lock)
+            lock (_lock)
             {
                 _totalBytes = value;
             }
@@ -189,9 +179,8 @@ public class HTTPDownloader
     {
         get
         {
-            object @lock = _lock;
             Error downloadError;
-            lock (@lock)
+            lock (_lock)
             {
                 downloadError = _downloadError;
             }
@@ -199,8 +188,7 @@ public class HTTPDownloader
         }
         set
         {
-            object @lock = _lock;
-            lock (@lock)
+            lock (_lock)
             {
                 _downloadError = value;
             }

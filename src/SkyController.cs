@@ -55,7 +55,7 @@ public class SkyController : MonoBehaviour, IDayCycleListener
             cloud.transform.localScale = Vector3.one;
             CircleController circleController = cloud.GetComponent<CircleController> ();
             circleController.Init (CloudRadius + cloudRadius, new Vector2 (0, 0), cloudAngle + (CloudInitialAngle * i), 180, true, 0);
-            ((Transform)cloud.transform).GetComponent<Renderer>().enabled = false;
+            cloud.transform.GetComponent<Renderer>().enabled = false;
             _clouds.Add (cloud);
             ConfigureCloudRendering (cloud);
         }
@@ -77,9 +77,9 @@ public class SkyController : MonoBehaviour, IDayCycleListener
     {
         foreach (GameObject cloud in _clouds) {
             if (isNight) {
-                ((Transform)cloud.transform).GetComponent<Renderer>().enabled = false;
+                cloud.transform.GetComponent<Renderer>().enabled = false;
             } else {
-                ((Transform)cloud.transform).GetComponent<Renderer>().enabled = true;
+                cloud.transform.GetComponent<Renderer>().enabled = true;
             }
         }
     }
@@ -88,9 +88,9 @@ public class SkyController : MonoBehaviour, IDayCycleListener
     {
         foreach (GameObject star in _stars) {
             if (isNight) {
-                ((Transform)star.transform).GetComponent<Renderer>().enabled = true;
+                star.transform.GetComponent<Renderer>().enabled = true;
             } else {
-                ((Transform)star.transform).GetComponent<Renderer>().enabled = false;
+                star.transform.GetComponent<Renderer>().enabled = false;
             }
         }
     }

@@ -44,10 +44,9 @@ public class WagonGroupManager : AWagonManager
         this.StopAllCoroutines();
         if (_videoGroupBoxController.Length > 0)
         {
-            VideoGroupBoxController[] controllerArray = this._videoGroupBoxController;
-            for (int index = 0; index < controllerArray.Length; index++)
+            for (int index = 0; index < this._videoGroupBoxController.Length; index++)
             {
-                controllerArray[index].EnterGroup -= new Action<int>(this.EnterGroup);
+                this._videoGroupBoxController[index].EnterGroup -= new Action<int>(this.EnterGroup);
             }
             // Only the last box is destroyed here; the others are children of _cleanupParent,
             // which the base call destroys.
