@@ -537,7 +537,7 @@ public partial class VideoManager : MonoBehaviour
         {
         case VideoBadgeInfo.BadgeState.Free:
             // Set, not OR-ed. This only differs if Subscribed changes during the loop, and a Free
-            // badge has already been cleared at line 460 when subscribed.
+            // badge has already been cleared by GetVideoBadgeStateById when subscribed.
             hasFreeVideo = !SubscriptionManager.Instance.Subscribed;
           break;
         case VideoBadgeInfo.BadgeState.New:
