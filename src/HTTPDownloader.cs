@@ -341,10 +341,8 @@ public class HTTPDownloader
             // DownloadHttpStatusCode to tell it apart.
             HttpStatusCode statusCode = httpWebResponse.StatusCode;
             httpWebResponse.Close();
-            DownloadState = State.Done;
-            // Set after DownloadState, so a poller that sees Done may briefly read the previous
-            // status code.
             DownloadHttpStatusCode = statusCode;
+            DownloadState = State.Done;
         }
         catch (Exception ex)
         {
