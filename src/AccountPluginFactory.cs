@@ -2,10 +2,11 @@ using UnityEngine;
 
 public class AccountPluginFactory : MonoBehaviour {
     
-    /// <summary>
-    /// Always returns the Android plugin, so the editor implementation is never chosen here.
-    /// </summary>
     public static IAccountPlugin Create(){
+#if UNITY_EDITOR
+        return new AccountPluginEditor();
+#else
         return new AccountPluginAndroid();
+#endif
     }
 }

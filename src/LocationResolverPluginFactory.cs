@@ -1,10 +1,11 @@
 using UnityEngine;
 
 public class LocationResolverPluginFactory : MonoBehaviour {
-    /// <summary>
-    /// Always returns the Android bridge, so the editor resolver is never chosen here.
-    /// </summary>
     public static ILocationResolverPlugin Create() {
+#if UNITY_EDITOR
+        return new LocationResolverPluginEditor();
+#else
         return new LocationResolverPluginAndroid();
+#endif
     }
 }

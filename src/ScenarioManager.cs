@@ -54,7 +54,11 @@ public class ScenarioManager : MonoBehaviour {
 	}
 
 	void InitializeScenarioPlugin() {
+#if UNITY_EDITOR
+		_scenarioPlugin = new ScenarioPluginEditor ();
+#else
 		_scenarioPlugin = new ScenarioPluginAndroid ();
+#endif
 		StartCoroutine (WaitAndInit ());
 	}
 

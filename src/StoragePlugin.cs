@@ -28,7 +28,11 @@ public class StoragePlugin
     static StoragePlugin()
     {
         _internalDataPath = Application.persistentDataPath;
+#if UNITY_EDITOR
+        _storagePlugin = new StoragePluginEditor();
+#else
         _storagePlugin = new StoragePluginAndroid();
+#endif
 
         UpdatePath();
     }
