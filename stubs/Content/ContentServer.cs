@@ -105,7 +105,8 @@ public class ContentServer
 		}
 		catch (Exception)
 		{
-			response.StatusCode = 500;
+			// A response already closed by the listener's own Close takes no status.
+			try { response.StatusCode = 500; } catch (ObjectDisposedException) { }
 		}
 		finally
 		{
